@@ -1,0 +1,195 @@
+using System;
+
+namespace Evteto
+{
+	/// <summary>
+	/// Popup for a locked classic level. It shows gems collected against required and offers a paid
+	/// unlock.
+	/// </summary>
+	public class ClassicLevelScreen : UiScreen
+	{
+		Ui.Popup m_purchasePopup = new Ui.Popup();
+		bool	m_purchaseStarted;
+		float	m_purchaseTime;
+
+		public ClassicLevelScreen() : base("MenuClassicLevelLockedPopup")
+		{	
+			SetLevel();
+			m_purchaseStarted = false;
+			m_purchaseTime = 0f;
+		}
+
+		public override void DoRender()
+		{
+			base.DoRender();
+
+			if(m_purchasePopup.IsActive())
+			{
+				m_purchasePopup.DoRender();
+			}
+		}
+	
+		public override void Update()
+		{
+			base.Update();
+		
+			switch(GetState())
+			{
+				case 1: UpdateStateActivate();		break;
+				case 3: UpdateStateDeactivate();	break;
+				case 2: UpdateStateProcess();		break;				
+			}
+			// Runs every frame in any state, so the purchase wait keeps counting.
+			UpdatePurchase();
+		}
+		
+
+		void UpdateStateActivate()
+		{
+			if(IsFirstUpdate())
+			{
+				// "play" is enabled only when Globals.m_debugScreenLocked is set.
+				m_uiObjects[0].Enable("play",Globals.m_debugScreenLocked);
+				// Texts are rebuilt on each activation because the selected level may differ from
+				// the one at construction.
+				SetLevel();
+			}
+			// The fade-in lasts 0.25 s, e.g. 0.1 s gives 0.4.
+			float t = Math.Min(GetStateTime()*4f,1f);
+			m_uiObjects[0].Dispatch("actv",new Ui.MessageParam(t), true);
+			if(t >= 1.0f)
+			{
+				AudioData.PlayEffect((int)Audio.Effects.MENU_ITEM_PRESS,false);
+				SetState((int)States.PROCESS);
+			}
+		}
+		void UpdateStateDeactivate()
+		{
+			float t = Math.Min(GetStateTime()*4f,1f);
+			m_uiObjects[0].Dispatch("actv",new Ui.MessageParam(1.0f-t), true);
+			if(t >= 1.0f)
+			{	
+				SetState((int)States.NONE);
+			}
+		}
+		void UpdateStateProcess()
+		{
+		}
+		
+		public override int Pressed(string aName, Ui.UiObject aUiObject)
+		{
+			// While a purchase is pending, every button is ignored and 0 is returned.
+			if(m_purchaseStarted == false)
+			{
+				switch(aName)
+				{
+				case "cancel":
+					UiScreen.Resume("LevelSelectClassic");
+					return 2; //2 for go to back
+
+				case "play":
+					Globals.m_playData.SetClassicMode();
+					Fade.Global().FadeDown(0.5f,0,0f,1f);	
+					Globals.m_frontendAppState.StartLoadingScreen();
+					return 1;
+					
+				case "buy":
+					StartPurchase();
+					return (int)ButtonState.DONE;
+				}
+			}
+			
+			return 0;
+		}
+		
+		void SetLevel()
+		{
+			var gLevel = Globals.m_gameData.m_worlds[Globals.m_playData.m_world].m_levels[Globals.m_playData.m_level];
+			//----------
+			//set title
+			string t = (Globals.m_playData.m_level+1)+"."+Globals.m_langDatabase.FindString(gLevel.m_titleString);
+			m_uiObjects[0].CopyString("title",t);
+			
+			//----------
+			//set required 
+			//	get sequence
+			uint gLevelsReq = gLevel.m_gemsRequired;
+			uint gGemsColl = Globals.m_saveData.GemsCollected();
+			//	check for singular or plural text
+			if(gGemsColl != 0 || gLevelsReq > 1)
+			{
+				t = string.Format(Globals.m_langDatabase.FindString("LOCKED_X_OF_Y_GEMS"),gGemsColl,gLevelsReq);
+			}
+			else
+			{					
+				t = Globals.m_langDatabase.FindString("LOCKED_SINGLE_GEM");
+			}
+			m_uiObjects[0].CopyString("required1",t);
+			
+			//----------
+			//set collect 
+			//	get sequence
+			uint gLevelsToGo = gLevelsReq - gGemsColl;
+			
+			//	check for singular or plural text
+			if(gLevelsToGo > 1)
+			{
+				t = string.Format(Globals.m_langDatabase.FindString("LOCKED_X_GEMS_TO_UNLOCK"),gLevelsToGo);
+			}
+			else
+			{					
+				t = string.Format(Globals.m_langDatabase.FindString("LOCKED_1_GEM_TO_UNLOCK"),gLevelsToGo);
+			}
+			m_uiObjects[0].CopyString("collect",t);
+						
+			
+			//refresh now
+			m_uiObjects[0].Dispatch("refr",new Ui.MessageParam(0xbbc1bbc2), false);
+			
+			
+			m_uiObjects[0].SetString("cost",Cash.PurchaseCost((int)Cash.PurchaseSkus.SKU_UNLOCK_LEVELS));
+		}
+	
+		void UpdatePurchase()
+		{
+			if(Cash.HavePurchaseResult())
+			{
+				Cash.ClearPurchaseResult();
+				// A result ends the wait: 10 makes the timer check below close the popup this
+				// frame, so this check must come first.
+				m_purchaseTime = 10.0f;	//10 seconds getting notified
+			}
+			
+			if(m_purchaseStarted)
+			{
+				m_purchaseTime += (float)App.Manager.GetUpdateTime();
+				// With no result after 10 s the popup closes anyway and play returns to classic
+				// level select.
+				if(m_purchaseTime >= 10)
+				{
+					m_purchasePopup.Hide();
+					m_purchaseStarted = false;
+					m_purchaseTime = 0;
+					UiScreen.Resume("LevelSelectClassic");
+				}
+			}
+			m_purchasePopup.Update();
+		}		
+		
+		void StartPurchase()
+		{
+			if(Cash.PurchaseStart((int)Cash.PurchaseSkus.SKU_UNLOCK_LEVELS))
+			{
+				AudioData.PlayEffect((int)Audio.Effects.DIALOG_OPEN, false);
+				m_purchasePopup.Show(Globals.m_langDatabase.FindString("SHOP_MAKE_PURCHASE"), null, 160f);
+				m_purchasePopup.SetBgCol(Utils.MAKE_RGBA(0, 0, 0, 192));
+				
+				m_purchaseStarted = true;
+				m_purchaseTime = 0f;
+			}
+			else {
+				Cash.DisplayPurchaseError();
+			}
+		}
+	};
+}

@@ -1,0 +1,124 @@
+using System;
+using System.Text.RegularExpressions;
+using Sce.PlayStation.Core;
+
+namespace Evteto.GameFiles
+{
+	/// <summary>
+	/// Reads mesh frame data. Each non-header line becomes one entry sized by how many values it
+	/// holds.
+	/// </summary>
+	public class MeshIniFile : IniFile
+	{
+		public struct Entry
+		{
+			public string m_hash;
+
+			public MeshIniFile.MeshTypeEnum m_meshType;
+
+			public int m_numVerts;
+
+			public Vector2[] m_verts;
+		}
+
+		public enum MeshTypeEnum
+		{
+			MESH_TYPE_ORIGINAL,
+			MESH_TYPE_ALPHA,
+			MESH_TYPE_SOLID
+		}
+
+		private int m_numEntries;
+
+		private int m_entryIndex;
+
+		private MeshIniFile.Entry[] m_entryList;
+
+		public MeshIniFile(string aFilename) : base(aFilename)
+		{
+			// Sized from the line count, which covers every entry a single section could hold.
+			this.m_numEntries = base.GetLineCount();
+			if (this.m_numEntries > 0)
+			{
+				this.m_entryList = new MeshIniFile.Entry[this.m_numEntries];
+			}
+			else
+			{
+				this.m_entryList = null;
+			}
+			this.m_entryIndex = 0;
+		}
+
+		public int FindFrame(string aFrameName)
+		{
+			for (int i = 0; i < this.m_entryIndex; i++)
+			{
+				if (this.m_entryList[i].m_hash == aFrameName)
+				{
+					return i;
+				}
+			}
+			return -1;
+		}
+
+		public int FindNextFrame(int aStartIndex, string aFrameName)
+		{
+			int num = aStartIndex + 1;
+			if (num < this.m_entryIndex && this.m_entryList[num].m_hash == aFrameName)
+			{
+				return num;
+			}
+			return -1;
+		}
+
+		public int GetNumEntries()
+		{
+			return this.m_entryIndex;
+		}
+
+		public MeshIniFile.Entry GetEntry(int anIndex)
+		{
+			return this.m_entryList[anIndex];
+		}
+
+		protected void ProcessSection(string aLine)
+		{
+			// Every header restarts at slot 0, so each section overwrites the one before it; only
+			// the last section's entries remain.
+			this.m_entryIndex = 0;
+		}
+
+		protected override void ProcessLine(string aLine)
+		{
+			if (aLine.StartsWith("["))
+			{
+				this.ProcessSection(aLine);
+				return;
+			}
+			string[] array = Regex.Split(aLine, "\\s*,\\s*");
+			int num = array.Length;
+			// A trailing comma leaves an empty second field, which is not counted. A line with no
+			// comma throws when indexing array[1].
+			if (num >= 1 && string.IsNullOrEmpty(array[1]))
+			{
+				num--;
+			}
+			MeshIniFile.MeshTypeEnum meshType = MeshIniFile.MeshTypeEnum.MESH_TYPE_ORIGINAL;
+			// Two values make one vertex, rounded up. For example, 5 values give 3 vertices. The
+			// vertices are allocated but not filled here.
+			int num2 = num + 1 >> 1;
+			MeshIniFile.Entry entry = new MeshIniFile.Entry
+			{
+				m_verts = new Vector2[num2],
+				m_numVerts = num2,
+				m_meshType = meshType
+			};
+			this.m_entryList[this.m_entryIndex] = entry;
+			this.m_entryIndex++;
+		}
+
+		protected override void ProcessEnded()
+		{
+		}
+	}
+}
