@@ -1,0 +1,42 @@
+using System;
+using Sce.PlayStation.Core;
+using Render;
+
+namespace Evteto
+{
+	/// <summary>
+	/// A collectable shown with one texture frame, such as the challenge medal.
+	/// </summary>
+	public class PickupObj : GameObj
+	{
+		public PickupObj(ref TexturePage.Frame aFrame, Vector2 aPos) : base(0)
+		{
+			throw new NotImplementedException();
+		}
+
+		public override GameObj.Type GetType()
+		{
+			throw new NotImplementedException();
+		}
+
+		public override bool CollideWith(ref GameObj anObject, ref Vector2 aPos, ref Vector2 aNormal)
+		{
+			throw new NotImplementedException();
+		}
+
+		public override void SetCollide(bool aSetting)
+		{
+			throw new NotImplementedException();
+		}
+
+		public override void HandleCapture(ref MeshSprite aSprite, GameObj.CaptureProcess aMessage)
+		{
+			throw new NotImplementedException();
+		}
+
+		public override void Update()
+		{
+			throw new NotImplementedException();
+		}
+	}
+}
