@@ -72,7 +72,7 @@ namespace Evteto
 			m_uiObjects[0].Dispatch( "dact", new MessageParam( 1.0f-alpha ), true );
 			if( alpha >= 1.0f )
 			{
-				SetState(UiScreen.STATE_INACTIVE);
+				SetState(UiScreen.STATE_NOWT);
 			}
 		}
 
@@ -93,22 +93,22 @@ namespace Evteto
 			{
 			case "back":
 				// Back deactivates this screen and returns to the Options screen.
-				retVal = UiScreen.ACTION_DEACTIVATE;
+				retVal = UiScreen.PRESSED_NO;
 				UiScreen.Activate("Options");
 				break;
 			case "shop":
-				retVal = UiScreen.ACTION_HANDLED;
+				retVal = UiScreen.PRESSED_YES;
 				// Opens the Pause screen with Call rather than Activate, unlike back.
 				UiScreen.Call("Pause");
 				break;
 			case "eula":
-				retVal = UiScreen.ACTION_HANDLED;
+				retVal = UiScreen.PRESSED_YES;
 				break;
 			case "privacy":
-				retVal = UiScreen.ACTION_HANDLED;
+				retVal = UiScreen.PRESSED_YES;
 				break;
 			case "termsofservice":
-				retVal = UiScreen.ACTION_HANDLED;
+				retVal = UiScreen.PRESSED_YES;
 				break;
 			default:
 				break;

@@ -91,7 +91,7 @@ namespace Evteto
 				// Runs before going inactive so the HUD back button and the logo come back as this
 				// screen finishes.
 				EndScreen();
-				SetState(UiScreen.STATE_INACTIVE);
+				SetState(UiScreen.STATE_NOWT);
 			}
 		}
 
@@ -101,8 +101,8 @@ namespace Evteto
 			float deltaY = 0;
 
 			//--------------------------------	
-			float maxDrag = ((float)Evteto.SaveData.Achievements.c_count - 5.5f) * 60.0f;
-			float limitY = maxDrag - ( ((float)m_uiObjects[0].GetRect().m_max.Y) - Globals.SCREEN_HEIGHT );
+			float maxDrag = ((float)Evteto.SaveData.NUM_ACHIEVEMENTS - 5.5f) * 60.0f;
+			float limitY = maxDrag - ( ((float)m_uiObjects[0].GetRect().m_max.Y) - StartConfig.s_render.m_height );
 
 			// first do we need to despeed?
 			if( m_dragSpeed != 0.0f )
@@ -170,7 +170,7 @@ namespace Evteto
 			switch( aName )
 			{
 			case "back":
-				retVal = UiScreen.ACTION_DEACTIVATE;
+				retVal = UiScreen.PRESSED_NO;
 				UiScreen.Activate("MainMenu");
 				break;
 			default:
@@ -194,7 +194,7 @@ namespace Evteto
 			m_dragSpeed = 0.0f;
 			UpdateList( false );
 
-			m_total = string.Format( Globals.m_langDatabase.FindString( "ACHIEVEMENT_COUNT"), Globals.m_saveData.m_achievements.GetNumAwarded(), Evteto.SaveData.Achievements.c_count );
+			m_total = string.Format( Globals.m_langDatabase.FindString( "ACHIEVEMENT_COUNT"), Globals.m_saveData.m_achievements.GetNumAwarded(), Evteto.SaveData.NUM_ACHIEVEMENTS );
 			m_uiObjects[0].SetString( "total", m_total);
 		}
 

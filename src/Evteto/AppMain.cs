@@ -11,10 +11,6 @@ using Sce.PlayStation.Core.Environment;
 
 using Box2D.XNA;
 
-using Render = Evteto.Renderer;
-using Ui = Evteto.GameUi;
-using Particles = Evteto.Particles;
-using SaveData = Evteto.GameData;
 using GameData = Evteto.GameData;
 using PlayData = Evteto.PlayData;
 

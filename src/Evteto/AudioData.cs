@@ -441,7 +441,7 @@ namespace Evteto
 		/// Throws KeyNotFoundException for an index never added in the constructor. The returned
 		/// handle is just the sample index.
 		/// </summary>
-		public static uint PlayEffect(int aSampleIndex,bool aLoopFlag)
+		public static uint PlayEffect(int aSampleIndex,bool aLoopFlag = false)
 		{
 			SoundEffect sfx = m_sfx[(uint)aSampleIndex];
 			

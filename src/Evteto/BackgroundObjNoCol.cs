@@ -42,7 +42,7 @@ namespace Evteto
 
 			// An explicit override of false always disables. The default setting defers to the
 			// object definition, so any other override leaves it enabled.
-			if ((anEntry.m_enable == GameFile.Enable.ENABLE_OVERRIDE_FALSE) || (anEntry.m_enable == GameFile.Enable.ENABLE_DEF && !anObjDef.IsEnabled()))
+			if ((anEntry.m_enable == GameFile.Enable.ENABLE_OVERRIDE_FALSE) || (anEntry.m_enable == GameFile.Enable.ENABLE_DEFAULT && !anObjDef.IsEnabled()))
 			{
 				Disable();
 			}

@@ -77,7 +77,7 @@ public static class Banner
 		comp = s_object.FindComponent ("text");
 		s_objectString = (Ui.UiString)comp.m_renderObj;
 		// The line sprite is drawn without additive blending.
-		s_objectLine.GetSprite(1).ClearFlags(Render.Object.Flags.RENDER_ADDITIVE);
+		s_objectLine.GetSprite(1).ClearFlags((UInt16)Render.Sprite.Flags.FLAG_ADDITIVE);
 	}
 
 	public static void Update()

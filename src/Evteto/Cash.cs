@@ -165,11 +165,11 @@ public class HudTimer : GameUi.Component
 			// the seconds digit, including the first update after a reset.
 			if ((m_lastSeconds & 1) == 0)
 			{
-				AudioData.PlayEffect(AudioData.SoundEffect.SND_SEC_TICK1);
+				AudioData.PlayEffect(AudioData.Backend.m_challengeTick);
 			}
 			else
 			{
-				AudioData.PlayEffect(AudioData.SoundEffect.SND_SEC_TICK2);
+				AudioData.PlayEffect(AudioData.Backend.m_challengeTock);
 			}
 		}
 
@@ -179,7 +179,7 @@ public class HudTimer : GameUi.Component
 			if (m_timeRemaining < 0.5f)
 			{
 				m_alarm = true;
-				AudioData.PlayEffect(AudioData.SoundEffect.SND_TIMER_ALARM);
+				AudioData.PlayEffect(AudioData.Backend.m_challengeAlarm);
 			}
 		}
 

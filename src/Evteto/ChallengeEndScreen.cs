@@ -69,7 +69,7 @@ namespace Evteto
 				case STATE_DEACTIVATE:
 					UpdateStateDeactivate();
 					break;
-				case STATE_PROCESSING:
+				case STATE_PROCESS:
 					UpdateStateProcess();
 					break;
 				case STATE_WAIT_FEEDBACK:
@@ -127,7 +127,7 @@ namespace Evteto
 
 			if (alpha >= 1.0f)
 			{
-				SetState(STATE_INACTIVE);
+				SetState(STATE_NOWT);
 				if (m_quitFlag)
 					Globals.m_gameAppState.Quit();
 			}
@@ -191,7 +191,7 @@ namespace Evteto
 			m_uiObjects[0].Dispatch("actv", new MessageParam(alpha), true);
 
 			if (alpha >= 1.0f)
-				SetState(STATE_PROCESSING);
+				SetState(STATE_PROCESS);
 		}
 
 
@@ -297,7 +297,7 @@ namespace Evteto
 			// While the overlay is appearing or the bonus is paying out, presses are swallowed
 			// after banking.
 			if ((GetState() == STATE_WAIT_BONUS) || (GetState() == STATE_ACTIVATE_OVERLAY) || (GetState() == STATE_COLLECT_BONUS))
-				return SCR_DONE;
+				return PRESSED_NOWT;
 			
 			switch (aName)
 			{
@@ -306,13 +306,13 @@ namespace Evteto
 					Globals.m_gameAppState.ResetChallenge();
 					HudScreen.Instance().SetButtonSolid(false);
 					UiScreen.Activate("ChallengeInfo");
-					return SCR_NO_UPDATE;
+					return PRESSED_NO;
 				case "quit":
 					Globals.m_playData.m_challenge = 0xff;
 					SetState(STATE_DEACTIVATE);
 					Fade.Global().FadeDown(0.25f, 0x000000, 0.0f, 1.0f);
 					m_quitFlag = true;
-					return SCR_NO_UPDATE;
+					return PRESSED_NO;
 				case "quickplay":
 				case "replay":
 				case "restart":
@@ -321,10 +321,10 @@ namespace Evteto
 					HudScreen.Instance().EnableButton(false);
 					SetState(STATE_DEACTIVATE);
 					Globals.m_gameAppState.RestartButton();
-					return SCR_DEACTIVATE;
+					return PRESSED_YES;
 			}
 		
-			return SCR_DONE;
+			return PRESSED_NOWT;
 		}
 
 

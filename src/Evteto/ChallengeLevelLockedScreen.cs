@@ -59,8 +59,8 @@ namespace Evteto
 			m_uiObjects[0].Dispatch("actv",new Ui.MessageParam(t), true);
 			if(t >= 1.0f)
 			{
-				AudioData.PlayEffect((int)Audio.Effects.MENU_ITEM_PRESS,false);
-				SetState((int)States.PROCESS);
+				AudioData.PlayEffect(AudioData.Common.m_buttonYes,false);
+				SetState(STATE_PROCESS);
 			}
 		}
 		void UpdateStateDeactivate()
@@ -69,7 +69,7 @@ namespace Evteto
 			m_uiObjects[0].Dispatch("actv",new Ui.MessageParam(1.0f-t), true);
 			if(t >= 1.0f)
 			{	
-				SetState((int)States.NONE);
+				SetState(STATE_NOWT);
 			}
 		}
 		void UpdateStateProcess()
@@ -95,7 +95,7 @@ namespace Evteto
 					
 				case "buy":
 					StartPurchase();
-					return (int)ButtonState.DONE;
+					return PRESSED_PURCHASE;
 				}
 			}
 			
@@ -147,7 +147,7 @@ namespace Evteto
 			//refresh now
 			m_uiObjects[0].Dispatch("refr",new Ui.MessageParam(0xbbc1bbc2), false);
 			
-			m_uiObjects[0].SetString("cost",Cash.PurchaseCost((int)Cash.PurchaseSkus.SKU_UNLOCK_LEVELS));
+			m_uiObjects[0].SetString("cost",Cash.PurchaseCost(Cash.PURCHASE_UNLOCK_LEVELS));
 		}
 		
 		void UpdatePurchase()
@@ -178,9 +178,9 @@ namespace Evteto
 		
 		void StartPurchase()
 		{
-			if(Cash.PurchaseStart((int)Cash.PurchaseSkus.SKU_UNLOCK_LEVELS))
+			if(Cash.PurchaseStart(Cash.PURCHASE_UNLOCK_LEVELS))
 			{
-				AudioData.PlayEffect((int)Audio.Effects.DIALOG_OPEN, false);
+				AudioData.PlayEffect(AudioData.Common.m_buttonSwipe, false);
 				m_purchasePopup.Show(Globals.m_langDatabase.FindString("SHOP_MAKE_PURCHASE"), null, 160f);
 				m_purchasePopup.SetBgCol(Utils.MAKE_RGBA(0, 0, 0, 192));
 				

@@ -55,7 +55,7 @@ public class HoneyPotChallenge : ChallengeMode
 
 	public override int GetIndex()
 	{
-		return (int)PlayData.GEM_QUEST_TYPE.CHALLENGE_BEE_POTS;
+		return INDEX_HONEY_POT;
 	}
 
 	public override void RenderIntroHud(float anAlpha)
@@ -168,7 +168,7 @@ public class NestBusterChallenge : ChallengeMode
 
 	public override int GetIndex()
 	{
-		return (int)PlayData.GEM_QUEST_TYPE.CHALLENGE_BUST_NESTS;
+		return INDEX_NEST_BUSTER;
 	}
 
 	public override void RenderIntroHud(float anAlpha)
@@ -255,7 +255,7 @@ public class PoisonAppleChallenge : ChallengeMode
 
 	public override int GetIndex()
 	{
-		return (int)PlayData.GEM_QUEST_TYPE.CHALLENGE_TOUCH_APPLE;
+		return INDEX_POISON_APPLE;
 	}
 
 	public void TouchedApple()
@@ -324,7 +324,7 @@ public class LostAndFoundChallenge : ChallengeMode
 
 	public override int GetIndex()
 	{
-		return (int)PlayData.GEM_QUEST_TYPE.CHALLENGE_MINED_MATE;
+		return INDEX_LOST_AND_FOUND;
 	}
 
 	public int AddChimp(Vector2 aPos)

@@ -16,7 +16,7 @@ namespace Evteto
     {
       // Dispatching an activate value of 0 from the constructor keeps the layout at its starting
       // state before the first Update.
-      m_uiObjects[0].Dispatch(UiScreen.MSG_ACTIVATE, new MessageParam(0.0f), true);
+      m_uiObjects[0].Dispatch("actv", new MessageParam(0.0f), true);
     }
 
     public override void DoRender()
@@ -52,7 +52,7 @@ namespace Evteto
       // Activation takes 0.5s here, while deactivation takes 0.25s.
       float v = System.Math.Min(GetStateTime() * 2.0f, 1.0f);
       
-      m_uiObjects[0].Dispatch(MSG_ACTIVATE, new MessageParam(v), true);
+      m_uiObjects[0].Dispatch("actv", new MessageParam(v), true);
       if (v >= 1.0f) {
         SetState(STATE_PROCESS);
       }
@@ -61,7 +61,7 @@ namespace Evteto
     void UpdateStateDeactivate()
     {
       float v = System.Math.Min(GetStateTime() * 4.0f, 1.0f);
-      m_uiObjects[0].Dispatch(MSG_ACTIVATE, new MessageParam(1.0f-v), true);
+      m_uiObjects[0].Dispatch("actv", new MessageParam(1.0f-v), true);
       if (v >= 1.0f) {
         SetState(STATE_NOWT);
       }
@@ -89,12 +89,12 @@ namespace Evteto
           UiScreen.Activate("ClassicEnd");
         }
       }
-      return(RESULT_OK);
+      return(PRESSED_NOWT);
     }
 
     private void StartScreen()
     {
-      m_uiObjects[0].Dispatch(MSG_ACTIVATE, new MessageParam(0.0f), true);
+      m_uiObjects[0].Dispatch("actv", new MessageParam(0.0f), true);
 
       Ui.UiObject.Component comp = m_uiObjects[0].FindComponent("title");
       if (comp != null)
@@ -147,7 +147,7 @@ namespace Evteto
             mess |= 32u;
           }
 
-          comp.m_childObj.Dispatch( MSG_REFRESH, new MessageParam(mess), false);
+          comp.m_childObj.Dispatch( "refr", new MessageParam(mess), false);
         }
       }
 

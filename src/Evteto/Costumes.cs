@@ -40,7 +40,7 @@ namespace Evteto
                 // A negative index only unloads, leaving nothing resident.
                 if (aCostumeIndex >= 0)
                 {
-                    string chimpFolder = Globals.m_folders[(int)Globals.FOLDER.ASSETS] + "/chimp";
+                    string chimpFolder = Globals.m_folders[Globals.FOLDER_CHARS] + "/chimp";
                     // Index 0 uses the plain "chimp" folder; index 2 uses "chimp3" because the
                     // suffix is one more than the index.
                     if (aCostumeIndex > 0)

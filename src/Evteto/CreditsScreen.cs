@@ -52,7 +52,7 @@ namespace Evteto
       }
       // The activate transition takes 0.25s; at v = 1 it switches to processing.
       float v = System.Math.Min(GetStateTime() * 4.0f, 1.0f);
-      m_uiObjects[0].Dispatch(MSG_ACTIVATE, new Ui.MessageParam(v), true);
+      m_uiObjects[0].Dispatch("actv", new Ui.MessageParam(v), true);
       if (v >= 1.0f) {
         SetState(STATE_PROCESS);
       }
@@ -88,15 +88,15 @@ namespace Evteto
       
     public override int Pressed(string aName, Ui.UiObject aUiObject)
     {
-      int rc = RESULT_OK;
+      int rc = PRESSED_NOWT;
 
       switch (aName) {
         case "back":
-          rc = RESULT_QUIT;
+          rc = PRESSED_NO;
           UiScreen.Activate("Options");
           break;
         case "shop":
-          rc = RESULT_KICK;
+          rc = PRESSED_YES;
           UiScreen.Call("Pause");
           break;
       }

@@ -89,7 +89,7 @@ namespace Evteto {
 
 		public CritterHiveObj(EnvObject anObjectDef, Render.MeshSprite aSprite, TierIniFile.Entry anEntry, MapConfig aConfig)  : base(GameObj.Flags.IGNORE_GRAVITY) {
 
-			aSprite.ClearFlags((int)Render.Sprite.Flags.FLAG_FLIP_Y);
+			aSprite.ClearFlags((int)Render.MeshSprite.Flags.FLAG_YFLIP);
 			m_pos = aSprite.pos();
 			m_renderObj = aSprite;
 			SetStart(aSprite);

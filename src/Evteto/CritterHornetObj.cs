@@ -183,9 +183,9 @@ namespace Evteto {
 				// Chooses a random direction to flee in. UpdateStateFlee reads the flip flag to
 				// pick the sign of X.
 				if (Globals.RANDOM.Next() % 2 != 0) {
-					sprite.ClearFlags((int)Render.Sprite.Flags.FLAG_FLIP_X);
+					sprite.ClearFlags((int)Render.MeshSprite.Flags.FLAG_XFLIP);
 				} else {
-					sprite.SetFlags((int)Render.Sprite.Flags.FLAG_FLIP_X);
+					sprite.SetFlags((int)Render.MeshSprite.Flags.FLAG_XFLIP);
 				}
 				SetState(CritterHornetObj.STATE.STATE_FLEE);
 			}
@@ -198,7 +198,7 @@ namespace Evteto {
 			// These are units per second, scaled by the frame time. The hornet disables itself
 			// once it is off screen.
 			Vector2 diff = new Vector2(420.0f, -120.0f);
-			if (!sprite.TestFlags((int)Render.Sprite.Flags.FLAG_FLIP_X)) {
+			if (!sprite.TestFlags((int)Render.MeshSprite.Flags.FLAG_XFLIP)) {
 				diff.X = diff.X * -1.0f;
 			}
 			diff *= (float)UpdateTime();
@@ -252,11 +252,11 @@ namespace Evteto {
 				Vector2 diff = m_pos - monkey.GetPos();
 				// The ±4 unit dead zone stops the sprite from flickering when the hornet is
 				// directly above or below the monkey.
-				if (diff.X < -4.0f && sprite.TestFlags((int)Render.Sprite.Flags.FLAG_FLIP_X)) {
-					sprite.ClearFlags((int)Render.Sprite.Flags.FLAG_FLIP_X);
-					sprite.SetFlags((int)Render.Sprite.Flags.FLAG_MIRROR_REFLECTION);
-				} else if (diff.X > 4.0f && !sprite.TestFlags((int)Render.Sprite.Flags.FLAG_FLIP_X)) {
-					sprite.SetFlags((int)Render.Sprite.Flags.FLAG_MIRROR_REFLECTION|(int)Render.Sprite.Flags.FLAG_FLIP_X);
+				if (diff.X < -4.0f && sprite.TestFlags((int)Render.MeshSprite.Flags.FLAG_XFLIP)) {
+					sprite.ClearFlags((int)Render.MeshSprite.Flags.FLAG_XFLIP);
+					sprite.SetFlags((int)Render.MeshSprite.Flags.FLAG_UPDATE_MATRIX_LOCAL);
+				} else if (diff.X > 4.0f && !sprite.TestFlags((int)Render.MeshSprite.Flags.FLAG_XFLIP)) {
+					sprite.SetFlags((int)Render.MeshSprite.Flags.FLAG_UPDATE_MATRIX_LOCAL|(int)Render.MeshSprite.Flags.FLAG_XFLIP);
 				}
 			}
 		}

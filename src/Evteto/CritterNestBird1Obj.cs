@@ -194,7 +194,7 @@ namespace Evteto {
 				ClearBBox();
 				Disable();
 			}
-			float flip = sprite.TestFlags((int)Render.Sprite.Flags.FLAG_FLIP_X)? -1.0f: 1.0f;
+			float flip = sprite.TestFlags((int)Render.MeshSprite.Flags.FLAG_XFLIP)? -1.0f: 1.0f;
 			// A fixed step per frame, not scaled by frame time. The direction follows the last
 			// facing.
 			m_pos += new Vector2(3.0f * flip, -1.4f);
@@ -208,11 +208,11 @@ namespace Evteto {
 				float diffX = m_pos.X - monkey.GetPos().X;
 				// Unlike the hornet's symmetric dead zone, the thresholds here are both +5, so the
 				// bird only turns when the monkey is clearly to the left or right of that point.
-				if (diffX < 5.0f && sprite.TestFlags((int)Render.Sprite.Flags.FLAG_FLIP_X)) {
-					sprite.ClearFlags((int)Render.Sprite.Flags.FLAG_FLIP_X);
-					sprite.SetFlags((int)Render.Sprite.Flags.FLAG_MIRROR_REFLECTION);
-				} else if (diffX > 5.0f && !sprite.TestFlags((int)Render.Sprite.Flags.FLAG_FLIP_X)) {
-					sprite.SetFlags((int)Render.Sprite.Flags.FLAG_MIRROR_REFLECTION|(int)Render.Sprite.Flags.FLAG_FLIP_X);
+				if (diffX < 5.0f && sprite.TestFlags((int)Render.MeshSprite.Flags.FLAG_XFLIP)) {
+					sprite.ClearFlags((int)Render.MeshSprite.Flags.FLAG_XFLIP);
+					sprite.SetFlags((int)Render.MeshSprite.Flags.FLAG_UPDATE_MATRIX_LOCAL);
+				} else if (diffX > 5.0f && !sprite.TestFlags((int)Render.MeshSprite.Flags.FLAG_XFLIP)) {
+					sprite.SetFlags((int)Render.MeshSprite.Flags.FLAG_UPDATE_MATRIX_LOCAL|(int)Render.MeshSprite.Flags.FLAG_XFLIP);
 				}
 			}
 		}

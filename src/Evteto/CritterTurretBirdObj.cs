@@ -249,7 +249,7 @@ namespace Evteto
 					if ( m_rock != null )
 					{
 						MeshSprite sprite = (MeshSprite)m_renderObj;
-						float xScalar = ( sprite.TestFlags((uint)RENDER_FLAGS.FLIP_X ) ) ? -1.0f : 1.0f;						
+						float xScalar = ( sprite.TestFlags((uint)MeshSprite.Flags.FLAG_XFLIP ) ) ? -1.0f : 1.0f;						
 						// The rock starts 14 units toward the facing side and 36 units up from the
 						// bird.
 						Vector2 startPos = m_pos + new Vector2( 14.0f * xScalar, -36.0f );
@@ -416,7 +416,7 @@ namespace Evteto
 				Disable();
 			}
 			
-			float xScalar = ( sprite.TestFlags((uint)RENDER_FLAGS.FLIP_X ) ) ? -1.0f : 1.0f;
+			float xScalar = ( sprite.TestFlags((uint)MeshSprite.Flags.FLAG_XFLIP ) ) ? -1.0f : 1.0f;
 			m_pos += new Vector2( 3.0f * xScalar, -1.4f );
 
 			sprite.SetPos( m_pos );

@@ -84,7 +84,7 @@ namespace Evteto
 				
 				if(fb.m_time > 1.0f)
 				{
-					fb.m_sprite.ClearFlags((uint)Render.Sprite.Flags.Visible);
+					fb.m_sprite.ClearFlags((UInt16)Render.Sprite.Flags.FLAG_RENDER);
 
 					Cash.AddCash((uint)fb.m_count);
 					
@@ -102,7 +102,7 @@ namespace Evteto
 					
 					Vector2 centreToTarget = startPos - endPos;
 					
-					fb.m_sprite.SetFlags((uint)Render.Sprite.Flags.Visible);
+					fb.m_sprite.SetFlags((UInt16)Render.Sprite.Flags.FLAG_RENDER);
 					
 					// Moves from the pickup point towards endPos by the eased fraction of its
 					// time.

@@ -14,7 +14,7 @@ namespace Evteto
 		/// <summary>
 		/// Treats v as a row vector with w = 1: row 3 supplies the translation and z is ignored.
 		/// </summary>
-		public static Vector2 Vector2Transform(Vector2 v, Mat44 aMatrix)
+		public static Vector2 Vector2Transform(this Vector2 v, Mat44 aMatrix)
 		{
 		    float x = v.X;
 		    float y = v.Y;

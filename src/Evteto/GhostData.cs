@@ -40,7 +40,7 @@ public class GhostData
 			Frame frame = s_playbackBuffer [anIndex];
 			float xpos = frame.m_x * 0.5f;
 			float ypos = frame.m_y * 0.5f;
-			TexturePage.Frame txpFrame = Costumes.GetTexturePage ().GetFrame ((Punch.PunchFrameIndex)frame.m_frame);
+			TexturePage.Frame txpFrame = Costumes.GetTexturePage ().GetFrame ((uint)(Punch.PunchFrameIndex)frame.m_frame);
 			s_playbackSprite.SetFrame(txpFrame);
 			s_playbackSprite.SetPos( new Vector2( xpos, ypos) );
 			//+/-2.5% scale pulse
@@ -63,11 +63,11 @@ public class GhostData
 
 			if ((frame.m_rotXflip & 128) != 0)
 			{
-				s_playbackSprite.SetFlags(Object.Flags.RENDER_XREVERSE);
+				s_playbackSprite.SetFlags((uint)MeshSprite.Flags.FLAG_XFLIP);
 			}
 			else
 			{
-				s_playbackSprite.ClearFlags(Object.Flags.RENDER_XREVERSE);
+				s_playbackSprite.ClearFlags((uint)MeshSprite.Flags.FLAG_XFLIP);
 			}
 
 		}
@@ -158,7 +158,7 @@ public class GhostData
 				{
 					// Restarts the ghost particle effect whenever it has stopped or was never
 					// started.
-					s_particleHandle = Globals.ParticlesEngine().TriggerFile( Globals.m_particlesHash[(int)(ParticlesEngine.ParticleSet.PARTICLE_SET_EFFECT_GHOST)], Map.Instance().GetParent() , s_playbackSprite.x(), s_playbackSprite.y() );
+					s_particleHandle = Globals.ParticlesEngine().TriggerFile( Globals.m_particlesHash[Globals.GHOST_MIST], Map.Instance().GetParent() , s_playbackSprite.x(), s_playbackSprite.y() );
 				}
 			}
 		}

@@ -99,7 +99,7 @@ namespace Evteto
 			m_uiObjects[0].Dispatch( "dact", new MessageParam( 1.0f-alpha ), true );
 			if( alpha >= 1.0f )
 			{
-				SetState(UiScreen.STATE_INACTIVE);
+				SetState(UiScreen.STATE_NOWT);
 			}
 		}
 
@@ -146,54 +146,54 @@ namespace Evteto
 				Globals.m_gameAppState.UpdateVolume();
 				break;
 			case "credits":
-				retVal = UiScreen.ACTION_HANDLED;
+				retVal = UiScreen.PRESSED_YES;
 				UiScreen.Activate("Credits");
 				break;
 			case "about":
-				retVal = UiScreen.ACTION_HANDLED;
+				retVal = UiScreen.PRESSED_YES;
 				UiScreen.Activate("About");
 				break;
 			case "reset":
-				retVal = UiScreen.ACTION_HANDLED;
+				retVal = UiScreen.PRESSED_YES;
 				UiScreen.Activate("Reset");
 				break;
 			case "restore":
-				retVal = UiScreen.ACTION_HANDLED;
+				retVal = UiScreen.PRESSED_YES;
 				break;
 			case "debug":
-				retVal = UiScreen.ACTION_HANDLED;
+				retVal = UiScreen.PRESSED_YES;
 				UiScreen.Activate("Debug");
 				break;
 			case "back":
-				retVal = UiScreen.ACTION_DEACTIVATE;
+				retVal = UiScreen.PRESSED_NO;
 				// Saves before leaving so that volume changes made with the sliders persist.
 				Evteto.SaveData.Game.Save();
 				UiScreen.Activate("MainMenu");
 				break;
 			case "shop":
-				retVal = UiScreen.ACTION_HANDLED;
+				retVal = UiScreen.PRESSED_YES;
 				UiScreen.Call("Pause");
 				break;
 
 			// Each language button loads its own language file and refreshes every screen.
 			case "english":
-				retVal = UiScreen.ACTION_HANDLED;
+				retVal = UiScreen.PRESSED_YES;
 				ChangeLanguage( "ui/language.eng" );
 				break;
 			case "french":
-				retVal = UiScreen.ACTION_HANDLED;
+				retVal = UiScreen.PRESSED_YES;
 				ChangeLanguage( "ui/language.fre" );
 				break;
 			case "italian":
-				retVal = UiScreen.ACTION_HANDLED;
+				retVal = UiScreen.PRESSED_YES;
 				ChangeLanguage( "ui/language.ita" );
 				break;
 			case "german":
-				retVal = UiScreen.ACTION_HANDLED;
+				retVal = UiScreen.PRESSED_YES;
 				ChangeLanguage( "ui/language.ger" );
 				break;
 			case "spanish":
-				retVal = UiScreen.ACTION_HANDLED;
+				retVal = UiScreen.PRESSED_YES;
 				ChangeLanguage( "ui/language.spa" );
 				break;
 

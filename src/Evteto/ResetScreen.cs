@@ -91,7 +91,7 @@ namespace Evteto
 				// The save runs only at the end of the fade-out, so a confirmed reset reaches
 				// storage once the screen has closed.
 				SaveData.Game.Save();
-				SetState(UiScreen.STATE_INACTIVE);
+				SetState(UiScreen.STATE_NOWT);
 			}
 		}
 		
@@ -120,12 +120,12 @@ namespace Evteto
 			{
 			// back button
 			case "back":
-				retVal = UiScreen.ACTION_DEACTIVATE;
+				retVal = UiScreen.PRESSED_NO;
 				UiScreen.Activate("Options");
 				break;
 			//shop button
 			case "shop":
-				retVal = UiScreen.ACTION_HANDLED;
+				retVal = UiScreen.PRESSED_YES;
 				UiScreen.Call("Pause");
 				break;
 			//select level 00
@@ -133,7 +133,7 @@ namespace Evteto
 				// Ignored when nothing has been collected, and retVal stays 0.
 				if( m_hasGems == true )
 				{
-					retVal = UiScreen.ACTION_HANDLED;
+					retVal = UiScreen.PRESSED_YES;
 					m_resetGems = !m_resetGems;
 					UpdateStrings();
 				}
@@ -142,7 +142,7 @@ namespace Evteto
 			case "level01":
 				if( m_hasMedals == true )
 				{
-					retVal = UiScreen.ACTION_HANDLED;
+					retVal = UiScreen.PRESSED_YES;
 					m_resetMedals = !m_resetMedals;
 					UpdateStrings();
 				}
@@ -152,7 +152,7 @@ namespace Evteto
 				// Pressing reset with nothing marked is left unhandled.
 				if( m_resetGems == true || m_resetMedals == true )
 				{
-					retVal = UiScreen.ACTION_HANDLED;
+					retVal = UiScreen.PRESSED_YES;
 					if( m_resetGems == true )
 					{
 						Globals.m_saveData.ResetGemsCollected();

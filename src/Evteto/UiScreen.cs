@@ -233,7 +233,7 @@ namespace Evteto
                     Globals.RenderEngine().SetTransformMatrix(Mat44.Identity());
 
 					// render each quad as two triangles from set of vertices (no shared vertices)
-                    Globals.RenderEngine().Render(Render.PrimType.PRIM_TRIANGLE_LIST, s_textVertexBuffer.GetVertexBuffer(), vertCount / 2);
+                    Globals.RenderEngine().Render(Render.PrimType.PRIM_TRIANGLE_LIST, s_textVertexBuffer.GetVertexBuffer(), vertCount / 2, 0);
 
 					s_textureCache.ClearTexturesOnRenderer();
                 }

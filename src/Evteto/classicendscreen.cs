@@ -149,7 +149,7 @@ namespace Evteto
                 {
                     Activate("ClassicEndWorld");
 
-                    SetState(STATE_INACTIVE);
+                    SetState(STATE_NOWT);
                 }
                 else
                 {
@@ -201,7 +201,7 @@ namespace Evteto
 
             if (k1 >= 1.0f)
             {
-                SetState(STATE_INACTIVE);
+                SetState(STATE_NOWT);
             }
         }
 
@@ -298,7 +298,7 @@ namespace Evteto
 
         void StartScreen()
         {
-			m_soundHandle = AudioData.PlayEffect((int)AudioData.SfxName.WIN_WHIRR);
+			m_soundHandle = AudioData.PlayEffect(AudioData.Common.m_buttonSwipe);
 
             m_nextButtonEnabled = (true == Globals.m_saveData.IsNextLevelAvailable(Globals.m_playData));
 

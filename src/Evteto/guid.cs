@@ -87,7 +87,7 @@ namespace Evteto
 
         public override int GetIndex()
         {
-            return (int)ChallengeMode.Index.CHASE;
+            return ChallengeMode.INDEX_CHASE;
         }
 
         public override void DoRender()
@@ -226,7 +226,7 @@ namespace Evteto
 
         public override int GetIndex()
         {
-            return (int)ChallengeMode.Index.CATERPILLARSQUASH;
+            return ChallengeMode.INDEX_CATERPILLAR_SQUASH;
         }
 
         private void HitCaterpillar()
@@ -297,7 +297,7 @@ namespace Evteto
                 // The achievement needs at least one launch left unused at the finish.
                 if (m_numTwangsAvailable - m_numTwangsUsed >= 1)
                 {
-                    Globals.m_saveData.m_achievements.Award(SaveData.Achievements.TWANG_WITHOUT_TWANGING);
+                    Globals.m_saveData.m_achievements.Award(SaveData.ACHIEVEMENT_BIRDIE);
                 }
 
                 Globals.m_gameAppState.ChallengeCompleted();
@@ -316,7 +316,7 @@ namespace Evteto
 
         public override int GetIndex()
         {
-            return (int)ChallengeMode.Index.ON_PAR;
+            return ChallengeMode.INDEX_ON_PAR;
         }
 
         static void GameEventHandler(int anEvent, GameObj anObject)
@@ -445,7 +445,7 @@ namespace Evteto
 
         public override int GetIndex()
         {
-            return (int)ChallengeMode.Index.STING_IN_THE_TAIL;
+            return ChallengeMode.INDEX_STING_IN_THE_TAIL;
         }
 
         /// <summary>

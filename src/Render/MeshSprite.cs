@@ -604,7 +604,7 @@ namespace Render
                     uint numBatches = mesh.GetNumBatches();
                     for (uint iii = 0; iii < numBatches; ++iii)
                     {
-                        Shader shader = mesh.IsBlendSolid(iii) ? Shader.SIMPLE_SHADER_POSF2_UVF2_LERP_SOLID : Shader.SIMPLE_SHADER_POSF2_UVF2_LERP_ALPHA;
+                        Shader shader = mesh.IsBlendSolid(iii) ? Shader.SIMPLE_SHADER_POSF2_UVF2_LERP_SOLID : Shader.SIMPLE_SHADER_POSF2_UVF2_LERP;
                         if (shader != shaderEndOfBatch)
                         {
                             shaderEndOfBatch = shader;

@@ -10,8 +10,8 @@ namespace Render
     public class Sprite : RenderObj
     {
         /// <summary>
-        /// Bit 7 is unused. The update bits start at 8, and FLAG_UPDATE_ALL covers all three update
-        /// kinds.
+        /// Bit 7, FLAG_ADDITIVE, is read by nothing: sprites are always drawn alpha blended. The
+        /// update bits start at 8, and FLAG_UPDATE_ALL covers all three update kinds.
         /// </summary>
         public enum Flags
         {
@@ -22,6 +22,7 @@ namespace Render
             FLAG_LERP = 1 << 4,
             FLAG_CHECK_ONSCREEN = 1 << 5,
             FLAG_DEFERRED = 1 << 6,
+            FLAG_ADDITIVE = 1 << 7,
             FLAG_UPDATE_VERTS = 1 << 8,
             FLAG_UPDATE_VERTS_Z = 1 << 9,
             FLAG_UPDATE_MATRIX = 1 << 10,
@@ -31,7 +32,7 @@ namespace Render
 
         public const int NUM_INDEX_PER_SPRITE = 4;
 
-        public const int PRIM_TYPE = (int)PrimitiveType.TriangleStrip;
+        public const int PRIM_TYPE = (int)PrimType.PRIM_TRIANGLE_STRIP;
 
         private UInt16 m_index;
         private UInt16 m_flags;

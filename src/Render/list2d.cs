@@ -198,7 +198,7 @@ namespace Render
             return false;
         }
 
-        public override int GetType() { return (int)Type.RENDEROBJ_2DGROUP; }
+        public override int GetType() { return TYPE_GROUP; }
     }
 
 }

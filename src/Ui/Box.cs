@@ -42,7 +42,7 @@ namespace Ui
 
 		public override int GetType()
 		{
-			return (int)eRenderObjType.ROT_BOX;
+			return TYPE_UIBOX;
 		}
 
 		public void SetDepth(float aDepth)

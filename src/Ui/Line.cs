@@ -35,7 +35,7 @@ namespace Ui
 
 		public override int GetType()
 		{
-			return (int)eRenderObjType.ROT_LINE;
+			return TYPE_UILINE;
 		}
 
 		public void SetDepth(float aDepth)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Sce.PlayStation.Core;
 using Evteto;
-using Evteto.Loading;
 using Render;
 
 namespace Ui
@@ -59,19 +58,19 @@ public class UiObject
 			{
 				switch (m_renderObj.GetType())
 				{
-				case RenderObj.Type.SPRITE:
+				case RenderObj.TYPE_SPRITE:
 					Sprite sprite = (Sprite)m_renderObj;
 					sprite.SetColour(aColour);
 					break;
-				case RenderObj.Type.STRING:
+				case RenderObj.TYPE_UISTRING:
 					UiString uiString = (UiString)m_renderObj;		
 					uiString.SetColour(aColour);
 					break;
-				case RenderObj.Type.BOX:
+				case RenderObj.TYPE_UIBOX:
 					Box box = (Box)m_renderObj;		
 					box.SetColour(aColour);
 					break;
-				case RenderObj.Type.LINE:
+				case RenderObj.TYPE_UILINE:
 					Line line = (Line)m_renderObj;		
 					line.SetColour(aColour);
 					break;					
@@ -176,7 +175,7 @@ public class UiObject
 		{
 			if (m_renderObj != null)
 			{
-				if (m_renderObj.GetType() == RenderObj.Type.STRING)
+				if (m_renderObj.GetType() == RenderObj.TYPE_UISTRING)
 				{
 					UiString ui = (UiString)m_renderObj;
 					ui.SetString(aString);
@@ -191,7 +190,7 @@ public class UiObject
 		{
 			if (m_renderObj != null)
 			{
-				if (m_renderObj.GetType() == RenderObj.Type.STRING)
+				if (m_renderObj.GetType() == RenderObj.TYPE_UISTRING)
 				{
 					UiString ui = (UiString)m_renderObj;
 					ui.CopyString(aString);
@@ -206,7 +205,7 @@ public class UiObject
 		{
 			if (m_renderObj != null)
 			{
-				if (m_renderObj.GetType() == RenderObj.Type.SPRITE)
+				if (m_renderObj.GetType() == RenderObj.TYPE_SPRITE)
 				{
 					Sprite sprite = (Sprite)m_renderObj;
 					// A null frame is still handed to the sprite, but the resize and reposition
@@ -257,7 +256,7 @@ public class UiObject
 
 		public bool IsTap(Vector2 aPos)
 		{
-			if (m_data.GetType() == UiType.TAP)
+			if (m_data.GetType() == Data.TYPE_INPUT_TAP)
 			{
 				Vector2 loc = aPos - m_currentRect.m_min;
 				// Bounds are inclusive on every edge, so a touch exactly on the far edge still
@@ -272,7 +271,7 @@ public class UiObject
 		
 		public bool IsDrag(Vector2 aPos)
 		{
-			if (m_data.GetType() == UiType.DRAG)
+			if (m_data.GetType() == Data.TYPE_INPUT_DRAG)
 			{
 				Vector2 loc = aPos - m_currentRect.m_min;
 				return (loc.X >= 0 && loc.Y >= 0 && loc.X <= m_currentRect.m_max.X && loc.Y <= m_currentRect.m_max.Y);
@@ -700,7 +699,7 @@ public class UiObject
 			Component comp = GetComponent(loop);	
 			if (comp.m_enabled)
 			{
-				if (comp.m_data.GetType() == UiType.TAP)
+				if (comp.m_data.GetType() == Data.TYPE_INPUT_TAP)
 				{
 					Vector2 pos = comp.m_currentRect.m_min;
 					Vector2 other = pos + comp.m_currentRect.m_max;
@@ -713,7 +712,7 @@ public class UiObject
 					Render.Line2D.Add(other3, pos, Utils.MAKE_RGBA(255,0,0,255));
 				}					
 				
-				if (comp.m_data.GetType() == UiType.DRAG)
+				if (comp.m_data.GetType() == Data.TYPE_INPUT_DRAG)
 				{
 					Vector2 pos = comp.m_currentRect.m_min;
 					Vector2 other = pos + comp.m_currentRect.m_max;

@@ -27,14 +27,14 @@ namespace Ui
 				if( achievement == m_index ) { break; }
 				// Indices outside the achievement range hide the slot. The index is still stored
 				// so the slot becomes visible again when it scrolls back in range.
-				if( (achievement < 0) || (achievement >= Evteto.SaveData.Achievements.c_count ) )
+				if( (achievement < 0) || (achievement >= Evteto.SaveData.NUM_ACHIEVEMENTS ) )
 				{
 					m_index = (int)achievement;
 					aParent.SetAlpha( 0.0f );
 					break;
 				}
 				// only if we're going from hidden to visible do we need to reset
-				if( (m_index < 0) || (m_index >= Evteto.SaveData.Achievements.c_count ) )
+				if( (m_index < 0) || (m_index >= Evteto.SaveData.NUM_ACHIEVEMENTS ) )
 				{
 					aParent.SetAlpha( 1.0f );
 				}

@@ -49,7 +49,7 @@ namespace Ui
 			for (int i=0; i<aParent.GetNumComponents(); i++)
 			{
 				UiObject.Component	comp = aParent.GetComponent(i);
-				if (comp.m_renderObj != null && comp.m_renderObj.GetType() == Render.TYPE_SPRITE)
+				if (comp.m_renderObj != null && comp.m_renderObj.GetType() == Render.RenderObj.TYPE_SPRITE)
 				{
 					Render.Sprite	spr = (Render.Sprite)comp.m_renderObj;
 					spr.SetParent(m_chimpParent, 1.0f);
@@ -128,7 +128,7 @@ namespace Ui
 			v.Rotate(m_handsTime * 180.0f);
 			v.X = Evteto.Utils.LerpQuadratic((float)System.Math.Abs(v.X));
 			v.Y *= 0.3f;
-			if (m_components[COMPONENT_HEAD].m_renderObj != null && m_components[COMPONENT_HEAD].m_renderObj.GetType() == Render.TYPE_SPRITE)
+			if (m_components[COMPONENT_HEAD].m_renderObj != null && m_components[COMPONENT_HEAD].m_renderObj.GetType() == Render.RenderObj.TYPE_SPRITE)
 				((Render.Sprite)m_components[COMPONENT_HEAD].m_renderObj).SetPos(v);
 			m_components[COMPONENT_EYES1].SetPos(v);
 			m_components[COMPONENT_EYES2].SetPos(v);

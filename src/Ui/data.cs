@@ -353,7 +353,7 @@ namespace Ui
 
 					sprite.SetRotation(m_imageData.m_rotation);
 					sprite.SetColour(m_colour);
-					sprite.SetFrame(ref frame);
+					sprite.SetFrame(ref frame, 1.0f);
 					if (frame != null) {
 						// Frames may be trimmed, so the scale is taken from the original size and
 						// applied to the trimmed size and offset; e.g. a 64-wide original drawn
@@ -610,7 +610,7 @@ namespace Ui
 			switch (m_type) {
 				case TYPE_RENDER_IMAGE:
 					Sprite sprite = (Sprite) aRenderObj;
-					sprite.SetParent(aParent);
+					sprite.SetParent(aParent, 1.0f);
 					return true;
 				case TYPE_RENDER_STRING:
 					UiString label = (UiString) aRenderObj;
