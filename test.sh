@@ -1,0 +1,9 @@
+#!/usr/bin/env bash
+# Builds the game and runs every test. The tests read /Application and write /Documents, linked as
+# run.sh links them (the test run's Documents/ is its own folder).
+set -e
+here=$(cd "$(dirname "$0")" && pwd)
+mkdir -p "$here/tests/Documents"
+ln -sfn "$here/Application" /Application
+ln -sfn "$here/tests/Documents" /Documents
+dotnet test "$here/tests/Evteto.Tests/Evteto.Tests.csproj" -nologo "$@"
