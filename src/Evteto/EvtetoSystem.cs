@@ -9,16 +9,25 @@ namespace Evteto
 	/// </summary>
 	public static class EvtetoSystem
 	{
+		private static TexturePage s_texturePage = null;
+
+		/// <summary>
+		/// "syspage" in the UI folder ("ui/syspage"), loaded on first use.
+		/// </summary>
 		public static TexturePage SysTexturePage()
 		{
-			throw new NotImplementedException();
+			if (s_texturePage == null)
+			{
+				s_texturePage = Globals.LoadTexturePage(Globals.m_folders[Globals.FOLDER_UI] + "/syspage");
+			}
+			return s_texturePage;
 		}
 
 		public static class SysFont
 		{
 			public static Font Get()
 			{
-				throw new NotImplementedException();
+				return Globals.m_systemFont;
 			}
 		}
 	}

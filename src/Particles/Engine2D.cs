@@ -9,17 +9,26 @@ namespace Particles
 	/// </summary>
 	public class Engine2D
 	{
+		private static Engine2D s_engine = null;
+
+		/// <summary>
+		/// The one engine, made on first use.
+		/// </summary>
 		public static Engine2D GetEngine()
 		{
-			throw new NotImplementedException();
+			if (s_engine == null)
+			{
+				s_engine = new Engine2D();
+			}
+			return s_engine;
 		}
 
 		/// <summary>
-		/// Called by the render engine each frame (Render.Engine).
+		/// Called by the render engine each frame (Render.Engine). No particle set is kept yet, so
+		/// there is nothing to reset.
 		/// </summary>
 		public static void EngineReset()
 		{
-			throw new NotImplementedException();
 		}
 
 		public bool IsRunning(uint aHandle)
