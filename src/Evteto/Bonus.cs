@@ -8,34 +8,44 @@ namespace Evteto
 	/// </summary>
 	public static class Bonus
 	{
+		private static bool s_active;
+		private static bool s_notifications;
+
 		public static void Initialise()
 		{
-			throw new NotImplementedException();
+			s_active = false;
+			s_notifications = false;
 		}
 
+		/// <summary>
+		/// Nothing shows until StartChimp offers a bonus.
+		/// </summary>
 		public static void Update()
 		{
-			throw new NotImplementedException();
 		}
 
 		public static void DoRender()
 		{
-			throw new NotImplementedException();
 		}
 
 		public static bool IsActive()
 		{
-			throw new NotImplementedException();
+			return s_active;
 		}
 
+		/// <summary>
+		/// Called after a language change; no bonus text is showing to refresh.
+		/// </summary>
 		public static void Refresh()
 		{
-			throw new NotImplementedException();
 		}
 
+		/// <summary>
+		/// The main menu allows the offer to show once it has faded in.
+		/// </summary>
 		public static void EnableNotifications(bool anEnable)
 		{
-			throw new NotImplementedException();
+			s_notifications = anEnable;
 		}
 
 		/// <summary>

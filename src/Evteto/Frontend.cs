@@ -3,18 +3,68 @@ using System;
 namespace Evteto
 {
 	/// <summary>
-	/// The app state of the menus.
+	/// The app state of the menus. Created once by BootUp; each time it is entered it registers
+	/// its own menu screens, which the UiScreen registry closes all together when it is left.
 	/// </summary>
 	public class Frontend : App.State
 	{
-		public override void Update()
+		public override void SwitchTo()
 		{
-			throw new NotImplementedException();
+			Globals.m_gameState = Globals.GAMESTATE_FRONTEND;
+
+			// StartScreen draws its animation into this manager's render list.
+			Globals.m_gameObjManager = new GameObjManager();
+
+			UiScreen.AddScreen("Logo", new EvtetoLogoScreen("MenuLogoScreen"));
+			UiScreen.AddScreen("MainMenu", new StartScreen());
+			UiScreen.AddScreen("Options", new OptionsScreen());
+			UiScreen.AddScreen("About", new AboutScreen());
+			UiScreen.AddScreen("Credits", new CreditsScreen());
+			UiScreen.AddScreen("Reset", new ResetScreen());
+			UiScreen.AddScreen("Achievements", new AchievementsScreen());
+
+			// The logo is never the current screen, so activating the menus does not close it.
+			UiScreen.SetForUpdate("Logo");
+			UiScreen.SetForRender("Logo");
+			UiScreen.Activate("MainMenu");
+
+			AudioData.PlayMusic(true);
+			UpdateVolume();
+
+			Fade.Global().FadeUp(0.5f);
 		}
 
+		public override void SwitchFrom()
+		{
+			UiScreen.Close();
+		}
+
+		public override void Update()
+		{
+			UiScreen.UpdateActive();
+			Cash.Update();
+			System.Software.Update();
+			Fade.Global().Update(App.Manager.GetUpdateTime());
+		}
+
+		/// <summary>
+		/// The screens' pre-scene pass fills the object manager's render list, drawn beneath the
+		/// menus; Cash, notifications and the fade go on top.
+		/// </summary>
 		public override void DoRender()
 		{
-			throw new NotImplementedException();
+			Globals.RenderEngine().Clear(0, Utils.MAKE_RGBA(0, 0, 0, 255));
+
+			UiScreen.RenderActive(true);
+			Globals.m_gameObjManager.GetRenderList().DoRender();
+			Globals.m_gameObjManager.ClearRenderList();
+
+			UiScreen.RenderActive(false);
+			Cash.DoRender();
+			System.Software.DoRender();
+			UiScreen.RenderAllText();
+
+			Fade.Global().DoRender();
 		}
 
 		/// <summary>
@@ -25,9 +75,12 @@ namespace Evteto
 			throw new NotImplementedException();
 		}
 
+		/// <summary>
+		/// Applies the saved music volume to the front-end music.
+		/// </summary>
 		public void UpdateVolume()
 		{
-			throw new NotImplementedException();
+			AudioData.SetVolumeMusic(Globals.m_saveData.m_options.m_musicVolume);
 		}
 	}
 }
