@@ -46,10 +46,18 @@ namespace Evteto.Tests
 			Render.Engine.GetEngine().RenderEnd();
 		}
 
+		/// <summary>
+		/// Runs frames until the named screen exists and takes input, at most MAX_FRAMES.
+		/// </summary>
 		public static void RunUntilProcess(string aScreenName)
 		{
-			for (int i = 0; i < MAX_FRAMES && UiScreen.GetScreen(aScreenName).GetState() != UiScreen.STATE_PROCESS; i++)
+			for (int i = 0; i < MAX_FRAMES; i++)
 			{
+				UiScreen lScreen = UiScreen.GetScreen(aScreenName);
+				if (lScreen != null && lScreen.GetState() == UiScreen.STATE_PROCESS)
+				{
+					return;
+				}
 				RunFrame();
 			}
 		}
