@@ -198,9 +198,7 @@ namespace Evteto
 					// save out
 					string save = "/Documents/Resources_bin/" + load + ".bin";
 					System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(save));
-					// OpenWrite does not truncate; a shorter output leaves old trailing bytes from
-					// a previous, longer file.
-					using (FileStream stream = File.OpenWrite(save))
+					using (FileStream stream = File.Create(save))
 					{
 						XSerializerTimings timings = new XSerializerTimings();
 						XSerializer serializer = new XSerializer();

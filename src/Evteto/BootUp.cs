@@ -42,6 +42,7 @@ namespace Evteto
 			Globals.m_fePage = LoadPage(Globals.FOLDER_UI, "frontend");
 			Globals.m_particlePage = LoadPage(Globals.FOLDER_EFFECTS, "particles");
 			Globals.m_crittersPage = LoadPage(Globals.FOLDER_OBJECTS, "critters");
+			EnvObject.Load(Globals.m_name1.Set(Globals.FOLDER_OBJECTS, "objects", "ini"));
 			Meshes.Finalise();
 
 			// Resources come before the layout, which looks up frames, fonts and strings as it

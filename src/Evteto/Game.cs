@@ -16,6 +16,9 @@ namespace Evteto
 			MODE_PLAYING_END_RELAY = 4
 		}
 
+		private ChallengeMode m_challengeMode;
+		private uint m_ambience;
+
 		public override void Update()
 		{
 			throw new NotImplementedException();
@@ -31,21 +34,34 @@ namespace Evteto
 		/// </summary>
 		public void AudioConfigure(int anAudioEnv)
 		{
-			throw new NotImplementedException();
+			m_ambience = AudioData.PlayEffect(anAudioEnv, true);
 		}
 
 		public ChallengeMode GetChallengeMode()
 		{
-			throw new NotImplementedException();
+			return m_challengeMode;
+		}
+
+		/// <summary>
+		/// The challenge LoadingScreen made for this play, or null in classic play.
+		/// </summary>
+		public void SetChallengeMode(ChallengeMode aChallengeMode)
+		{
+			m_challengeMode = aChallengeMode;
 		}
 
 		/// <summary>
 		/// Challenge bits of the current play; the tier reader puts them in the high half of each
-		/// entry's remix flags.
+		/// entry's remix flags. A challenge play has the bit of its challenge, classic play the
+		/// bit of INDEX_GEM_QUEST (SaveData.GetChallengeFlag).
 		/// </summary>
 		public uint GetChallengeMask()
 		{
-			throw new NotImplementedException();
+			if (Globals.m_playData.m_mode == PlayData.MODE_CHALLENGE)
+			{
+				return SaveData.GetChallengeFlag((int)ChallengeMode.GetIndexFromType(ChallengeMode.GetCurrent().m_type));
+			}
+			return SaveData.GetChallengeFlag(ChallengeMode.INDEX_GEM_QUEST);
 		}
 
 		public bool IsChallengeActive()
