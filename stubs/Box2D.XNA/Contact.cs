@@ -28,7 +28,7 @@ namespace Box2D.XNA
 	public struct ContactImpulse
 	{
 		/// <summary>
-		/// [0]: the impulse along the normal that reflected the bodies' approach (0 if they were not
+		/// [0]: the impulse along the normal that stopped the bodies' approach (0 if they were not
 		/// approaching).
 		/// </summary>
 		public FixedArray2<float> normalImpulses;

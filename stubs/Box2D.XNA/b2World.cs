@@ -126,7 +126,7 @@ namespace Box2D.XNA
 
 		/// <summary>
 		/// Gravity on dynamic bodies, joints, positions, then contacts: the ones still enabled after
-		/// PreSolve push the dynamic bodies out and reflect their velocity along the normal.
+		/// PreSolve push the dynamic bodies out and stop their approach along the normal.
 		/// </summary>
 		public void Step(float aDt, int aVelocityIterations, int aPositionIterations)
 		{
@@ -328,8 +328,9 @@ namespace Box2D.XNA
 		}
 
 		/// <summary>
-		/// Pushes the dynamic bodies out along the normal (A to B), shared by inverse mass, and reflects
-		/// their approaching velocity. Returns the normal impulse applied.
+		/// Pushes the dynamic bodies out along the normal (A to B), shared by inverse mass, and takes
+		/// away their approaching velocity: no bounce, as Box2D fixtures with its default restitution
+		/// of 0. Returns the normal impulse applied.
 		/// </summary>
 		private static float Solve(Contact aContact)
 		{
@@ -346,7 +347,7 @@ namespace Box2D.XNA
 			float impulse = 0.0f;
 			if (approach < 0.0f)
 			{
-				impulse = -2.0f * approach / invMass;
+				impulse = -approach / invMass;
 				bodyA.m_linearVelocity = bodyA.m_linearVelocity - normal * (impulse * bodyA.m_invMass);
 				bodyB.m_linearVelocity = bodyB.m_linearVelocity + normal * (impulse * bodyB.m_invMass);
 			}
