@@ -251,6 +251,9 @@ namespace Evteto
 					track.m_held = (anim.m_flags & (uint)ObjectsIniFile.ObjectFlags.ANIM_LOOP_HOLD) != 0;
 				}
 
+				// An animation that has just ended without holding gives no value any more.
+				bool active = track.m_running || track.m_held;
+				Vector3 value = Value(anim, frame, frac, ended);
 				switch ((ObjectsIniFile.ObjectFlags)(anim.m_flags & (uint)ObjectsIniFile.ObjectFlags.ANIM_TYPE_BITS))
 				{
 				case ObjectsIniFile.ObjectFlags.ANIM_TYPE_IMAGES:
@@ -271,32 +274,30 @@ namespace Evteto
 						Send(anObj, anim.GetFrame(f));
 					}
 					break;
-				default:
-					if (track.m_running || track.m_held)
+				case ObjectsIniFile.ObjectFlags.ANIM_TYPE_POSITION:
+					if (active)
 					{
-						Vector3 value = Value(anim, frame, frac, ended);
-						switch ((ObjectsIniFile.ObjectFlags)(anim.m_flags & (uint)ObjectsIniFile.ObjectFlags.ANIM_TYPE_BITS))
+						Vector2 offset = new Vector2(value.X, value.Y) * (Map.MAP_SCALE * track.m_force);
+						if ((anim.m_flags & (uint)ObjectsIniFile.ObjectFlags.ANIM_INHERIT_ANGLE) != 0)
 						{
-						case ObjectsIniFile.ObjectFlags.ANIM_TYPE_POSITION:
-						{
-							Vector2 offset = new Vector2(value.X, value.Y) * (Map.MAP_SCALE * track.m_force);
-							if ((anim.m_flags & (uint)ObjectsIniFile.ObjectFlags.ANIM_INHERIT_ANGLE) != 0)
-							{
-								offset = offset.Rotate(Utils.DegreesToRadians(anObj.GetStart().m_rotation));
-							}
-							m_status.m_pos = m_status.m_pos + offset;
-							movesPos = true;
-							break;
+							offset = offset.Rotate(Utils.DegreesToRadians(anObj.GetStart().m_rotation));
 						}
-						case ObjectsIniFile.ObjectFlags.ANIM_TYPE_ROTATION:
-							m_status.m_rotation += value.Z * track.m_force;
-							movesRotation = true;
-							break;
-						case ObjectsIniFile.ObjectFlags.ANIM_TYPE_SCALE:
-							m_status.m_scale = m_status.m_scale * (Vector2.One + (new Vector2(value.X, value.Y) - Vector2.One) * track.m_force);
-							movesScale = true;
-							break;
-						}
+						m_status.m_pos = m_status.m_pos + offset;
+						movesPos = true;
+					}
+					break;
+				case ObjectsIniFile.ObjectFlags.ANIM_TYPE_ROTATION:
+					if (active)
+					{
+						m_status.m_rotation += value.Z * track.m_force;
+						movesRotation = true;
+					}
+					break;
+				case ObjectsIniFile.ObjectFlags.ANIM_TYPE_SCALE:
+					if (active)
+					{
+						m_status.m_scale = m_status.m_scale * (Vector2.One + (new Vector2(value.X, value.Y) - Vector2.One) * track.m_force);
+						movesScale = true;
 					}
 					break;
 				}

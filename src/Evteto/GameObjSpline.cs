@@ -141,14 +141,15 @@ namespace Evteto
 
 			Vector2 direction;
 			aSprite.SetPos(PointAt(current, distance, out direction));
-			bool back = frame > current.m_flipFrame;
+			bool back = frame >= current.m_flipFrame;
+			float turn = (back && current.m_flipType == (uint)ObjectsIniFile.ObjectFlags.SPLINE_FLIP_ROTATE) ? 180.0f : 0.0f;
 			switch ((ObjectsIniFile.ObjectFlags)current.m_followType)
 			{
 			case ObjectsIniFile.ObjectFlags.SPLINE_FOLLOW_XFACE:
-				aSprite.SetRotation(Angle(direction) + ((back && current.m_flipType == (uint)ObjectsIniFile.ObjectFlags.SPLINE_FLIP_ROTATE) ? 180.0f : 0.0f));
+				aSprite.SetRotation(Angle(direction, turn));
 				break;
 			case ObjectsIniFile.ObjectFlags.SPLINE_FOLLOW_YFACE:
-				aSprite.SetRotation(Angle(direction) + 90.0f + ((back && current.m_flipType == (uint)ObjectsIniFile.ObjectFlags.SPLINE_FLIP_ROTATE) ? 180.0f : 0.0f));
+				aSprite.SetRotation(Angle(direction, turn + 90.0f));
 				break;
 			case ObjectsIniFile.ObjectFlags.SPLINE_FOLLOW_XAXIS:
 				SetFlag(aSprite, MeshSprite.Flags.FLAG_XFLIP, direction.X < 0.0f);
@@ -176,10 +177,21 @@ namespace Evteto
 			}
 		}
 
-		private static float Angle(Vector2 aDirection)
+		/// <summary>
+		/// The direction's angle (degrees) plus aTurn, in [0, 360).
+		/// </summary>
+		private static float Angle(Vector2 aDirection, float aTurn)
 		{
-			float angle = Utils.RadiansToDegrees((float)Math.Atan2(aDirection.Y, aDirection.X));
-			return (angle < 0.0f) ? angle + 360.0f : angle;
+			float angle = Utils.RadiansToDegrees((float)Math.Atan2(aDirection.Y, aDirection.X)) + aTurn;
+			while (angle < 0.0f)
+			{
+				angle += 360.0f;
+			}
+			while (angle >= 360.0f)
+			{
+				angle -= 360.0f;
+			}
+			return angle;
 		}
 
 		/// <summary>
