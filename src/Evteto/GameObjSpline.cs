@@ -11,9 +11,9 @@ namespace Evteto
 	/// for its trigger as animations do (GameObjAnim), then steps through its keys: each key is
 	/// a distance along the path (percent of its length, or a point index with "vertices"),
 	/// reached from the previous one over the previous key's duration by the lerp given. The
-	/// object turns to face along the path (xface, yface) or mirrors with its direction (xaxis,
-	/// yaxis); past the flip key (the way back of a ping-pong) it turns round (rotate) or
-	/// mirrors (flip).
+	/// object turns to lie along the path (xface, yface) or mirrors to face the way it moves
+	/// (xaxis, yaxis); from the flip key on (the way back of a ping-pong) it turns round
+	/// (rotate) or mirrors (flip).
 	/// </summary>
 	public class GameObjSpline
 	{
@@ -130,8 +130,10 @@ namespace Evteto
 			{
 				next = 0;
 			}
+			bool reversing = false;
 			if (!ended && next < current.m_frameCount)
 			{
+				reversing = current.m_distances[next] < distance;
 				distance += (current.m_distances[next] - distance) * GameObjAnim.Ease(current.m_flags, frame, frac);
 			}
 			if (ended)
@@ -152,10 +154,10 @@ namespace Evteto
 				aSprite.SetRotation(Angle(direction, turn + 90.0f));
 				break;
 			case ObjectsIniFile.ObjectFlags.SPLINE_FOLLOW_XAXIS:
-				SetFlag(aSprite, MeshSprite.Flags.FLAG_XFLIP, direction.X < 0.0f);
+				SetFlag(aSprite, MeshSprite.Flags.FLAG_XFLIP, (direction.X < 0.0f) != reversing);
 				break;
 			case ObjectsIniFile.ObjectFlags.SPLINE_FOLLOW_YAXIS:
-				SetFlag(aSprite, MeshSprite.Flags.FLAG_YFLIP, direction.Y < 0.0f);
+				SetFlag(aSprite, MeshSprite.Flags.FLAG_YFLIP, (direction.Y < 0.0f) != reversing);
 				break;
 			}
 			if (current.m_flipType == (uint)ObjectsIniFile.ObjectFlags.SPLINE_FLIP_FLIP)
