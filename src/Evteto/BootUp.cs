@@ -44,6 +44,13 @@ namespace Evteto
 			Globals.m_crittersPage = LoadPage(Globals.FOLDER_OBJECTS, "critters");
 			Meshes.Finalise();
 
+			// An effect is triggered by the name of its definition file; two ids share one.
+			for (int i = 0; i < Globals.NUM_PARTICLES; i++)
+			{
+				Globals.m_particlesHash[i] = Globals.m_name1.Set(Globals.FOLDER_EFFECTS, Globals.m_particlesNames[i], "ini");
+				Globals.ParticlesEngine().LoadFile(Globals.m_particlesHash[i]);
+			}
+
 			// Resources come before the layout, which looks up frames, fonts and strings as it
 			// loads; "default" serves the layout's boxes and is searched first.
 			Ui.Engine.Install();
