@@ -64,6 +64,7 @@ namespace Evteto
 			lUi.AddHandler("WidgetLevelStatusLarge", WidgetLevelStatusHandlerLarge.Install);
 			lUi.AddHandler("WidgetChimpFace", WidgetChimpFaceHandler.Install);
 			lUi.AddHandler("WidgetShop", WidgetShopHandler.Install);
+			lUi.AddHandler("WidgetShopNanas", WidgetShopNanasHandler.Install);
 			lUi.Load(Globals.m_name1.Set(Globals.FOLDER_UI, "layout", "ini"));
 			UiScreen.Open();
 

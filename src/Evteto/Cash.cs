@@ -511,8 +511,12 @@ public static class Cash
 	{
 	}
 
+	/// <summary>
+	/// The shop error dialog: its title and text go up as a notification.
+	/// </summary>
 	public static void DisplayPurchaseError()
 	{
+		System.Software.Notify(null, s_shopErrorTitle, s_shopErrorInfo);
 	}
 
 	public static bool HavePurchaseResult()

@@ -22,6 +22,7 @@ namespace Evteto
 			UiScreen.AddScreen("Credits", new CreditsScreen());
 			UiScreen.AddScreen("Reset", new ResetScreen());
 			UiScreen.AddScreen("Achievements", new AchievementsScreen());
+			UiScreen.AddScreen("Pause", new ShopScreen());
 
 			// The logo is never the current screen, so activating the menus does not close it.
 			UiScreen.SetForUpdate("Logo");

@@ -8,9 +8,14 @@ namespace Evteto
 	/// </summary>
 	public class HudScreen
 	{
+		/// <summary>
+		/// Null outside the game, where there is no HUD.
+		/// </summary>
+		private static HudScreen s_instance = null;
+
 		public static HudScreen Instance()
 		{
-			throw new NotImplementedException();
+			return s_instance;
 		}
 
 		public void EnableButton(bool anEnable)

@@ -17,6 +17,10 @@ namespace System
 		/// </summary>
 		public static void Boot()
 		{
+			for (int i = 0; i < Notification.NOTIFICATION_QUEUE; i++)
+			{
+				Notification.s_notifyQueue[i] = new Notification.NotifyData();
+			}
 		}
 			
 		/// <summary>
