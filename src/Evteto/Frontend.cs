@@ -8,6 +8,11 @@ namespace Evteto
 	/// </summary>
 	public class Frontend : App.State
 	{
+		/// <summary>
+		/// Set by StartLoadingScreen: the loading screen follows once the fade down ends.
+		/// </summary>
+		private bool m_startLoading;
+
 		public override void SwitchTo()
 		{
 			Globals.m_gameState = Globals.GAMESTATE_FRONTEND;
@@ -22,6 +27,10 @@ namespace Evteto
 			UiScreen.AddScreen("Credits", new CreditsScreen());
 			UiScreen.AddScreen("Reset", new ResetScreen());
 			UiScreen.AddScreen("Achievements", new AchievementsScreen());
+			UiScreen.AddScreen("LevelSelectClassic", new LevelSelectClassicScreen());
+			UiScreen.AddScreen("LevelSelectChallenge", new LevelSelectChallengeScreen());
+			UiScreen.AddScreen("ClassicLevelLocked", new ClassicLevelScreen());
+			UiScreen.AddScreen("ChallengeLevelLocked", new ChallengeLevelLockedScreen());
 
 			// The logo is never the current screen, so activating the menus does not close it.
 			UiScreen.SetForUpdate("Logo");
@@ -45,6 +54,12 @@ namespace Evteto
 			Cash.Update();
 			System.Software.Update();
 			Fade.Global().Update(App.Manager.GetUpdateTime());
+
+			if (m_startLoading && !Fade.Global().IsFading())
+			{
+				m_startLoading = false;
+				App.Manager.ChangeState(Globals.m_loadingAppState);
+			}
 		}
 
 		/// <summary>
@@ -68,11 +83,12 @@ namespace Evteto
 		}
 
 		/// <summary>
-		/// Moves on to the loading screen for the level chosen in the menus.
+		/// Moves on to the loading screen for the level PlayData holds, once the fade down the
+		/// caller started has ended.
 		/// </summary>
 		public void StartLoadingScreen()
 		{
-			throw new NotImplementedException();
+			m_startLoading = true;
 		}
 
 		/// <summary>
