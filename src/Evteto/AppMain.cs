@@ -178,14 +178,15 @@ namespace Evteto
 		}
 		static void BuildBinaryIniFiles_Tier(string path)
 		{
-			// Each tier ini gets the next index across all tier folders, so order follows
-			// directory enumeration.
+			// Each tier ini gets the next index across all tier folders, in name order.
 			uint lBaseFileIndex = 0;
 			DirectoryInfo rootDirInfo = new DirectoryInfo(path);
 			DirectoryInfo[] tierList = rootDirInfo.GetDirectories();
+			Array.Sort(tierList, (a, b) => string.CompareOrdinal(a.Name, b.Name));
 			foreach (var tierFolder in tierList)
 			{
 				FileInfo[] mapList = tierFolder.GetFiles("*.ini");
+				Array.Sort(mapList, (a, b) => string.CompareOrdinal(a.Name, b.Name));
 				foreach (var mapFile in mapList)
 				{
 					// get filename to load
