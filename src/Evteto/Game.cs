@@ -133,9 +133,12 @@ namespace Evteto
 			throw new NotImplementedException();
 		}
 
+		/// <summary>
+		/// Applies the saved effects volume to the level's sounds, which are all effects.
+		/// </summary>
 		public void UpdateVolume()
 		{
-			throw new NotImplementedException();
+			AudioData.SetVolumeSfx(Globals.m_saveData.m_options.m_effectsVolume);
 		}
 
 		public void RestartButton()

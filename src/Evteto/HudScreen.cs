@@ -8,9 +8,14 @@ namespace Evteto
 	/// </summary>
 	public class HudScreen
 	{
+		/// <summary>
+		/// The HUD that exists while a level plays; null in the front end.
+		/// </summary>
+		private static HudScreen s_instance = null;
+
 		public static HudScreen Instance()
 		{
-			throw new NotImplementedException();
+			return s_instance;
 		}
 
 		public void EnableButton(bool anEnable)
