@@ -14,8 +14,9 @@ namespace Evteto.Tests
 		public void AchievementsListShowsEarnedEntriesAndScrollsByDrag()
 		{
 			TestGame.Boot();
-			OptionsScreen.ChangeLanguage("ui/language.eng");
+			// Awarded before the language change, whose refresh rebuilds every entry.
 			Globals.m_saveData.m_achievements.m_awarded[1] = true;
+			OptionsScreen.ChangeLanguage("ui/language.eng");
 			UiScreen.Activate("Achievements");
 			TestGame.RunUntilProcess("Achievements");
 			UiScreen lScreen = UiScreen.GetScreen("Achievements");
