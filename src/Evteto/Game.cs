@@ -1,4 +1,5 @@
 using System;
+using Sce.PlayStation.Core;
 
 namespace Evteto
 {
@@ -16,17 +17,279 @@ namespace Evteto
 			MODE_PLAYING_END_RELAY = 4
 		}
 
+		/// <summary>
+		/// The fixed step of the game's time, in seconds: AppMain holds each pass of its loop to
+		/// 30 ms, so a pass usually makes one step.
+		/// </summary>
+		public const float TIME_STEP = 0.03f;
+
+		/// <summary>
+		/// Longest frame counted, so a stall makes at most two steps (the clamp UiScreen and
+		/// Cash use for their own timers).
+		/// </summary>
+		public const float MAX_FRAME_TIME = 1.0f / 15.0f;
+
+		/// <summary>
+		/// Share of the distance left that the view covers per step while it follows the monkey.
+		/// </summary>
+		public const float CAMERA_EASE = 0.25f;
+
 		private ChallengeMode m_challengeMode;
 		private uint m_ambience;
+		private ClearScreen m_clearScreen;
+		private bool m_pauseFlag;
+		private bool m_endOfLevel;
+		private bool m_shownEndWorldScreen;
+		private bool m_cameraModsDisallowed;
+		private bool m_returning;
 
-		public override void Update()
+		/// <summary>
+		/// Set by Quit and Reload; the state changes at the end of the frame's update, once
+		/// nothing of the level is in use any more.
+		/// </summary>
+		private App.State m_nextState;
+
+		/// <summary>
+		/// Made once, by BootUp, after the UI layout has loaded. The end screens show a level's
+		/// gems with the level status handler, in a row of their own layout.
+		/// </summary>
+		public Game()
 		{
-			throw new NotImplementedException();
+			Globals.UiEngine().AddHandler("WidgetLevelStatusEnd", Ui.WidgetLevelStatusHandler.Install);
 		}
 
+		/// <summary>
+		/// Starts the level LoadingScreen has built: the in-game screens (the HUD, the end
+		/// screens and the shop as "Pause"), the open iris, the view on the monkey and the time.
+		/// </summary>
+		public override void SwitchTo()
+		{
+			Globals.m_gameState = Globals.GAMESTATE_BACKEND;
+
+			m_endOfLevel = false;
+			m_shownEndWorldScreen = false;
+			m_cameraModsDisallowed = false;
+			m_returning = false;
+			m_nextState = null;
+			Globals.m_scaledWithKeys = false;
+
+			Globals.m_timeStep = TIME_STEP;
+			Globals.m_timeAccumulate = 0.0f;
+			Globals.m_timeTicks = 0;
+			Globals.m_gameTime = 0.0f;
+
+			m_clearScreen = new ClearScreen();
+			m_clearScreen.SetSize(1.0f);
+
+			UiScreen.AddScreen("Hud", new HudScreen());
+			UiScreen.AddScreen("ClassicEnd", new ClassicEndScreen());
+			UiScreen.AddScreen("ClassicEndWorld", new ClassicEndWorldScreen());
+			UiScreen.AddScreen("Pause", new ShopScreen());
+			UiScreen.Activate("Hud");
+
+			StartCamera();
+
+			AudioData.StopMusic();
+			UpdateVolume();
+
+			Fade.Global().FadeUp(0.5f);
+		}
+
+		/// <summary>
+		/// Leaves the level: its screens, HUD parts, objects, bodies, map and sound go.
+		/// </summary>
+		public override void SwitchFrom()
+		{
+			UiScreen.Close();
+
+			Globals.m_gameUi.Dispose();
+			Globals.m_gameUi = null;
+
+			Globals.m_gameObjManager.Destroy();
+			Physics.Engine.GetEngine().RemoveAllBodies();
+			if (Map.Fetch() != null)
+			{
+				Map.Destroy();
+			}
+
+			AudioData.Stop((int)m_ambience);
+
+			m_pauseFlag = false;
+			Globals.m_hideHudFlag = false;
+			Globals.m_scaledWithKeys = false;
+		}
+
+		/// <summary>
+		/// One frame. The world (physics, objects, the view, the map) moves on unless the game is
+		/// paused; the HUD parts, the screens and the overlays always run, since the pause's own
+		/// screens and the credits' intro live there.
+		/// </summary>
+		public override void Update()
+		{
+			UpdateTime();
+
+			if (!IsPaused())
+			{
+				for (int i = 0; i < Globals.m_timeTicks; i++)
+				{
+					Physics.Engine.GetEngine().UpdateWorld(Globals.m_timeStep);
+				}
+
+				// The render list is refilled here rather than emptied after drawing, so a paused
+				// game still draws its level.
+				Globals.m_gameObjManager.ClearRenderList();
+				Globals.m_gameObjManager.UpdateGlobals();
+				Globals.m_gameObjManager.Update();
+				Globals.m_gameObjManager.UpdateGlobalsVisibility();
+
+				UpdateCamera();
+				Map.Instance().Update();
+
+				// A challenge decides its own end.
+				if (!m_endOfLevel && m_challengeMode == null && IsEndOfLevel())
+				{
+					m_endOfLevel = true;
+					((EndOfLevel)Globals.m_gameUi.FindComponent(EndOfLevel.GetID())).Start();
+				}
+			}
+			GhostData.Update();
+
+			Globals.m_gameUi.Update();
+			Globals.ParticlesEngine().Update();
+
+			UiScreen.UpdateActive();
+			Cash.Update();
+			System.Software.Update();
+			Fade.Global().Update(App.Manager.GetUpdateTime());
+
+			if (m_nextState != null)
+			{
+				App.State nextState = m_nextState;
+				m_nextState = null;
+				App.Manager.ChangeState(nextState);
+			}
+		}
+
+		/// <summary>
+		/// The level (backgrounds and objects) in the map's view, its effects, the iris, the HUD
+		/// parts, then the screens and the overlays on top.
+		/// </summary>
 		public override void DoRender()
 		{
-			throw new NotImplementedException();
+			Globals.RenderEngine().Clear(0, Utils.MAKE_RGBA(0, 0, 0, 255));
+
+			UiScreen.RenderActive(true);
+
+			Render.Scene scene = new Render.Scene(Render.Scene.NUM_DEFAULT_ENTRIES);
+			Map.Instance().AddToScene(ref scene);
+			Globals.m_gameObjManager.AddToScene(scene);
+			Globals.m_gameUi.AddToScene(ref scene);
+			scene.Update();
+			scene.Render();
+
+			GhostData.DoRender();
+			Globals.ParticlesEngine().DoRender();
+
+			if (m_clearScreen.IsVisible())
+			{
+				m_clearScreen.DoRender();
+			}
+
+			Globals.m_gameUi.DoRender();
+
+			UiScreen.RenderActive(false);
+			Cash.DoRender();
+			System.Software.DoRender();
+			UiScreen.RenderAllText();
+
+			Fade.Global().DoRender();
+		}
+
+		/// <summary>
+		/// Sets the frame's time: the frame time (clamped to at least one step and at most
+		/// MAX_FRAME_TIME) is added up, and each whole TIME_STEP in it is a tick. While paused
+		/// the step is zero and no tick passes, so whatever runs on the game's time stands still.
+		/// </summary>
+		private void UpdateTime()
+		{
+			Globals.m_gameTicks++;
+
+			if (IsPaused())
+			{
+				Globals.m_timeStep = 0.0f;
+				Globals.m_timeTicks = 0;
+				return;
+			}
+
+			Globals.m_timeStep = TIME_STEP;
+			Globals.m_timeAccumulate += Utils.Clamp(TIME_STEP, App.Manager.GetUpdateTime(), MAX_FRAME_TIME);
+			Globals.m_timeTicks = (int)(Globals.m_timeAccumulate / TIME_STEP);
+			Globals.m_timeAccumulate -= Globals.m_timeTicks * TIME_STEP;
+			Globals.m_gameTime += Globals.m_timeTicks * TIME_STEP;
+		}
+
+		/// <summary>
+		/// The view starts with the monkey (or the level's start) at the bottom of the band the
+		/// camera keeps it in, the level's left edge at the screen's.
+		/// </summary>
+		private void StartCamera()
+		{
+			Map map = Map.Instance();
+			Vector2 start = MonkeyObj.Instance() != null ? MonkeyObj.Instance().GetPos() : map.GetStartPos();
+			map.ResetRotAndScale();
+			map.SetPos(0.0f, ClampView(Globals.m_monkeyLimitBottom - start.Y));
+			map.Update();
+		}
+
+		/// <summary>
+		/// The view follows the monkey up and down: while its screen y is outside
+		/// m_monkeyLimitTop..m_monkeyLimitBottom the view moves to bring it back, easing by
+		/// CAMERA_EASE a step, and never past the top or bottom of the level. It stays where it
+		/// is once camera moves are disallowed (the end of level zoom).
+		/// </summary>
+		private void UpdateCamera()
+		{
+			MonkeyObj monkey = MonkeyObj.Instance();
+			if (monkey == null || m_cameraModsDisallowed)
+			{
+				m_returning = false;
+				return;
+			}
+
+			Map map = Map.Instance();
+			Vector2 screenPos = monkey.GetPos().Vector2Transform(map.GetMatrix());
+			float offset = 0.0f;
+			if (screenPos.Y < Globals.m_monkeyLimitTop)
+			{
+				offset = Globals.m_monkeyLimitTop - screenPos.Y;
+			}
+			else if (screenPos.Y > Globals.m_monkeyLimitBottom)
+			{
+				offset = Globals.m_monkeyLimitBottom - screenPos.Y;
+			}
+
+			Vector4 pos = map.GetMatrix().GetPos();
+			float diff = ClampView(pos.Y + offset) - pos.Y;
+			float move = diff * Math.Min(1.0f, CAMERA_EASE * Globals.m_timeTicks);
+			if (move != 0.0f)
+			{
+				map.SetPos(pos.X, pos.Y + move);
+			}
+			m_returning = Math.Abs(diff - move) > 1.0f;
+		}
+
+		/// <summary>
+		/// aY, the view's screen offset, kept so the screen shows no more than the level: its
+		/// bottom edge is never above the screen's bottom, nor its top edge below the screen's
+		/// top (a level shorter than the screen sits on the bottom).
+		/// </summary>
+		private float ClampView(float aY)
+		{
+			Box2f level = Globals.m_gameObjManager.GetBBox();
+			float scale = Map.Instance().GetScale();
+			float lowest = StartConfig.s_render.m_height - level.m_max.Y * scale;
+			float highest = -level.m_min.Y * scale;
+			return Math.Max(lowest, Math.Min(aY, highest));
 		}
 
 		/// <summary>
@@ -84,8 +347,15 @@ namespace Evteto
 			throw new NotImplementedException();
 		}
 
+		/// <summary>
+		/// Map.Update asks every frame; classic play has no challenge to complete.
+		/// </summary>
 		public bool HasCompletedChallenge()
 		{
+			if (m_challengeMode == null)
+			{
+				return false;
+			}
 			throw new NotImplementedException();
 		}
 
@@ -99,74 +369,122 @@ namespace Evteto
 			throw new NotImplementedException();
 		}
 
+		/// <summary>
+		/// The monkey has reached home: it is in the map's end box, or it has come to rest in the
+		/// end area round the top hammock of the village.
+		/// </summary>
 		public bool IsEndOfLevel()
 		{
-			throw new NotImplementedException();
+			MonkeyObj monkey = MonkeyObj.Instance();
+			if (monkey == null)
+			{
+				return false;
+			}
+
+			Map map = Map.Instance();
+			Vector2 pos = monkey.GetPos();
+			return map.IsInEndBox(pos, 0.0f) || (map.IsInEndArea(pos, 0.0f) && !monkey.IsFlying());
 		}
 
 		public bool IsPaused()
 		{
-			throw new NotImplementedException();
+			return m_pauseFlag;
 		}
 
 		public void SetPauseFlag()
 		{
-			throw new NotImplementedException();
+			m_pauseFlag = true;
 		}
 
 		public void ClearPauseFlag()
 		{
-			throw new NotImplementedException();
+			m_pauseFlag = false;
 		}
 
+		/// <summary>
+		/// True while the view is still moving to bring the monkey back on screen.
+		/// </summary>
 		public bool IsReturning()
 		{
-			throw new NotImplementedException();
+			return m_returning;
 		}
 
+		/// <summary>
+		/// The iris over the level, open (size 1) until the end of level closes it.
+		/// </summary>
 		public ClearScreen GetClearScreen()
 		{
-			throw new NotImplementedException();
+			return m_clearScreen;
 		}
 
+		/// <summary>
+		/// The view stops following the monkey, for the end of level zoom.
+		/// </summary>
 		public void SetCameraModsDisallowed()
 		{
-			throw new NotImplementedException();
+			m_cameraModsDisallowed = true;
 		}
 
+		/// <summary>
+		/// Whether this play's end of world screen (or the credits that follow the last world)
+		/// has been shown, so the end of level screen opens at once.
+		/// </summary>
 		public bool HasShownEndWorldScreen()
 		{
-			throw new NotImplementedException();
+			return m_shownEndWorldScreen;
 		}
 
 		public void SetShownEndWorldScreen()
 		{
-			throw new NotImplementedException();
+			m_shownEndWorldScreen = true;
 		}
 
+		/// <summary>
+		/// Records the classic level just finished: its results (the gems are marked in PlayData
+		/// as they are collected) go into PlayData, then into the save.
+		/// </summary>
 		public void UpdateClassic()
 		{
-			throw new NotImplementedException();
+			Map map = Map.Instance();
+			Globals.m_playData.m_bananaPercent = (byte)map.GetBananaPercentage(map.GetBananaCurrent());
+			Globals.m_playData.m_splinePercent = (byte)map.GetSplinePercentage(map.GetSplineCollected());
+			Globals.m_playData.m_completed = true;
+
+			Globals.m_saveData.ClassicLevelCompleted(Globals.m_gameData, Globals.m_playData);
 		}
 
+		/// <summary>
+		/// Applies the saved effects volume to the game's sounds, the ambience among them.
+		/// </summary>
 		public void UpdateVolume()
 		{
-			throw new NotImplementedException();
+			AudioData.SetVolumeSfx(Globals.m_saveData.m_options.m_effectsVolume);
 		}
 
+		/// <summary>
+		/// Plays the level that PlayData holds again (or the one it has moved on to) after the
+		/// end of level's iris has closed; the current screen slides away.
+		/// </summary>
 		public void RestartButton()
 		{
-			throw new NotImplementedException();
+			UiScreen.Deactivate();
+			((EndOfLevel)Globals.m_gameUi.FindComponent(EndOfLevel.GetID())).RestartButton();
 		}
 
+		/// <summary>
+		/// Loads the level PlayData holds, through the loading screen.
+		/// </summary>
 		public void Reload()
 		{
-			throw new NotImplementedException();
+			m_nextState = Globals.m_loadingAppState;
 		}
 
+		/// <summary>
+		/// Back to the front end's main menu.
+		/// </summary>
 		public void Quit()
 		{
-			throw new NotImplementedException();
+			m_nextState = Globals.m_frontendAppState;
 		}
 	}
 }

@@ -5,9 +5,9 @@ namespace Evteto
 	/// <summary>
 	/// The app state that loads a level before Game plays it. All of it happens in its first
 	/// update, in the order the loaders need: the object manager and the physics world the
-	/// objects go into, the challenge (tier objects ask for it while they are built), the map
-	/// with its tiers, then what needs every object: the inherited animations, the village's end
-	/// zones and the play's results cleared. Then Game takes over.
+	/// objects go into, the HUD parts (GameUi), the challenge (tier objects ask for it while
+	/// they are built), the map with its tiers, then what needs every object: the inherited
+	/// animations, the village's end zones and the play's results cleared. Then Game takes over.
 	/// </summary>
 	public class LoadingScreen : App.State
 	{
@@ -26,6 +26,10 @@ namespace Evteto
 			Physics.Engine physics = new Physics.Engine();
 			physics.CreateWorld();
 			physics.SetCollisCallback(GameObj.Collide);
+
+			// The HUD parts come before the level's objects, which may look them up as they
+			// are made.
+			Globals.m_gameUi = new GameUi();
 
 			if (Globals.m_playData.m_mode == PlayData.MODE_CHALLENGE)
 			{
