@@ -145,8 +145,10 @@ namespace Evteto
 				UpdateCamera();
 				Map.Instance().Update();
 
-				// A challenge decides its own end.
-				if (!m_endOfLevel && m_challengeMode == null && IsEndOfLevel())
+				// A challenge decides its own end; in classic play the level ends once the
+				// monkey is in the end box or caught by the home hammock.
+				MonkeyObj monkey = MonkeyObj.Instance();
+				if (!m_endOfLevel && m_challengeMode == null && monkey != null && (IsEndOfLevel() || monkey.HasReachedHome()))
 				{
 					m_endOfLevel = true;
 					((EndOfLevel)Globals.m_gameUi.FindComponent(EndOfLevel.GetID())).Start();
@@ -370,8 +372,10 @@ namespace Evteto
 		}
 
 		/// <summary>
-		/// The monkey has reached home: it is in the map's end box, or it has come to rest in the
-		/// end area round the top hammock of the village.
+		/// The monkey has reached the end: its body (of the monkey's collision size) overlaps the
+		/// map's end box, above the village's top hammock. The end area round the village is not
+		/// asked: it reaches down past the village's lower hammocks, where the monkey still has
+		/// the home hammock to reach.
 		/// </summary>
 		public bool IsEndOfLevel()
 		{
@@ -380,10 +384,7 @@ namespace Evteto
 			{
 				return false;
 			}
-
-			Map map = Map.Instance();
-			Vector2 pos = monkey.GetPos();
-			return map.IsInEndBox(pos, 0.0f) || (map.IsInEndArea(pos, 0.0f) && !monkey.IsFlying());
+			return Map.Instance().IsInEndBox(monkey.GetPos(), Globals.m_monkeyCollisSize * Map.ART_SCALE * 0.5f);
 		}
 
 		public bool IsPaused()
@@ -484,6 +485,8 @@ namespace Evteto
 		/// </summary>
 		public void Quit()
 		{
+			// Leaving ends the credits too, should they be playing.
+			Globals.m_creditsMapFlag = false;
 			m_nextState = Globals.m_frontendAppState;
 		}
 	}
