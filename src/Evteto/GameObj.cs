@@ -24,7 +24,11 @@ namespace Evteto
 			TYPE_FLOWER = 2,
 			TYPE_CRITTER = 3,
 			TYPE_CRITTER_HORNET = 4,
-			TYPE_CRITTER_TURRET_BIRD = 5
+			TYPE_CRITTER_TURRET_BIRD = 5,
+			TYPE_MONKEY = 6,
+			TYPE_HAMMOC = 7,
+			TYPE_PICKUP = 8,
+			TYPE_CAMERA = 9
 		}
 
 		/// <summary>
@@ -450,12 +454,22 @@ namespace Evteto
 			m_spiky = true;
 		}
 
+		public bool IsObjectSpiky()
+		{
+			return m_spiky;
+		}
+
 		/// <summary>
 		/// Marks the object as one that bursts when the monkey hits it (the nests).
 		/// </summary>
 		public void SetExplodeable()
 		{
 			m_explodeable = true;
+		}
+
+		public bool IsExplodeable()
+		{
+			return m_explodeable;
 		}
 
 		/// <summary>

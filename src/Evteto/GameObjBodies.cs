@@ -94,6 +94,41 @@ namespace Evteto
 			}
 		}
 
+		/// <summary>
+		/// Builds a dynamic body for anObj (the monkey): one circle of radius aRadius at aPos
+		/// (game units), moved by the world under its gravity, its contacts and its velocity.
+		/// aRestitution is how much of its speed it keeps bouncing off a solid body; aCategory
+		/// is its Globals.COLLISION_* bit.
+		/// </summary>
+		public void InitialiseDynamic(ref GameObj anObj, Vector2 aPos, float aRadius, float aRestitution, int aCategory)
+		{
+			m_category = aCategory;
+			float metres = 1.0f / Physics.Engine.DefaultUnitsPerMetre();
+			BodyDef bodyDef = new BodyDef();
+			bodyDef.type = BodyType.Dynamic;
+			bodyDef.position = aPos * metres;
+			m_world = Physics.Engine.GetWorld();
+			m_body = m_world.CreateBody(bodyDef);
+			m_startPos = bodyDef.position;
+
+			CircleShape shape = new CircleShape();
+			shape._radius = aRadius * metres;
+			FixtureDef fixtureDef = new FixtureDef();
+			fixtureDef.shape = shape;
+			fixtureDef.userData = anObj;
+			fixtureDef.density = 1.0f;
+			fixtureDef.restitution = aRestitution;
+			m_body.CreateFixture(fixtureDef);
+		}
+
+		/// <summary>
+		/// The body, null when the object has none.
+		/// </summary>
+		public b2Body GetBody()
+		{
+			return m_body;
+		}
+
 		private void AddBox(Vector2 aCentre, Vector2 aSize, float aRotation, GameObj anObj)
 		{
 			PolygonShape shape = new PolygonShape();

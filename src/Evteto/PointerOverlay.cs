@@ -4,59 +4,109 @@ using Sce.PlayStation.Core;
 namespace Evteto
 {
 	/// <summary>
-	/// The aim pointer drawn while the player drags to launch (LaunchPointer); it reports the
-	/// angle and power of the aim and fades down between aims.
+	/// The aim pointer drawn while the player drags to launch (LaunchPointer): a line of dots
+	/// from the compass ring round the monkey (Globals.m_compassRadius) out the way it will fly,
+	/// one every Globals.m_compassSpacing, as long as the power makes it (up to
+	/// Globals.m_compassLength more). It reports the angle and power of the aim, fades up while
+	/// aimed and down between aims.
 	/// </summary>
 	public class PointerOverlay
 	{
+		/// <summary>
+		/// Width of a dot, UI units.
+		/// </summary>
+		private const float DOT_SIZE = 4.0f;
+
+		private Vector2 m_pos;
+		private Vector2 m_dir;
+		private float m_length;
+		private float m_alpha;
+
+		/// <summary>
+		/// A new direction at the length aimed last.
+		/// </summary>
 		public void Aim(Vector2 aPos, Vector2 aDir)
 		{
-			throw new NotImplementedException();
+			Aim(aPos, aDir, m_length);
 		}
 
+		/// <summary>
+		/// Aims from aPos (the monkey on the screen) along the unit direction aDir; aLength is
+		/// the drag's length, in UI units.
+		/// </summary>
 		public void Aim(Vector2 aPos, Vector2 aDir, float aLength)
 		{
-			throw new NotImplementedException();
+			m_pos = aPos;
+			m_dir = aDir;
+			m_length = aLength;
+			m_alpha = Math.Min(1.0f, m_alpha + Globals.m_compassFadeUpSpeed * Globals.m_timeStep * Globals.m_timeTicks);
 		}
 
+		/// <summary>
+		/// The shot is taken: the pointer keeps its aim and fades down.
+		/// </summary>
 		public void StopAiming()
 		{
-			throw new NotImplementedException();
 		}
 
+		/// <summary>
+		/// The aim is dropped: the pointer goes at once.
+		/// </summary>
 		public void CancelAiming()
 		{
-			throw new NotImplementedException();
+			m_length = 0.0f;
+			m_alpha = 0.0f;
 		}
 
 		public void FadeDown()
 		{
-			throw new NotImplementedException();
+			m_alpha = Math.Max(0.0f, m_alpha - Globals.m_compassFadeDownSpeed * Globals.m_timeStep * Globals.m_timeTicks);
 		}
 
+		/// <summary>
+		/// Degrees from the screen's x axis towards its y axis (down), 0 to 360.
+		/// </summary>
 		public float GetAngle()
 		{
-			throw new NotImplementedException();
+			float angle = Utils.RadiansToDegrees((float)Math.Atan2(m_dir.Y, m_dir.X));
+			return (angle < 0.0f) ? angle + 360.0f : angle;
 		}
 
+		/// <summary>
+		/// 0 to 1: the drag's length over Globals.m_compassLength.
+		/// </summary>
 		public float GetPower()
 		{
-			throw new NotImplementedException();
+			return Utils.Clamp(0.0f, m_length / Globals.m_compassLength, 1.0f);
 		}
 
 		public bool IsVisible()
 		{
-			throw new NotImplementedException();
+			return m_alpha > 0.0f;
 		}
 
 		public void DoRender()
 		{
-			throw new NotImplementedException();
+			AddDots(m_pos, m_dir, GetPower(), Utils.MAKE_RGBA(255, 255, 255, (uint)(m_alpha * 255.0f)));
 		}
 
 		public void Dispose()
 		{
-			throw new NotImplementedException();
+		}
+
+		/// <summary>
+		/// Queues the dots of a pointer from aPos along aDir at aPower, in aColour, and draws them.
+		/// </summary>
+		public static void AddDots(Vector2 aPos, Vector2 aDir, float aPower, uint aColour)
+		{
+			Vector2 half = new Vector2(DOT_SIZE * 0.5f, DOT_SIZE * 0.5f);
+			float end = Globals.m_compassRadius + aPower * Globals.m_compassLength;
+			for (float distance = Globals.m_compassRadius; distance <= end; distance += Globals.m_compassSpacing)
+			{
+				Vector2 dot = aPos + aDir * distance;
+				Render.Quad2D.Add(dot - half, dot + half, aColour);
+			}
+			Render.Quad2D.DoRender(Mat44.Identity(), true);
 		}
 	}
 }

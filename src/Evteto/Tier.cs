@@ -13,7 +13,7 @@ namespace Evteto
 		/// that this play keeps (IsKept), placed by aConfig: each through the factory of its
 		/// type, added to the object manager, given the movement its spline entry names, then
 		/// linked to the object its parent entry made. The chimp start sets the map's start
-		/// position; hammocks, bananas and gems are counted in the map.
+		/// position and makes the monkey there; hammocks and pickups count themselves in the map.
 		/// </summary>
 		public static void Load(string aName, MapConfig aConfig, uint aRemix)
 		{
@@ -35,19 +35,16 @@ namespace Evteto
 				{
 				case TierIniFile.Type.TYPE_CHIMPSTART:
 					map.SetStartPos(EnvObject.GetMapPos(entry.m_position, entry.IsFlipTierX(), aConfig));
+					obj = new MonkeyObj(map.GetStartPos());
 					break;
 				case TierIniFile.Type.INSTANCE_HAMMOC:
-					map.AddHammoc(EnvObject.GetMapPos(entry.m_position, entry.IsFlipTierX(), aConfig));
+					obj = HammocObj.Create(ref tier, ref entry, ref aConfig);
 					break;
 				case TierIniFile.Type.INSTANCE_PICKUP:
-					if (envObject.GetSubType() == ObjectsIniFile.SubType.BANANA || envObject.GetSubType() == ObjectsIniFile.SubType.BANANA_SMALL)
-					{
-						map.AddBanana();
-					}
-					else if (envObject.GetSubType() == ObjectsIniFile.SubType.GEM)
-					{
-						map.AddGem();
-					}
+					obj = PickupObj.Create(ref tier, ref entry, ref aConfig);
+					break;
+				case TierIniFile.Type.INSTANCE_CAMERA:
+					obj = CameraObj.Create(ref tier, ref entry, ref aConfig);
 					break;
 				case TierIniFile.Type.INSTANCE_LANDSCAPE:
 				case TierIniFile.Type.INSTANCE_BACKGROUND:

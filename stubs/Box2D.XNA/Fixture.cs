@@ -10,6 +10,10 @@ namespace Box2D.XNA
 		public Shape shape;
 		public object userData;
 		public float density;
+		/// <summary>
+		/// 0 to 1: how much of the approach speed a contact gives back as bounce.
+		/// </summary>
+		public float restitution;
 	}
 
 	/// <summary>
@@ -21,6 +25,7 @@ namespace Box2D.XNA
 		internal Shape m_shape;
 		internal Vector2[] m_worldVertices;
 		internal Vector2[] m_worldNormals;
+		internal float m_restitution;
 		private object m_userData;
 
 		internal Fixture(b2Body aBody, FixtureDef aDef)
@@ -28,6 +33,7 @@ namespace Box2D.XNA
 			m_body = aBody;
 			m_shape = aDef.shape.Clone();
 			m_userData = aDef.userData;
+			m_restitution = aDef.restitution;
 			PolygonShape polygon = m_shape as PolygonShape;
 			if (polygon != null)
 			{

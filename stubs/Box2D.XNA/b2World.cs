@@ -18,6 +18,11 @@ namespace Box2D.XNA
 		/// </summary>
 		internal const float LINEAR_SLOP = 0.005f;
 
+		/// <summary>
+		/// Contacts approaching slower than this (metres a second) do not bounce.
+		/// </summary>
+		internal const float VELOCITY_THRESHOLD = 1.0f;
+
 		private b2Body m_bodyList = null;
 		private b2Body m_processList = null;
 		private List<b2Joint> m_joints = new List<b2Joint>();
@@ -329,8 +334,9 @@ namespace Box2D.XNA
 
 		/// <summary>
 		/// Pushes the dynamic bodies out along the normal (A to B), shared by inverse mass, and takes
-		/// away their approaching velocity: no bounce, as Box2D fixtures with its default restitution
-		/// of 0. Returns the normal impulse applied.
+		/// away their approaching velocity. As in Box2D, the contact's restitution is the larger of
+		/// its fixtures' (0 by default: no bounce), and an approach faster than VELOCITY_THRESHOLD
+		/// is reflected times it. Returns the normal impulse applied.
 		/// </summary>
 		private static float Solve(Contact aContact)
 		{
@@ -347,7 +353,12 @@ namespace Box2D.XNA
 			float impulse = 0.0f;
 			if (approach < 0.0f)
 			{
+				float restitution = MathF.Max(aContact.m_fixtureA.m_restitution, aContact.m_fixtureB.m_restitution);
 				impulse = -approach / invMass;
+				if (approach < -VELOCITY_THRESHOLD)
+				{
+					impulse *= 1.0f + restitution;
+				}
 				bodyA.m_linearVelocity = bodyA.m_linearVelocity - normal * (impulse * bodyA.m_invMass);
 				bodyB.m_linearVelocity = bodyB.m_linearVelocity + normal * (impulse * bodyB.m_invMass);
 			}

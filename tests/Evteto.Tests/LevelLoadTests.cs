@@ -41,8 +41,9 @@ namespace Evteto.Tests
 				Assert.False(map.IsInEndBox(new Vector2(160.0f, -600.0f), 1.0f));
 
 				// Entries with a class: 4 branches, 3 nests and 2 hornet nests as props, 2
-				// flowers, 2 hives with their 6 hornets each. The hammocks, pickups, pods,
-				// spikes, caterpillars and beetles have none yet.
+				// flowers, 2 hives with their 6 hornets each, the monkey at the start, 6
+				// hammocks, 15 pickups (10 bananas, 5 gems). The pods, spikes, caterpillars and
+				// beetles have none yet.
 				Dictionary<string, int> count = new Dictionary<string, int>();
 				for (GameObj obj = Globals.m_gameObjManager.GetFullList(); obj != null; obj = obj.GetFullNext())
 				{
@@ -58,7 +59,10 @@ namespace Evteto.Tests
 				Assert.Equal(2, count[GameObj.Type.TYPE_FLOWER.ToString()]);
 				Assert.Equal(2, count[GameObj.Type.TYPE_IGNORE.ToString()]);
 				Assert.Equal(12, count[GameObj.Type.TYPE_CRITTER_HORNET.ToString()]);
-				Assert.Equal(4, count.Count);
+				Assert.Equal(1, count[GameObj.Type.TYPE_MONKEY.ToString()]);
+				Assert.Equal(6, count[GameObj.Type.TYPE_HAMMOC.ToString()]);
+				Assert.Equal(15, count[GameObj.Type.TYPE_PICKUP.ToString()]);
+				Assert.Equal(7, count.Count);
 			}
 			finally
 			{
