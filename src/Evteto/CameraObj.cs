@@ -68,14 +68,6 @@ namespace Evteto
 		}
 
 		/// <summary>
-		/// True while an animation it was sent moves the view.
-		/// </summary>
-		public bool IsDrifting()
-		{
-			return GetAnim() != null && GetAnim().IsTriggerActive();
-		}
-
-		/// <summary>
 		/// Moves the view against the camera's move since the last update.
 		/// </summary>
 		public override void Update()

@@ -14,8 +14,7 @@ namespace Evteto
 	/// compass's inner ring, it is launched as a dynamic body: it flies under gravity, bounces off
 	/// solid objects, collects the pickups it touches and is caught by the next hammock it falls
 	/// onto. Lost off the bottom or a side of the view, it is put back in the hammock it left.
-	/// Caught by the home hammock, it has finished (STATE_FINISHED). It keeps the view on itself
-	/// within the player limits (Globals.m_monkeyLimit*).
+	/// Caught by the home hammock, it has finished (STATE_FINISHED).
 	/// </summary>
 	public class MonkeyObj : GameObj
 	{
@@ -264,10 +263,6 @@ namespace Evteto
 			if (m_medal != null)
 			{
 				m_medal.SetStartPos(m_pos - new Vector2(0.0f, m_radius * 2.0f));
-			}
-			if (m_state != State.STATE_FINISHED)
-			{
-				UpdateCamera();
 			}
 		}
 
@@ -570,70 +565,6 @@ namespace Evteto
 				TriggerParticle(Globals.BANANA_DROP, m_pos);
 			}
 			GameEvent.Raise(GameEvent.EVENT_HIT_LADYBIRD, aCritter);
-		}
-
-		/// <summary>
-		/// Moves the view so the monkey stays inside the player limits, then so the level box
-		/// fills the screen: a level no wider than the screen is centred, and the view goes no
-		/// further than the level's edges. The level's camera moves it instead while it drifts.
-		/// </summary>
-		private void UpdateCamera()
-		{
-			Map map = Map.Fetch();
-			if (map.GetCamera() != null && ((CameraObj)map.GetCamera()).IsDrifting())
-			{
-				return;
-			}
-			Mat44 matrix = map.GetParent().m_matrix;
-			float width = StartConfig.s_render.m_width;
-			float height = StartConfig.s_render.m_height;
-			Vector2 screenPos = GetScreenPos();
-			Vector2 move = Vector2.Zero;
-			if (screenPos.X < Globals.m_monkeyLimitLeft)
-			{
-				move.X = Globals.m_monkeyLimitLeft - screenPos.X;
-			}
-			else if (screenPos.X > Globals.m_monkeyLimitRight)
-			{
-				move.X = Globals.m_monkeyLimitRight - screenPos.X;
-			}
-			if (screenPos.Y < Globals.m_monkeyLimitTop)
-			{
-				move.Y = Globals.m_monkeyLimitTop - screenPos.Y;
-			}
-			else if (screenPos.Y > Globals.m_monkeyLimitBottom)
-			{
-				move.Y = Globals.m_monkeyLimitBottom - screenPos.Y;
-			}
-
-			Box2f level = Globals.m_gameObjManager.GetBBox();
-			Vector2 min = level.m_min.Vector2Transform(matrix) + move;
-			Vector2 max = level.m_max.Vector2Transform(matrix) + move;
-			if (max.X - min.X <= width)
-			{
-				move.X += (width - min.X - max.X) * 0.5f;
-			}
-			else if (min.X > 0.0f)
-			{
-				move.X -= min.X;
-			}
-			else if (max.X < width)
-			{
-				move.X += width - max.X;
-			}
-			if (min.Y > 0.0f)
-			{
-				move.Y -= min.Y;
-			}
-			else if (max.Y < height)
-			{
-				move.Y += height - max.Y;
-			}
-
-			if (move.X != 0.0f || move.Y != 0.0f)
-			{
-				map.Move(move.X / map.GetScale(), move.Y / map.GetScale());
-			}
 		}
 
 		private LaunchPointer GetLaunchPointer()
