@@ -34,6 +34,16 @@ namespace Evteto
 		/// </summary>
 		public const float CAMERA_EASE = 0.25f;
 
+		/// <summary>
+		/// Where this play's challenge is: none (classic play, or the run is over and
+		/// "ChallengeInfo" is up again), shown by "ChallengeInfo" before play, running, or ended.
+		/// </summary>
+		private const int CHALLENGE_NONE = 0;
+		private const int CHALLENGE_INTRO = 1;
+		private const int CHALLENGE_ACTIVE = 2;
+		private const int CHALLENGE_COMPLETED = 3;
+		private const int CHALLENGE_FAILED = 4;
+
 		private ChallengeMode m_challengeMode;
 		private uint m_ambience;
 		private ClearScreen m_clearScreen;
@@ -42,6 +52,11 @@ namespace Evteto
 		private bool m_shownEndWorldScreen;
 		private bool m_cameraModsDisallowed;
 		private bool m_returning;
+		private int m_challengeState;
+		/// <summary>
+		/// A challenge's restart: the level loads again once the screen has faded out.
+		/// </summary>
+		private bool m_challengeRestart;
 
 		/// <summary>
 		/// Set by Quit and Reload; the state changes at the end of the frame's update, once
@@ -84,8 +99,18 @@ namespace Evteto
 			UiScreen.AddScreen("Hud", new HudScreen());
 			UiScreen.AddScreen("ClassicEnd", new ClassicEndScreen());
 			UiScreen.AddScreen("ClassicEndWorld", new ClassicEndWorldScreen());
+			UiScreen.AddScreen("ChallengeEnd", new ChallengeEndScreen());
+			UiScreen.AddScreen("ChallengeInfo", new ChallengeInfoScreen());
 			UiScreen.AddScreen("Pause", new ShopScreen());
 			UiScreen.Activate("Hud");
+
+			m_challengeState = CHALLENGE_NONE;
+			m_challengeRestart = false;
+			if (m_challengeMode != null)
+			{
+				m_challengeState = CHALLENGE_INTRO;
+				UiScreen.Activate("ChallengeInfo");
+			}
 
 			StartCamera();
 
@@ -113,6 +138,13 @@ namespace Evteto
 			}
 
 			AudioData.Stop((int)m_ambience);
+
+			// The challenge's HUD and its event handlers go with its level.
+			if (m_challengeMode != null)
+			{
+				m_challengeMode.Dispose();
+			}
+			GameEvent.AddHandler(null);
 
 			m_pauseFlag = false;
 			Globals.m_hideHudFlag = false;
@@ -154,6 +186,7 @@ namespace Evteto
 					((EndOfLevel)Globals.m_gameUi.FindComponent(EndOfLevel.GetID())).Start();
 				}
 			}
+			UpdateChallenge();
 			GhostData.Update();
 
 			Globals.m_gameUi.Update();
@@ -198,6 +231,10 @@ namespace Evteto
 			}
 
 			Globals.m_gameUi.DoRender();
+			if (m_challengeState >= CHALLENGE_ACTIVE)
+			{
+				m_challengeMode.DoRender();
+			}
 
 			UiScreen.RenderActive(false);
 			Cash.DoRender();
@@ -205,6 +242,25 @@ namespace Evteto
 			UiScreen.RenderAllText();
 
 			Fade.Global().DoRender();
+		}
+
+		/// <summary>
+		/// The challenge runs (its HUD, timer and checks; while paused it fades its HUD and its
+		/// timer stands still) from "play" until it is completed or failed. A challenge's restart
+		/// reloads the level once the screen has faded out.
+		/// </summary>
+		private void UpdateChallenge()
+		{
+			if (IsChallengeActive())
+			{
+				m_challengeMode.Update();
+			}
+
+			if (m_challengeRestart && !Fade.Global().IsFading())
+			{
+				m_challengeRestart = false;
+				Reload();
+			}
 		}
 
 		/// <summary>
@@ -331,22 +387,49 @@ namespace Evteto
 
 		public bool IsChallengeActive()
 		{
-			throw new NotImplementedException();
+			return m_challengeState == CHALLENGE_ACTIVE;
 		}
 
+		/// <summary>
+		/// True while "ChallengeInfo" shows the challenge the level was loaded for, before play.
+		/// </summary>
 		public bool IsChallengeIntro()
 		{
-			throw new NotImplementedException();
+			return m_challengeState == CHALLENGE_INTRO;
 		}
 
+		/// <summary>
+		/// "ChallengeInfo"'s play: the challenge runs from the next frame.
+		/// </summary>
+		public void StartChallenge()
+		{
+			m_challengeState = CHALLENGE_ACTIVE;
+		}
+
+		/// <summary>
+		/// The running challenge is won: its medal goes into the save (the medals won may unlock
+		/// challenge levels) and the end screen shows, which saves.
+		/// </summary>
 		public void ChallengeCompleted()
 		{
-			throw new NotImplementedException();
+			if (m_challengeState != CHALLENGE_ACTIVE)
+			{
+				return;
+			}
+			m_challengeState = CHALLENGE_COMPLETED;
+			Globals.m_playData.m_completed = true;
+			Globals.m_saveData.ChallengeLevelCompleted(Globals.m_gameData, Globals.m_playData);
+			UiScreen.Activate("ChallengeEnd");
 		}
 
 		public void ChallengeFailed()
 		{
-			throw new NotImplementedException();
+			if (m_challengeState != CHALLENGE_ACTIVE)
+			{
+				return;
+			}
+			m_challengeState = CHALLENGE_FAILED;
+			UiScreen.Activate("ChallengeEnd");
 		}
 
 		/// <summary>
@@ -358,17 +441,21 @@ namespace Evteto
 			{
 				return false;
 			}
-			throw new NotImplementedException();
+			return m_challengeState == CHALLENGE_COMPLETED;
 		}
 
 		public bool HasFailedChallenge()
 		{
-			throw new NotImplementedException();
+			return m_challengeState == CHALLENGE_FAILED;
 		}
 
+		/// <summary>
+		/// The run is over and "ChallengeInfo" shows again: the level is no longer as loaded for
+		/// a challenge, so the one picked there is played on the level loaded again.
+		/// </summary>
 		public void ResetChallenge()
 		{
-			throw new NotImplementedException();
+			m_challengeState = CHALLENGE_NONE;
 		}
 
 		/// <summary>
@@ -468,6 +555,15 @@ namespace Evteto
 		/// </summary>
 		public void RestartButton()
 		{
+			// A challenge has no end of level iris: the screen fades to black and the level
+			// (PlayData's, perhaps a new challenge) loads again.
+			if (m_challengeMode != null)
+			{
+				m_challengeRestart = true;
+				Fade.Global().FadeDown(0.25f);
+				return;
+			}
+
 			UiScreen.Deactivate();
 			((EndOfLevel)Globals.m_gameUi.FindComponent(EndOfLevel.GetID())).RestartButton();
 		}
