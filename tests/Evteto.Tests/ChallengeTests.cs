@@ -1,0 +1,357 @@
+using System.Diagnostics;
+using Sce.PlayStation.Core;
+using Evteto;
+using Xunit;
+
+namespace Evteto.Tests
+{
+	/// <summary>
+	/// Challenges of level 1-1 (and 1-3, 1-4 for Jungle Bells and Vicious Vines) played in the
+	/// Game state from LoadingScreen on, with a fresh save: "ChallengeInfo" before play, each
+	/// challenge's win and loss through its Update, the end screen and the save.
+	/// </summary>
+	public class ChallengeTests
+	{
+		private const int TIME_ATTACK = 0;
+		private const int CHASE = 1;
+		private const int ON_PAR = 2;
+
+		[Fact]
+		public void TimeAttackHomeInTimeWinsTheMedalThatUnlocksTheNextLevelAndBanksTheBonus()
+		{
+			// Two medals of level 1-1 are held already; the third unlocks level 1-2 (3 medals).
+			SaveData.Game lSave = StartChallenge(0, 0, TIME_ATTACK, 0x06);
+			try
+			{
+				Assert.IsType<TimeAttackChallenge>(Globals.m_gameAppState.GetChallengeMode());
+				Assert.True(Globals.m_gameAppState.IsChallengeIntro());
+				Play();
+				Assert.True(Globals.m_gameAppState.IsChallengeActive());
+				long lCash = Globals.m_saveData.m_cash.GetCurrent();
+
+				PutEndBoxRoundMonkey();
+				TestGame.RunFrame();
+
+				Assert.True(Globals.m_gameAppState.HasCompletedChallenge());
+				SaveData.Level lLevel = Globals.m_saveData.m_worlds[0].m_levels[0];
+				Assert.Equal(0x07, lLevel.m_challengeMedals);
+				Assert.NotEqual(0, Globals.m_saveData.m_worlds[0].m_levels[1].m_genericFlags & SaveData.FLAG_UNLOCKED_CHALLENGE);
+				Assert.Equal(2, Globals.m_saveData.m_worlds[0].m_numChallengeUnlocked);
+
+				// The end screen: the medal goes over the monkey, the bonus counts into the nanas,
+				// then (not quick play) back to "ChallengeInfo" to pick the next challenge.
+				UiScreen lEnd = UiScreen.GetScreen("ChallengeEnd");
+				Assert.Equal(ChallengeEndScreen.STATE_WAIT_FEEDBACK, lEnd.GetState());
+				Assert.True(ChallengeMode.GetMedalObj().IsEnabled());
+				RunUntilState(lEnd, ChallengeEndScreen.STATE_WAIT_BONUS);
+				Assert.Equal(UiText.Get(TestGame.ScreenObject("ChallengeEnd"), "title"), Globals.m_langDatabase.FindString("text_challenge_completed"));
+				TestGame.RunUntilProcess("ChallengeInfo");
+				Assert.Equal(lCash + 1000, Globals.m_saveData.m_cash.GetCurrent());
+				Assert.Equal(PlayData.INVALID_CHALLENGE, Globals.m_playData.m_challenge);
+				Assert.False(Globals.m_gameAppState.IsChallengeIntro());
+			}
+			finally
+			{
+				BackToMainMenu(lSave);
+			}
+		}
+
+		[Fact]
+		public void TimeAttackFailsOutOfTimeWhenTheHudTimerRunsOut()
+		{
+			GameData.Challenge lChallenge = Globals.m_gameData.m_worlds[0].m_levels[0].m_challenges[TIME_ATTACK];
+			ushort lTime = lChallenge.m_data[1];
+			lChallenge.m_data[1] = 1;
+			SaveData.Game lSave = StartChallenge(0, 0, TIME_ATTACK, 0);
+			try
+			{
+				Play();
+				// One second of 0.03 s steps; the monkey is still in its first hammock.
+				for (int i = 0; i < 33; i++)
+				{
+					TestGame.RunFrame();
+					Assert.False(Globals.m_gameAppState.HasFailedChallenge());
+				}
+				TestGame.RunFrame();
+
+				Assert.True(Globals.m_gameAppState.HasFailedChallenge());
+				Assert.True(Globals.m_gameAppState.GetChallengeMode().RanOutOfTime());
+				UiScreen lEnd = UiScreen.GetScreen("ChallengeEnd");
+				TestGame.RunUntilProcess("ChallengeEnd");
+				Assert.Equal(Globals.m_langDatabase.FindString("challenge_out_of_time"), UiText.Get(TestGame.ScreenObject("ChallengeEnd"), "info"));
+				Assert.Equal(0, Globals.m_saveData.m_worlds[0].m_levels[0].m_challengeMedals);
+			}
+			finally
+			{
+				lChallenge.m_data[1] = lTime;
+				BackToMainMenu(lSave);
+			}
+		}
+
+		[Fact]
+		public void ChaseHoldsTheMonkeyTillGoAndIsLostWhenTheGhostGetsHomeFirst()
+		{
+			SaveData.Game lSave = StartChallenge(0, 0, CHASE, 0);
+			try
+			{
+				Assert.True(MonkeyObj.Instance().IsChaseHold());
+				Play();
+
+				// 3, 2, 1 count on the real frame time, at 1.5 times it, then GO frees the monkey;
+				// the ghost moves a record a game step. The frames take 15 ms here (the game holds
+				// them to 30), so the ghost is about half way at GO.
+				Stopwatch lTime = Stopwatch.StartNew();
+				while (MonkeyObj.Instance().IsChaseHold() && lTime.ElapsedMilliseconds < 5000)
+				{
+					RunFrameOf(15);
+				}
+				Assert.False(MonkeyObj.Instance().IsChaseHold());
+				Assert.False(GhostData.PlaybackHasEnded());
+
+				// The shipped ghost is home after its 270 steps.
+				for (int i = 0; i < 300 && !Globals.m_gameAppState.HasFailedChallenge(); i++)
+				{
+					RunFrameOf(15);
+				}
+				Assert.True(GhostData.PlaybackHasEnded());
+				Assert.True(Globals.m_gameAppState.HasFailedChallenge());
+				Assert.False(Globals.m_gameAppState.GetChallengeMode().RanOutOfTime());
+			}
+			finally
+			{
+				BackToMainMenu(lSave);
+			}
+		}
+
+		[Fact]
+		public void ChaseHomeBeforeTheGhostWins()
+		{
+			SaveData.Game lSave = StartChallenge(0, 0, CHASE, 0);
+			try
+			{
+				Play();
+				TestGame.RunFrame();
+				PutEndBoxRoundMonkey();
+				TestGame.RunFrame();
+				Assert.False(GhostData.PlaybackHasEnded());
+				Assert.True(Globals.m_gameAppState.HasCompletedChallenge());
+			}
+			finally
+			{
+				BackToMainMenu(lSave);
+			}
+		}
+
+		[Fact]
+		public void OnParHomeWithALaunchToSpareWinsBirdie()
+		{
+			SaveData.Game lSave = StartChallenge(0, 0, ON_PAR, 0);
+			try
+			{
+				Play();
+				// Five of the six launches.
+				for (int i = 0; i < 5; i++)
+				{
+					GameEvent.Raise(GameEvent.EVENT_TWANG, MonkeyObj.Instance());
+					GameEvent.Raise(GameEvent.EVENT_MONKEY_LANDED, MonkeyObj.Instance().GetLaunchHammoc());
+				}
+				TestGame.RunFrame();
+				Assert.True(Globals.m_gameAppState.IsChallengeActive());
+
+				PutEndBoxRoundMonkey();
+				TestGame.RunFrame();
+				Assert.True(Globals.m_gameAppState.HasCompletedChallenge());
+				Assert.True(Globals.m_saveData.m_achievements.m_awarded[SaveData.ACHIEVEMENT_BIRDIE]);
+			}
+			finally
+			{
+				BackToMainMenu(lSave);
+			}
+		}
+
+		[Fact]
+		public void OnParLandingAfterTheLastLaunchFails()
+		{
+			SaveData.Game lSave = StartChallenge(0, 0, ON_PAR, 0);
+			try
+			{
+				Play();
+				for (int i = 0; i < 6; i++)
+				{
+					GameEvent.Raise(GameEvent.EVENT_TWANG, MonkeyObj.Instance());
+				}
+				TestGame.RunFrame();
+				Assert.True(Globals.m_gameAppState.IsChallengeActive());
+
+				GameEvent.Raise(GameEvent.EVENT_MONKEY_LANDED, MonkeyObj.Instance().GetLaunchHammoc());
+				TestGame.RunFrame();
+				Assert.True(Globals.m_gameAppState.HasFailedChallenge());
+			}
+			finally
+			{
+				BackToMainMenu(lSave);
+			}
+		}
+
+		[Fact]
+		public void JungleBellsWinsWhenEveryBellFlowerHasRung()
+		{
+			// Level 1-3's fifth challenge; the map's remix bit adds the three bell flowers.
+			SaveData.Game lSave = StartChallenge(0, 2, 4, 0);
+			try
+			{
+				Assert.IsType<JungleBellsChallenge>(Globals.m_gameAppState.GetChallengeMode());
+				Map lMap = Map.Instance();
+				Assert.Equal(5, lMap.GetFlowerTotal());
+				Play();
+				while (lMap.GetFlowerCollected() < 4)
+				{
+					lMap.CollectFlower();
+				}
+				TestGame.RunFrame();
+				Assert.True(Globals.m_gameAppState.IsChallengeActive());
+
+				lMap.CollectFlower();
+				TestGame.RunFrame();
+				Assert.True(Globals.m_gameAppState.HasCompletedChallenge());
+			}
+			finally
+			{
+				BackToMainMenu(lSave);
+			}
+		}
+
+		[Fact]
+		public void JungleBellsHomeWithABellUnrungFails()
+		{
+			SaveData.Game lSave = StartChallenge(0, 2, 4, 0);
+			try
+			{
+				Play();
+				Map.Instance().CollectFlower();
+				PutEndBoxRoundMonkey();
+				TestGame.RunFrame();
+				Assert.True(Globals.m_gameAppState.HasFailedChallenge());
+				Assert.False(Globals.m_gameAppState.GetChallengeMode().RanOutOfTime());
+			}
+			finally
+			{
+				BackToMainMenu(lSave);
+			}
+		}
+
+		[Fact]
+		public void ViciousVinesLandingInAVineLeftBeforeFails()
+		{
+			// Level 1-4's second challenge.
+			SaveData.Game lSave = StartChallenge(0, 3, 1, 0);
+			try
+			{
+				Assert.IsType<ViciousVinesChallenge>(Globals.m_gameAppState.GetChallengeMode());
+				Play();
+				GameObj lVine = MonkeyObj.Instance().GetLaunchHammoc();
+				Assert.NotNull(lVine);
+				GameEvent.Raise(GameEvent.EVENT_TWANG, MonkeyObj.Instance());
+				TestGame.RunFrame();
+				Assert.True(Globals.m_gameAppState.IsChallengeActive());
+
+				GameEvent.Raise(GameEvent.EVENT_MONKEY_LANDED, lVine);
+				TestGame.RunFrame();
+				Assert.True(Globals.m_gameAppState.HasFailedChallenge());
+			}
+			finally
+			{
+				BackToMainMenu(lSave);
+			}
+		}
+
+		[Fact]
+		public void ViciousVinesHomeWithoutLandingTwiceWins()
+		{
+			SaveData.Game lSave = StartChallenge(0, 3, 1, 0);
+			try
+			{
+				Play();
+				GameEvent.Raise(GameEvent.EVENT_TWANG, MonkeyObj.Instance());
+				PutEndBoxRoundMonkey();
+				TestGame.RunFrame();
+				Assert.True(Globals.m_gameAppState.HasCompletedChallenge());
+			}
+			finally
+			{
+				BackToMainMenu(lSave);
+			}
+		}
+
+		/// <summary>
+		/// Loads world aWorld's level aLevel for its challenge aChallenge with a fresh save whose
+		/// level 1-1 holds the medals someMedals, as the level select does, and runs the first
+		/// frame. Returns the save it replaced.
+		/// </summary>
+		private static SaveData.Game StartChallenge(int aWorld, int aLevel, int aChallenge, byte someMedals)
+		{
+			TestGame.Boot();
+			SaveData.Game lSave = Globals.m_saveData;
+			Globals.m_saveData = new SaveData.Game();
+			Globals.m_saveData.m_worlds[0].m_levels[0].m_challengeMedals = someMedals;
+			Globals.m_playData.m_world = (ushort)aWorld;
+			Globals.m_playData.m_level = (ushort)aLevel;
+			Globals.m_playData.SetChallengeMode((uint)aChallenge);
+			App.Manager.ChangeState(Globals.m_loadingAppState);
+			App.Manager.Update();
+			TestGame.RunFrame();
+			return lSave;
+		}
+
+		/// <summary>
+		/// "ChallengeInfo"'s play, once it takes input.
+		/// </summary>
+		private static void Play()
+		{
+			TestGame.RunUntilProcess("ChallengeInfo");
+			Assert.Equal(UiScreen.PRESSED_YES, UiScreen.GetScreen("ChallengeInfo").Pressed("play", null));
+		}
+
+		/// <summary>
+		/// The end box is put round the monkey, where it sits: the level's end.
+		/// </summary>
+		private static void PutEndBoxRoundMonkey()
+		{
+			Vector2 lPos = MonkeyObj.Instance().GetPos();
+			Map.Instance().SetEndBox(lPos - new Vector2(10.0f, 10.0f), lPos + new Vector2(10.0f, 10.0f));
+		}
+
+		/// <summary>
+		/// One frame that lasts aMilliseconds of real time.
+		/// </summary>
+		private static void RunFrameOf(int aMilliseconds)
+		{
+			Stopwatch lTime = Stopwatch.StartNew();
+			TestGame.RunFrame();
+			while (lTime.ElapsedMilliseconds < aMilliseconds)
+			{
+				System.Threading.Thread.Sleep(1);
+			}
+		}
+
+		private static void RunUntilState(UiScreen aScreen, int aState)
+		{
+			for (int i = 0; i < TestGame.MAX_FRAMES * 2 && aScreen.GetState() != aState; i++)
+			{
+				TestGame.RunFrame();
+			}
+			Assert.Equal(aState, aScreen.GetState());
+		}
+
+		private static void BackToMainMenu(SaveData.Game aSave)
+		{
+			if (UiScreen.GetScreen("MainMenu") == null)
+			{
+				App.Manager.ChangeState(Globals.m_frontendAppState);
+			}
+			Globals.m_saveData = aSave;
+			Globals.m_playData.SetClassicMode();
+			TestGame.RunUntilProcess("MainMenu");
+		}
+	}
+}
