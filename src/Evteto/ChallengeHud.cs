@@ -24,11 +24,11 @@ namespace Evteto
 		/// Screen y of the row in play and in the intro.
 		/// </summary>
 		private const float PLAY_YPOS = 56.0f;
-		private const float INTRO_YPOS = 300.0f;
+		private const float INTRO_YPOS = 262.0f;
 		/// <summary>
 		/// Frame scale of the row in the intro, against Globals.m_uiScale in play.
 		/// </summary>
-		private const float INTRO_SCALE = 0.75f;
+		private const float INTRO_SCALE = 0.6f;
 		/// <summary>
 		/// Gap left and right of the row.
 		/// </summary>
@@ -36,7 +36,7 @@ namespace Evteto
 		/// <summary>
 		/// The reward line is this far below the row.
 		/// </summary>
-		private const float REWARD_GAP = 40.0f;
+		private const float REWARD_GAP = 28.0f;
 		/// <summary>
 		/// Share of a digit frame's width one character advances.
 		/// </summary>

@@ -283,6 +283,129 @@ namespace Evteto.Tests
 			}
 		}
 
+		[Fact]
+		public void BackAfterARunPicksAChallengeThatLoadsTheLevelAgain()
+		{
+			SaveData.Game lSave = StartChallenge(0, 0, ON_PAR, 0);
+			try
+			{
+				Play();
+				for (int i = 0; i < 6; i++)
+				{
+					GameEvent.Raise(GameEvent.EVENT_TWANG, MonkeyObj.Instance());
+				}
+				GameEvent.Raise(GameEvent.EVENT_MONKEY_LANDED, MonkeyObj.Instance().GetLaunchHammoc());
+				TestGame.RunFrame();
+				TestGame.RunUntilProcess("ChallengeEnd");
+
+				// back: "ChallengeInfo" with no challenge chosen, so no play.
+				UiScreen.GetScreen("ChallengeEnd").Pressed("back", null);
+				TestGame.RunUntilProcess("ChallengeInfo");
+				UiScreen lInfo = UiScreen.GetScreen("ChallengeInfo");
+				Assert.Equal(Globals.m_langDatabase.FindString("CHALLENGE_INFO_PICK"), UiText.Get(TestGame.ScreenObject("ChallengeInfo"), "title"));
+				Assert.Equal(UiScreen.PRESSED_NOWT, lInfo.Pressed("play", null));
+
+				// The time attack picked is played on the level loaded again for it.
+				lInfo.Pressed("challenge" + TIME_ATTACK, null);
+				Assert.Equal(Globals.m_langDatabase.FindString("challenge_TimeAttack_title"), UiText.Get(TestGame.ScreenObject("ChallengeInfo"), "title"));
+				Assert.Equal(UiScreen.PRESSED_YES, lInfo.Pressed("play", null));
+				Stopwatch lTime = Stopwatch.StartNew();
+				while ((UiScreen.GetScreen("ChallengeInfo") == lInfo || UiScreen.GetScreen("ChallengeInfo") == null) && lTime.ElapsedMilliseconds < 5000)
+				{
+					TestGame.RunFrame();
+				}
+				Assert.IsType<TimeAttackChallenge>(Globals.m_gameAppState.GetChallengeMode());
+				Assert.True(Globals.m_gameAppState.IsChallengeIntro());
+			}
+			finally
+			{
+				BackToMainMenu(lSave);
+			}
+		}
+
+		[Fact]
+		public void QuickPlayCompletedGoesOnToAnotherRandomChallenge()
+		{
+			SaveData.Game lSave = StartQuickPlay(TIME_ATTACK);
+			try
+			{
+				Play();
+				PutEndBoxRoundMonkey();
+				TestGame.RunFrame();
+				Assert.True(Globals.m_gameAppState.HasCompletedChallenge());
+
+				// After the bonus the end screen picks the next one (one level unlocked: another
+				// of level 1-1's challenges) and the level loads again for it.
+				UiScreen lEnd = UiScreen.GetScreen("ChallengeEnd");
+				RunUntilState(lEnd, ChallengeEndScreen.STATE_WAIT_BONUS);
+				Stopwatch lTime = Stopwatch.StartNew();
+				while (UiScreen.GetScreen("ChallengeEnd") == lEnd && lTime.ElapsedMilliseconds < 10000)
+				{
+					TestGame.RunFrame();
+				}
+				TestGame.RunUntilProcess("ChallengeInfo");
+
+				Assert.True(Globals.m_playData.m_quickPlay);
+				Assert.NotEqual(TIME_ATTACK, Globals.m_playData.m_challenge);
+				Assert.True(Globals.m_gameAppState.IsChallengeIntro());
+				Assert.Equal(Globals.m_gameData.m_worlds[0].m_levels[0].m_challenges[Globals.m_playData.m_challenge].m_type.ToLower(), Globals.m_gameAppState.GetChallengeMode().GetName());
+			}
+			finally
+			{
+				BackToMainMenu(lSave);
+			}
+		}
+
+		[Fact]
+		public void QuickPlayEndScreenQuitReturnsToTheMainMenu()
+		{
+			SaveData.Game lSave = StartQuickPlay(ON_PAR);
+			try
+			{
+				Play();
+				for (int i = 0; i < 6; i++)
+				{
+					GameEvent.Raise(GameEvent.EVENT_TWANG, MonkeyObj.Instance());
+				}
+				GameEvent.Raise(GameEvent.EVENT_MONKEY_LANDED, MonkeyObj.Instance().GetLaunchHammoc());
+				TestGame.RunFrame();
+				Assert.True(Globals.m_gameAppState.HasFailedChallenge());
+
+				TestGame.RunUntilProcess("ChallengeEnd");
+				Assert.Equal(UiScreen.PRESSED_NO, UiScreen.GetScreen("ChallengeEnd").Pressed("quit", null));
+				Stopwatch lTime = Stopwatch.StartNew();
+				while (UiScreen.GetScreen("MainMenu") == null && lTime.ElapsedMilliseconds < 5000)
+				{
+					TestGame.RunFrame();
+				}
+				TestGame.RunUntilProcess("MainMenu");
+				Assert.Equal(UiScreen.STATE_PROCESS, UiScreen.GetScreen("MainMenu").GetState());
+				Assert.Equal(PlayData.INVALID_CHALLENGE, Globals.m_playData.m_challenge);
+			}
+			finally
+			{
+				BackToMainMenu(lSave);
+			}
+		}
+
+		/// <summary>
+		/// Quick play as the main menu starts it, with a fresh save (level 1-1 alone unlocked),
+		/// its random challenge set to aChallenge.
+		/// </summary>
+		private static SaveData.Game StartQuickPlay(int aChallenge)
+		{
+			TestGame.Boot();
+			SaveData.Game lSave = Globals.m_saveData;
+			Globals.m_saveData = new SaveData.Game();
+			Globals.m_playData.SetQuickPlayMode(1);
+			Globals.m_playData.m_challenge = (byte)aChallenge;
+			Globals.m_playData.m_lastChallengeIndex = (ushort)aChallenge;
+			App.Manager.ChangeState(Globals.m_loadingAppState);
+			App.Manager.Update();
+			TestGame.RunFrame();
+			return lSave;
+		}
+
 		/// <summary>
 		/// Loads world aWorld's level aLevel for its challenge aChallenge with a fresh save whose
 		/// level 1-1 holds the medals someMedals, as the level select does, and runs the first
