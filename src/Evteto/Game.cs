@@ -231,8 +231,8 @@ namespace Evteto
 		}
 
 		/// <summary>
-		/// The view starts with the monkey (or the level's start) at the bottom of the band the
-		/// camera keeps it in, the level's left edge at the screen's.
+		/// The view starts with the monkey (or the level's start) where the camera keeps it at
+		/// rest, the level's left edge at the screen's.
 		/// </summary>
 		private void StartCamera()
 		{
@@ -244,10 +244,11 @@ namespace Evteto
 		}
 
 		/// <summary>
-		/// The view follows the monkey up and down: while its screen y is outside
-		/// m_monkeyLimitTop..m_monkeyLimitBottom the view moves to bring it back, easing by
-		/// CAMERA_EASE a step, and never past the top or bottom of the level. It stays where it
-		/// is once camera moves are disallowed (the end of level zoom).
+		/// The view follows the monkey up and down. In flight it keeps the monkey's screen y
+		/// within m_monkeyLimitTop..m_monkeyLimitBottom; otherwise it brings the monkey down to
+		/// m_monkeyLimitBottom, so the way up is in view. It eases by CAMERA_EASE of the distance
+		/// left each step, never goes below the level's bottom, and stays where it is once camera
+		/// moves are disallowed (the end of level zoom).
 		/// </summary>
 		private void UpdateCamera()
 		{
@@ -261,9 +262,9 @@ namespace Evteto
 			Map map = Map.Instance();
 			Vector2 screenPos = monkey.GetPos().Vector2Transform(map.GetMatrix());
 			float offset = 0.0f;
-			if (screenPos.Y < Globals.m_monkeyLimitTop)
+			if (screenPos.Y < Globals.m_monkeyLimitTop || !monkey.IsFlying())
 			{
-				offset = Globals.m_monkeyLimitTop - screenPos.Y;
+				offset = (monkey.IsFlying() ? Globals.m_monkeyLimitTop : Globals.m_monkeyLimitBottom) - screenPos.Y;
 			}
 			else if (screenPos.Y > Globals.m_monkeyLimitBottom)
 			{
@@ -272,7 +273,7 @@ namespace Evteto
 
 			Vector4 pos = map.GetMatrix().GetPos();
 			float diff = ClampView(pos.Y + offset) - pos.Y;
-			float move = diff * Math.Min(1.0f, CAMERA_EASE * Globals.m_timeTicks);
+			float move = diff * (1.0f - (float)Math.Pow(1.0f - CAMERA_EASE, Globals.m_timeTicks));
 			if (move != 0.0f)
 			{
 				map.SetPos(pos.X, pos.Y + move);
@@ -281,17 +282,14 @@ namespace Evteto
 		}
 
 		/// <summary>
-		/// aY, the view's screen offset, kept so the screen shows no more than the level: its
-		/// bottom edge is never above the screen's bottom, nor its top edge below the screen's
-		/// top (a level shorter than the screen sits on the bottom).
+		/// aY, the view's screen offset, kept so the screen shows nothing below the level: its
+		/// bottom edge is never above the screen's bottom. Upwards the view goes where the
+		/// monkey goes, to the home hammock at the level's top and above.
 		/// </summary>
 		private float ClampView(float aY)
 		{
 			Box2f level = Globals.m_gameObjManager.GetBBox();
-			float scale = Map.Instance().GetScale();
-			float lowest = StartConfig.s_render.m_height - level.m_max.Y * scale;
-			float highest = -level.m_min.Y * scale;
-			return Math.Max(lowest, Math.Min(aY, highest));
+			return Math.Max(StartConfig.s_render.m_height - level.m_max.Y * Map.Instance().GetScale(), aY);
 		}
 
 		/// <summary>
@@ -403,7 +401,7 @@ namespace Evteto
 		}
 
 		/// <summary>
-		/// True while the view is still moving to bring the monkey back on screen.
+		/// True while the view is still moving to bring the monkey back to its place on screen.
 		/// </summary>
 		public bool IsReturning()
 		{
