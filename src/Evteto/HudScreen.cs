@@ -98,7 +98,8 @@ namespace Evteto
 
 		public override int Pressed(string aName, UiObject aUiObject)
 		{
-			if (!m_buttonEnabled || m_paused || m_quitting || Globals.m_hideHudFlag)
+			// Nothing while the "Pause" screen is up, whoever called it: it lies over the HUD.
+			if (!m_buttonEnabled || m_quitting || Globals.m_hideHudFlag || UiScreen.GetScreen("Pause").GetState() != STATE_NOWT)
 			{
 				return PRESSED_NOWT;
 			}
