@@ -9,12 +9,13 @@ namespace Evteto
 	/// <summary>
 	/// The player's monkey. One exists while a level is played; Instance returns it, or null.
 	/// Tier.Load makes it at the level's chimp start, and it first sits in the hammock below. A
-	/// touch that starts on it aims it (STATE_AIMING) through the launch pointer, as a catapult:
-	/// it will fly away from the drag, with the drag's length as the power. Released outside the
-	/// compass's inner ring, it is launched as a dynamic body: it flies under gravity, bounces off
-	/// solid objects, collects the pickups it touches and is caught by the next hammock it falls
-	/// onto. Lost off the bottom or a side of the view, it is put back in the hammock it left.
-	/// Caught by the home hammock, it has finished (STATE_FINISHED).
+	/// touch that starts on it aims it (STATE_AIMING) through the launch pointer: it will fly the
+	/// way it is dragged, the drag's length giving the power, while the vine pulls it back the
+	/// other way. Released outside the compass's inner ring, it is launched as a dynamic body:
+	/// it flies under gravity, bounces off solid objects, collects the pickups it touches and is
+	/// caught by the next hammock it falls onto. Lost off the bottom or a side of the view, it is
+	/// put back in the hammock it left. Caught by the home hammock, it has finished
+	/// (STATE_FINISHED).
 	/// </summary>
 	public class MonkeyObj : GameObj
 	{
@@ -36,9 +37,10 @@ namespace Evteto
 		}
 
 		/// <summary>
-		/// Launch speed at full power, metres a second: about two hammocks up.
+		/// Launch speed at full power, metres a second: up to about two and a half hammocks of
+		/// the climb (150 units apart) up.
 		/// </summary>
-		private const float LAUNCH_SPEED = 20.0f;
+		public const float LAUNCH_SPEED = 22.0f;
 		/// <summary>
 		/// Share of its speed it keeps bouncing off a solid object.
 		/// </summary>
@@ -333,8 +335,8 @@ namespace Evteto
 		}
 
 		/// <summary>
-		/// While the finger stays down the pointer follows it and the monkey is pulled back
-		/// towards it (up to Globals.m_vineStretchLimit metres at full power); when it lifts, the
+		/// While the finger stays down the pointer follows it and the monkey is pulled back away
+		/// from it (up to Globals.m_vineStretchLimit metres at full power); when it lifts, the
 		/// monkey is launched, or stays if the finger lifted inside the compass's inner ring.
 		/// </summary>
 		private void UpdateAiming(bool aTouching)
@@ -346,7 +348,7 @@ namespace Evteto
 			float length = (float)Math.Sqrt(pull.LengthSquared());
 			if (length > 0.0f)
 			{
-				m_aimDir = pull * (-1.0f / length);
+				m_aimDir = pull * (1.0f / length);
 				m_aimLength = length;
 				pointer.Aim(screenPos, m_aimDir, m_aimLength);
 			}
