@@ -13,8 +13,8 @@ namespace Evteto
 	/// way it is dragged, the drag's length giving the power, while the vine pulls it back the
 	/// other way. Released outside the compass's inner ring, it is launched as a dynamic body:
 	/// it flies under gravity, bounces off solid objects, collects the pickups it touches and is
-	/// caught by the next hammock it falls onto. Lost off the bottom or a side of the view, it is
-	/// put back in the hammock it left. Caught by the home hammock, it has finished
+	/// caught by the next hammock it falls onto. Lost out of the bottom or a side of the level,
+	/// it is put back in the hammock it left. Caught by the home hammock, it has finished
 	/// (STATE_FINISHED).
 	/// </summary>
 	public class MonkeyObj : GameObj
@@ -145,8 +145,8 @@ namespace Evteto
 		/// <summary>
 		/// Called from the physics step for each body it touches while it flies (sitting, it
 		/// meets nothing). A hammock below it as it falls catches it; a pickup is collected; a
-		/// spiky critter stings; a prop it is solid against is hit, and bursts if it bursts.
-		/// Only props are solid; it bounces off them (RESTITUTION).
+		/// spiky critter stings; a solid prop is hit (a nest bursts). Only props are solid; it
+		/// bounces off them (RESTITUTION).
 		/// </summary>
 		public override bool CollideWith(ref GameObj anObject, ref Vector2 aPos, ref Vector2 aNormal)
 		{
@@ -171,7 +171,8 @@ namespace Evteto
 
 			case Type.TYPE_BACKGROUND:
 				{
-					float speed = Math.Abs(velocity.X * aNormal.X + velocity.Y * aNormal.Y);
+					// How fast it is moving into the prop, metres a second (0 once it bounces off).
+					float speed = Math.Max(0.0f, velocity.X * aNormal.X + velocity.Y * aNormal.Y);
 					BackgroundObj prop = anObject as BackgroundObj;
 					if (prop != null)
 					{
@@ -181,10 +182,6 @@ namespace Evteto
 							return false;
 						}
 					}
-					if (aNormal.Y < -0.5f && velocity.Y < 0.0f)
-					{
-						Globals.m_saveData.m_achievements.MonkeyHitHead(speed >= HARD_HIT_SPEED);
-					}
 					if (anObject.IsExplodeable())
 					{
 						m_burst = anObject;
@@ -192,6 +189,10 @@ namespace Evteto
 					else if (speed > 1.0f)
 					{
 						AudioData.PlayEffect(speed >= HARD_HIT_SPEED ? AudioData.Backend.m_impact_branch_heavy : AudioData.Backend.m_impact_branch, false);
+					}
+					if (speed > 0.0f && aNormal.Y < -0.5f)
+					{
+						Globals.m_saveData.m_achievements.MonkeyHitHead(speed >= HARD_HIT_SPEED);
 					}
 					return true;
 				}
@@ -408,13 +409,13 @@ namespace Evteto
 		}
 
 		/// <summary>
-		/// Below the view, or past its left or right side.
+		/// Wholly out of the level's box (GameObjManager.GetBBox): below its lowest object, or
+		/// past its left or right side.
 		/// </summary>
 		private bool IsLost()
 		{
-			Vector2 screenPos = GetScreenPos();
-			float margin = m_radius * Map.Fetch().GetScale();
-			return screenPos.Y > StartConfig.s_render.m_height + margin || screenPos.X < -margin || screenPos.X > StartConfig.s_render.m_width + margin;
+			Box2f level = Globals.m_gameObjManager.GetBBox();
+			return m_pos.Y - m_radius > level.m_max.Y || m_pos.X + m_radius < level.m_min.X || m_pos.X - m_radius > level.m_max.X;
 		}
 
 		private void Launch(LaunchPointer aPointer)
