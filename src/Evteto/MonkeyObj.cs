@@ -9,12 +9,13 @@ namespace Evteto
 	/// <summary>
 	/// The player's monkey. One exists while a level is played; Instance returns it, or null.
 	/// Tier.Load makes it at the level's chimp start, and it first sits in the hammock below. A
-	/// touch that starts on it aims it (STATE_AIMING) through the launch pointer, as a catapult:
-	/// it will fly away from the drag, with the drag's length as the power. Released outside the
-	/// compass's inner ring, it is launched as a dynamic body: it flies under gravity, bounces off
-	/// solid objects, collects the pickups it touches and is caught by the next hammock it falls
-	/// onto. Lost off the bottom or a side of the view, it is put back in the hammock it left.
-	/// Caught by the home hammock, it has finished (STATE_FINISHED).
+	/// touch that starts on it aims it (STATE_AIMING) through the launch pointer: it will fly the
+	/// way it is dragged, the drag's length giving the power, while the vine pulls it back the
+	/// other way. Released outside the compass's inner ring, it is launched as a dynamic body:
+	/// it flies under gravity, bounces off solid objects, collects the pickups it touches and is
+	/// caught by the next hammock it falls onto. Lost out of the bottom or a side of the level,
+	/// it is put back in the hammock it left. Caught by the home hammock, it has finished
+	/// (STATE_FINISHED).
 	/// </summary>
 	public class MonkeyObj : GameObj
 	{
@@ -36,9 +37,10 @@ namespace Evteto
 		}
 
 		/// <summary>
-		/// Launch speed at full power, metres a second: about two hammocks up.
+		/// Launch speed at full power, metres a second: up to about two and a half hammocks of
+		/// the climb (150 units apart) up.
 		/// </summary>
-		private const float LAUNCH_SPEED = 20.0f;
+		public const float LAUNCH_SPEED = 22.0f;
 		/// <summary>
 		/// Share of its speed it keeps bouncing off a solid object.
 		/// </summary>
@@ -143,8 +145,8 @@ namespace Evteto
 		/// <summary>
 		/// Called from the physics step for each body it touches while it flies (sitting, it
 		/// meets nothing). A hammock below it as it falls catches it; a pickup is collected; a
-		/// spiky critter stings; a prop it is solid against is hit, and bursts if it bursts.
-		/// Only props are solid; it bounces off them (RESTITUTION).
+		/// spiky critter stings; a solid prop is hit (a nest bursts). Only props are solid; it
+		/// bounces off them (RESTITUTION).
 		/// </summary>
 		public override bool CollideWith(ref GameObj anObject, ref Vector2 aPos, ref Vector2 aNormal)
 		{
@@ -169,7 +171,8 @@ namespace Evteto
 
 			case Type.TYPE_BACKGROUND:
 				{
-					float speed = Math.Abs(velocity.X * aNormal.X + velocity.Y * aNormal.Y);
+					// How fast it is moving into the prop, metres a second (0 once it bounces off).
+					float speed = Math.Max(0.0f, velocity.X * aNormal.X + velocity.Y * aNormal.Y);
 					BackgroundObj prop = anObject as BackgroundObj;
 					if (prop != null)
 					{
@@ -179,10 +182,6 @@ namespace Evteto
 							return false;
 						}
 					}
-					if (aNormal.Y < -0.5f && velocity.Y < 0.0f)
-					{
-						Globals.m_saveData.m_achievements.MonkeyHitHead(speed >= HARD_HIT_SPEED);
-					}
 					if (anObject.IsExplodeable())
 					{
 						m_burst = anObject;
@@ -190,6 +189,10 @@ namespace Evteto
 					else if (speed > 1.0f)
 					{
 						AudioData.PlayEffect(speed >= HARD_HIT_SPEED ? AudioData.Backend.m_impact_branch_heavy : AudioData.Backend.m_impact_branch, false);
+					}
+					if (speed > 0.0f && aNormal.Y < -0.5f)
+					{
+						Globals.m_saveData.m_achievements.MonkeyHitHead(speed >= HARD_HIT_SPEED);
 					}
 					return true;
 				}
@@ -333,8 +336,8 @@ namespace Evteto
 		}
 
 		/// <summary>
-		/// While the finger stays down the pointer follows it and the monkey is pulled back
-		/// towards it (up to Globals.m_vineStretchLimit metres at full power); when it lifts, the
+		/// While the finger stays down the pointer follows it and the monkey is pulled back away
+		/// from it (up to Globals.m_vineStretchLimit metres at full power); when it lifts, the
 		/// monkey is launched, or stays if the finger lifted inside the compass's inner ring.
 		/// </summary>
 		private void UpdateAiming(bool aTouching)
@@ -346,7 +349,7 @@ namespace Evteto
 			float length = (float)Math.Sqrt(pull.LengthSquared());
 			if (length > 0.0f)
 			{
-				m_aimDir = pull * (-1.0f / length);
+				m_aimDir = pull * (1.0f / length);
 				m_aimLength = length;
 				pointer.Aim(screenPos, m_aimDir, m_aimLength);
 			}
@@ -406,13 +409,13 @@ namespace Evteto
 		}
 
 		/// <summary>
-		/// Below the view, or past its left or right side.
+		/// Wholly out of the level's box (GameObjManager.GetBBox): below its lowest object, or
+		/// past its left or right side.
 		/// </summary>
 		private bool IsLost()
 		{
-			Vector2 screenPos = GetScreenPos();
-			float margin = m_radius * Map.Fetch().GetScale();
-			return screenPos.Y > StartConfig.s_render.m_height + margin || screenPos.X < -margin || screenPos.X > StartConfig.s_render.m_width + margin;
+			Box2f level = Globals.m_gameObjManager.GetBBox();
+			return m_pos.Y - m_radius > level.m_max.Y || m_pos.X + m_radius < level.m_min.X || m_pos.X - m_radius > level.m_max.X;
 		}
 
 		private void Launch(LaunchPointer aPointer)
