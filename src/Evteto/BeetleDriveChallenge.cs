@@ -101,7 +101,7 @@ namespace Evteto
 
 			switch (anEvent)
 			{
-				case 7:
+				case GameEvent.EVENT_HIT_BEETLE:
 					challenge.HitBeetle();
 					break;
 			}

@@ -2,14 +2,17 @@ namespace Evteto
 {
 	/// <summary>
 	/// Game events passed down a chain of handlers. AddHandler puts a handler at the head and
-	/// returns the one it replaces, which the new handler calls after its own work. Events 3 to 7
-	/// are raised by number: 3 to 6 a pod or spike hit (4 a pod popped), 7 a beetle hit; the named
-	/// events follow them.
+	/// returns the one it replaces, which the new handler calls after its own work. Events 3 to 6
+	/// are a pod or spike hit (each costs a Mardy Monkey life): 3 a spike, 4 a pod popped; 5 and 6
+	/// are raised by nothing here. 7 is a beetle hit.
 	/// </summary>
 	public static class GameEvent
 	{
 		public delegate void Handler(int anEvent, GameObj anObject);
 
+		public const int EVENT_HIT_SPIKE = 3;
+		public const int EVENT_POD_POPPED = 4;
+		public const int EVENT_HIT_BEETLE = 7;
 		public const int EVENT_TWANG = 8;
 		public const int EVENT_MONKEY_LANDED = 9;
 		public const int EVENT_MONKEY_HIT_HAMMOC = 10;

@@ -85,8 +85,8 @@ namespace Evteto
 			switch(anEvent)
 			{
 			// Events 3 to 6 each cost one life.
-			case 3:
-			case 4:
+			case GameEvent.EVENT_HIT_SPIKE:
+			case GameEvent.EVENT_POD_POPPED:
 			case 5:
 			case 6:
 				challenge.HitPodOrSpike();

@@ -75,7 +75,7 @@ namespace Evteto
 		{
 			// Relies on the active challenge mode being this type while the handler is registered.
 			PodPopChallenge challenge = (PodPopChallenge) Globals.m_gameAppState.GetChallengeMode();
-			if (anEvent == 4)		// pod popped
+			if (anEvent == GameEvent.EVENT_POD_POPPED)
 			{
 				challenge.HitPod();
 			}

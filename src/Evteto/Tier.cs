@@ -63,6 +63,19 @@ namespace Evteto
 				case TierIniFile.Type.CRITTER_HORNET:
 					obj = CritterHiveObj.Create(ref tier, ref entry, ref aConfig);
 					break;
+				case TierIniFile.Type.INSTANCE_POD:
+				case TierIniFile.Type.INSTANCE_SPIKE:
+					obj = SpikeObj.Create(ref tier, ref entry, ref aConfig);
+					break;
+				case TierIniFile.Type.CRITTER_CATERPILLAR:
+					obj = CritterCaterpillarObj.Create(ref tier, ref entry, ref aConfig);
+					break;
+				case TierIniFile.Type.CRITTER_CHIMP:
+					obj = CritterChimpObj.Create(ref tier, ref entry, ref aConfig);
+					break;
+				case TierIniFile.Type.CRITTER_BEETLE:
+					obj = CritterBeetleObj.Create(ref tier, ref entry, ref aConfig);
+					break;
 				}
 
 				if (obj != null)
