@@ -260,6 +260,13 @@ namespace Evteto {
 					m_isChallengeHive = true;
 					// A challenge hive spawns all six hornets straight away instead of one.
 					m_hornetsTarget = (int)CritterHiveObj.STATE.MAX_HORNETS;
+					// The challenge moves the swarm after the monkey over the whole level, so its
+					// hornets are updated wherever the view is, not only while they are on screen.
+					for (int i = 0; i < m_hornetObjects.Count; i++) {
+						if (m_hornetObjects[i] != null) {
+							m_hornetObjects[i].PromoteToGlobal();
+						}
+					}
 				}
 			} else if (Globals.m_creditsMapFlag == true) {
 				m_hornetsTarget = 3;
