@@ -6,7 +6,8 @@ namespace Evteto.Tests
 {
 	/// <summary>
 	/// Starts the game once per test run as AppMain.Main does (without the splash and the main
-	/// loop) and runs its frames; the front end is left on the main menu, ready for input.
+	/// loop) and runs its frames; each test is then given a fresh save and the main menu, ready
+	/// for input.
 	/// </summary>
 	public static class TestGame
 	{
@@ -31,7 +32,19 @@ namespace Evteto.Tests
 				Input.Init();
 				App.Manager.Create();
 				RunUntilProcess("MainMenu");
+				return;
 			}
+
+			// Every later test starts the same way: a fresh save, English, the main menu.
+			Globals.m_saveData = new SaveData.Game();
+			if (Globals.m_gameState != Globals.GAMESTATE_FRONTEND)
+			{
+				App.Manager.ChangeState(Globals.m_frontendAppState);
+				RunFrame();
+			}
+			OptionsScreen.ChangeLanguage("ui/language.eng");
+			UiScreen.Activate("MainMenu");
+			RunUntilProcess("MainMenu");
 		}
 
 		/// <summary>
