@@ -35,11 +35,6 @@ namespace Evteto
 			m_bodies.SetCollide(aSetting);
 		}
 
-		public MeshSprite GetSprite()
-		{
-			return (MeshSprite)m_renderObj;
-		}
-
 		/// <summary>
 		/// The village's top hammock (Map.GetVillagePos): the monkey caught by it is home.
 		/// </summary>

@@ -680,7 +680,7 @@ namespace Evteto
 			AudioData.PlayEffect(AudioData.Backend.m_collectGem, false);
 		}
 
-		public void PickupOther(Vector2 aPos)
+		public void PickupOther()
 		{
 			m_collectedInFlight = true;
 			AudioData.PlayEffect(AudioData.Backend.m_collectItem, false);

@@ -127,16 +127,6 @@ namespace Evteto
 			m_pos = sprite.pos();
 		}
 
-		public ObjectsIniFile.SubType GetSubType()
-		{
-			return m_subType;
-		}
-
-		public bool IsCollected()
-		{
-			return m_collected;
-		}
-
 		/// <summary>
 		/// The monkey has touched the pickup: the first touch collects it, into the map's
 		/// counters, the achievements and the monkey's pickups; it then disappears.
@@ -186,11 +176,11 @@ namespace Evteto
 					((PoisonAppleChallenge)Globals.m_gameAppState.GetChallengeMode()).TouchedApple();
 				}
 				Globals.m_saveData.m_achievements.CollectOther();
-				aMonkey.PickupOther(m_pos);
+				aMonkey.PickupOther();
 				break;
 			default:
 				Globals.m_saveData.m_achievements.CollectOther();
-				aMonkey.PickupOther(m_pos);
+				aMonkey.PickupOther();
 				break;
 			}
 		}
