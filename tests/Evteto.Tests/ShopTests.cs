@@ -81,7 +81,13 @@ namespace Evteto.Tests
 				Assert.Equal(Cash.s_shopErrorTitle, System.Notification.s_notifyQueue[lSlot].m_line1);
 				Assert.Equal(Cash.s_shopErrorInfo, System.Notification.s_notifyQueue[lSlot].m_line2);
 			}
-			TestGame.RunFrame();
+			// The popup takes the queue once an earlier message's half-second gap has passed.
+			System.Diagnostics.Stopwatch lWait = System.Diagnostics.Stopwatch.StartNew();
+			do
+			{
+				TestGame.RunFrame();
+			}
+			while (!System.Notification.s_notifyPopup.IsActive() && lWait.Elapsed.TotalSeconds < 5.0);
 			Assert.True(System.Notification.s_notifyPopup.IsActive());
 
 			Assert.False(Cash.HavePurchaseResult());
