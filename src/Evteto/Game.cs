@@ -139,10 +139,12 @@ namespace Evteto
 
 			AudioData.Stop((int)m_ambience);
 
-			// The challenge's HUD and its event handlers go with its level.
+			// The challenge's HUD and its event handlers go with its level. The end screen saved
+			// before its banana bonus was banked; the save keeps the bonus.
 			if (m_challengeMode != null)
 			{
 				m_challengeMode.Dispose();
+				SaveData.Game.Save();
 			}
 			GameEvent.AddHandler(null);
 
