@@ -472,7 +472,9 @@ namespace Evteto.Tests
 			{
 				App.Manager.ChangeState(Globals.m_frontendAppState);
 			}
+			// Leaving the level saved the test's save; the file gets the run's own back.
 			Globals.m_saveData = aSave;
+			SaveData.Game.Save();
 			Globals.m_playData.SetClassicMode();
 			TestGame.RunUntilProcess("MainMenu");
 		}
