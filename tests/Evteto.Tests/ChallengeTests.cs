@@ -472,9 +472,9 @@ namespace Evteto.Tests
 			{
 				App.Manager.ChangeState(Globals.m_frontendAppState);
 			}
-			// Leaving the level saved the test's save; the file gets the run's own back.
+			// Leaving the level saved the test's save: the file goes, as a fresh run has none.
 			Globals.m_saveData = aSave;
-			SaveData.Game.Save();
+			System.IO.File.Delete(SaveData.Game.SAVE_FILE);
 			Globals.m_playData.SetClassicMode();
 			TestGame.RunUntilProcess("MainMenu");
 		}
