@@ -8,7 +8,7 @@ namespace Evteto
 	/// In-game HUD container (Globals.m_gameUi). Holds the HUD components, found by their name
 	/// hash, and the 2D particle instance they share. Made for each level played: the launch
 	/// pointer, score popups, flying bananas and the end of level always, the credits on the
-	/// credits map and the timer in a challenge.
+	/// credits map.
 	/// </summary>
 	public class GameUi
 	{
@@ -51,11 +51,6 @@ namespace Evteto
 			if (Globals.m_creditsMapFlag)
 			{
 				new Credits(this);
-			}
-			// Idle until a challenge sets it going (SetTimer).
-			if (Globals.m_playData.m_mode == PlayData.MODE_CHALLENGE)
-			{
-				new HudTimer(this);
 			}
 		}
 

@@ -240,7 +240,8 @@ namespace Evteto
 				AudioData.PlayEffect(AudioData.Backend.m_impact_nest_explode, false);
 			}
 
-			bool touching = Input.GetNumTouches() > 0;
+			// In a challenge the screens before and after it take the touches, not the monkey.
+			bool touching = Input.GetNumTouches() > 0 && (Globals.m_gameAppState.GetChallengeMode() == null || Globals.m_gameAppState.IsChallengeActive());
 			bool pressed = touching && !m_wasTouching;
 			m_wasTouching = touching;
 

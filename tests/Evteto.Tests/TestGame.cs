@@ -32,10 +32,9 @@ namespace Evteto.Tests
 				Input.Init();
 				App.Manager.Create();
 				RunUntilProcess("MainMenu");
-				return;
 			}
 
-			// Every later test starts the same way: a fresh save, English, the main menu.
+			// Every test starts the same way: a fresh save, English, the main menu.
 			Globals.m_saveData = new SaveData.Game();
 			if (Globals.m_gameState != Globals.GAMESTATE_FRONTEND)
 			{
