@@ -139,6 +139,20 @@ namespace Evteto
 		}
 
 		/// <summary>
+		/// aSeconds more on the timer; false if there is no timer.
+		/// </summary>
+		public bool ExtendTimer(float aSeconds)
+		{
+			if (!m_hasTimer)
+			{
+				return false;
+			}
+			m_timeRemaining += aSeconds;
+			m_lastSeconds = (int)m_timeRemaining;
+			return true;
+		}
+
+		/// <summary>
 		/// The parts are all added: the reward is the challenge's nanas.
 		/// </summary>
 		public void Finalise(GameData.Challenge aChallenge)

@@ -27,6 +27,11 @@ namespace Evteto
 		public const int INDEX_POISON_APPLE 	= 13;
 		public const int INDEX_HONEY_POT		= 14;
 		public const int NUM_INDEX 				= 15;
+
+		/// <summary>
+		/// Seconds the clock extension item adds to a challenge's timer.
+		/// </summary>
+		public const float CLOCK_EXTEND_TIME	= 90.0f;
 	
 		public abstract string GetName();
 		public abstract int GetIndex();
@@ -91,6 +96,18 @@ namespace Evteto
 		public bool RanOutOfTime()
 		{
 			return m_hud.TimerRanOut();
+		}
+
+		/// <summary>
+		/// The run starts: a timed challenge takes the clock extension, if one is held.
+		/// </summary>
+		public void ExtendTimer()
+		{
+			MonkeyObj monkey = MonkeyObj.Instance();
+			if( monkey != null && monkey.IsAbilityEnabled( MonkeyObj.Ability.CLOCK_EXTEND ) && m_hud.ExtendTimer( CLOCK_EXTEND_TIME ) )
+			{
+				monkey.UseAbility( MonkeyObj.Ability.CLOCK_EXTEND );
+			}
 		}
 		
 		public bool UpdateIntro()

@@ -264,6 +264,14 @@ namespace Evteto {
 			} else if (Globals.m_creditsMapFlag == true) {
 				m_hornetsTarget = 3;
 			}
+
+			// The bug bomb: every hornet counts as out already, so none comes out of the hive.
+			MonkeyObj monkey = MonkeyObj.Instance();
+			if (!m_isChallengeHive && monkey != null && monkey.IsAbilityEnabled(MonkeyObj.Ability.BUG_BOMB)) {
+				monkey.UseAbility(MonkeyObj.Ability.BUG_BOMB);
+				m_hornetsCurrent = (int)CritterHiveObj.STATE.MAX_HORNETS;
+				Globals.ParticlesEngine().TriggerFile(Globals.m_particlesHash[Globals.ABILITY_BUG_BOMB], Map.Fetch().GetParent(), m_pos.X, m_pos.Y);
+			}
 		}
 
 		private void UpdateStateGuardHive() {
@@ -295,9 +303,14 @@ namespace Evteto {
 				MonkeyObj monkey = MonkeyObj.Instance();
 				if (monkey != null && monkey.IsFlying() && monkey.GetLaunchHammoc() != null) {
 					// The swarm triggers when the flying monkey comes within 100 units. Squared
-					// lengths are compared to avoid a square root.
+					// lengths are compared to avoid a square root. The iron skull does not upset
+					// the bees.
 					if ((m_pos - monkey.GetPos()).LengthSquared() < (100.0f * 100.0f)) {
-						SetState(CritterHiveObj.STATE.STATE_SWARM_READY);
+						if (monkey.IsAbilityEnabled(MonkeyObj.Ability.IRON_SKULL)) {
+							monkey.UseAbility(MonkeyObj.Ability.IRON_SKULL);
+						} else {
+							SetState(CritterHiveObj.STATE.STATE_SWARM_READY);
+						}
 					}
 				}
 			}
@@ -441,6 +454,15 @@ namespace Evteto {
 		private bool HasBeenHit() {
 
 			int lives = GetHiveLives();
+			MonkeyObj skull = MonkeyObj.Instance();
+			if (m_hiveLast != lives && lives > 0 && skull != null && skull.IsAbilityEnabled(MonkeyObj.Ability.IRON_SKULL)) {
+				// The iron skull smashes the whole hive at one hit.
+				skull.UseAbility(MonkeyObj.Ability.IRON_SKULL);
+				for (int i = m_hiveTotal - lives; i < m_hiveTotal; i++) {
+					m_hiveObjects[i].Destroy();
+				}
+				lives = 0;
+			}
 			if (m_hiveLast != lives) {
 
 				m_hiveLast = lives;

@@ -399,11 +399,13 @@ namespace Evteto
 		}
 
 		/// <summary>
-		/// "ChallengeInfo"'s play: the challenge runs from the next frame.
+		/// "ChallengeInfo"'s play: the challenge runs from the next frame, with the clock
+		/// extension on its timer if one is held.
 		/// </summary>
 		public void StartChallenge()
 		{
 			m_challengeState = CHALLENGE_ACTIVE;
+			m_challengeMode.ExtendTimer();
 		}
 
 		/// <summary>

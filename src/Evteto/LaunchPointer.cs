@@ -135,6 +135,16 @@ namespace Evteto
     }
 
     //===============================================================================================
+    /// <summary>
+    /// The launch preview item: the flight's path, as points on the screen, shown with the pointer
+    /// until the aim ends.
+    /// </summary>
+    public void Preview( Vector2[] somePoints )
+    {
+      m_overlay.Preview(somePoints);
+    }
+
+    //===============================================================================================
     public void Aim( Vector2 aPos, Vector2 aDir )
     {
       m_aiming = true;

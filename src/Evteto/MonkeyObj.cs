@@ -31,10 +31,36 @@ namespace Evteto
 			STATE_FLYING
 		}
 
+		/// <summary>
+		/// What the shop's items let it do, one for each item (s_abilityItems).
+		/// </summary>
 		public enum Ability
 		{
-			AUTOOPEN_FLOWER
+			AUTOOPEN_FLOWER,
+			BANANA_MAGNET,
+			GEM_EYE,
+			SHIELD,
+			IRON_SKULL,
+			LAUNCH_PREVIEW,
+			CLOCK_EXTEND,
+			BUG_BOMB,
+			NUM_ABILITIES
 		}
+
+		/// <summary>
+		/// The item (SaveData.IAP_ITEM_*) behind each Ability.
+		/// </summary>
+		private static int[] s_abilityItems = new int[]
+		{
+			SaveData.IAP_ITEM_GREEN_FINGERS,
+			SaveData.IAP_ITEM_BANANA_MAGNET,
+			SaveData.IAP_ITEM_HILITE_GEMS,
+			SaveData.IAP_ITEM_SHIELD,
+			SaveData.IAP_ITEM_IRON_SKULL,
+			SaveData.IAP_ITEM_LAUNCH_PREVIEW,
+			SaveData.IAP_ITEM_CLOCK_EXTEND,
+			SaveData.IAP_ITEM_BUG_REPELLENT
+		};
 
 		/// <summary>
 		/// Launch speed at full power, metres a second: up to about two and a half hammocks of
@@ -73,6 +99,12 @@ namespace Evteto
 		/// A banana is worth its place in the flight's run, up to this.
 		/// </summary>
 		private const int MAX_RUN_VALUE = 9;
+		/// <summary>
+		/// The launch preview shows where the monkey will be every PREVIEW_STEP seconds of its
+		/// flight, for PREVIEW_TIME seconds.
+		/// </summary>
+		private const float PREVIEW_STEP = 0.1f;
+		private const float PREVIEW_TIME = 1.0f;
 
 		private static MonkeyObj s_instance = null;
 
@@ -98,7 +130,8 @@ namespace Evteto
 		private int m_stingCount;
 		private bool m_unlockSound;
 		private bool m_endZoomAnim;
-		private bool m_flowerAbilityUsed;
+		private bool[] m_abilityUsed = new bool[(int)Ability.NUM_ABILITIES];
+		private Vector2[] m_preview = new Vector2[(int)(PREVIEW_TIME / PREVIEW_STEP)];
 		private GameObj m_burst;
 		private PickupObj m_medal;
 		private TexturePage m_page;
@@ -353,6 +386,11 @@ namespace Evteto
 				m_aimLength = length;
 				pointer.Aim(screenPos, m_aimDir, m_aimLength);
 			}
+			if (IsAbilityEnabled(Ability.LAUNCH_PREVIEW))
+			{
+				UseAbility(Ability.LAUNCH_PREVIEW);
+				Preview(pointer);
+			}
 
 			if (aTouching)
 			{
@@ -370,6 +408,24 @@ namespace Evteto
 			{
 				Launch(pointer);
 			}
+		}
+
+		/// <summary>
+		/// The launch preview: where the launch aimed now would carry it, under the world's
+		/// gravity, through nothing in its way, on the screen.
+		/// </summary>
+		private void Preview(LaunchPointer aPointer)
+		{
+			float angle = Utils.DegreesToRadians(aPointer.GetAngle());
+			Vector2 velocity = new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle)) * (aPointer.GetPower() * LAUNCH_SPEED);
+			Vector2 gravity = Physics.Engine.GetEngine().World().Gravity;
+			for (int i = 0; i < m_preview.Length; i++)
+			{
+				float time = (i + 1) * PREVIEW_STEP;
+				Vector2 pos = m_pos + (velocity * time + gravity * (0.5f * time * time)) * Physics.Engine.DefaultUnitsPerMetre();
+				m_preview[i] = pos.Vector2Transform(Map.Fetch().GetParent().m_matrix);
+			}
+			aPointer.Preview(m_preview);
 		}
 
 		/// <summary>
@@ -557,9 +613,19 @@ namespace Evteto
 			}
 		}
 
+		/// <summary>
+		/// A shield, while one is held, takes the sting: it is used up in a burst of stars and
+		/// nothing else happens.
+		/// </summary>
 		private void Sting(GameObj aCritter)
 		{
 			m_stingTime = STING_TIME;
+			if (IsAbilityEnabled(Ability.SHIELD))
+			{
+				UseAbility(Ability.SHIELD);
+				TriggerParticle(Globals.ABILITY_SHIELD, m_pos);
+				return;
+			}
 			m_stingCount++;
 			AudioData.PlayEffect(AudioData.Backend.m_chimpSpike[Random.U32((uint)AudioData.Backend.m_chimpSpike.Length)], false);
 			if (Map.Fetch().GetBananaCurrent() > 0)
@@ -744,24 +810,26 @@ namespace Evteto
 		}
 
 		/// <summary>
-		/// The green fingers item (SaveData.IAP_ITEM_GREEN_FINGERS) opens every flower it comes
-		/// near: while one is held, and for the rest of the level once one is used.
+		/// An ability is there while its item is equipped (the shop equips what it sells) and
+		/// one is held, and for the rest of the level once one is used; the shield's only while
+		/// one is held.
 		/// </summary>
 		public bool IsAbilityEnabled(Ability anAbility)
 		{
 			SaveData.Purchase purchases = Globals.m_saveData.m_purchases;
-			return m_flowerAbilityUsed || (purchases.Test(1u << SaveData.IAP_ITEM_GREEN_FINGERS) && purchases.GetItemCount(SaveData.IAP_ITEM_GREEN_FINGERS) > 0);
+			int item = s_abilityItems[(int)anAbility];
+			return (m_abilityUsed[(int)anAbility] && anAbility != Ability.SHIELD) || (purchases.Test(1u << item) && purchases.GetItemCount(item) > 0);
 		}
 
 		/// <summary>
-		/// The first use in a level uses up one item.
+		/// The first use in a level uses up one item; each hit a shield takes uses up one.
 		/// </summary>
 		public void UseAbility(Ability anAbility)
 		{
-			if (!m_flowerAbilityUsed)
+			if (!m_abilityUsed[(int)anAbility] || anAbility == Ability.SHIELD)
 			{
-				m_flowerAbilityUsed = true;
-				Globals.m_saveData.m_purchases.UseItem(SaveData.IAP_ITEM_GREEN_FINGERS);
+				m_abilityUsed[(int)anAbility] = true;
+				Globals.m_saveData.m_purchases.UseItem(s_abilityItems[(int)anAbility]);
 			}
 		}
 

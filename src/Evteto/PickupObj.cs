@@ -13,6 +13,15 @@ namespace Evteto
 	/// </summary>
 	public class PickupObj : GameObj
 	{
+		/// <summary>
+		/// Seconds between the sparkles the crystal eye shows at a gem.
+		/// </summary>
+		private const float GEM_EYE_TIME = 2.0f;
+		/// <summary>
+		/// Units a second a banana pulled by the magnet flies to the monkey.
+		/// </summary>
+		private const float MAGNET_SPEED = 600.0f;
+
 		private ObjectsIniFile.SubType m_subType;
 		private bool m_collected;
 		private int m_gemIndex;
@@ -22,6 +31,11 @@ namespace Evteto
 		/// </summary>
 		private MapSpline m_string;
 		private int m_stringIndex;
+		private float m_eyeTime;
+		/// <summary>
+		/// The magnet's trail behind the banana it pulls, or 0.
+		/// </summary>
+		private uint m_magnetHandle;
 
 		public PickupObj(ref TexturePage.Frame aFrame, Vector2 aPos) : base(GameObj.FLAGS_DRAW | GameObj.FLAGS_GLOBAL)
 		{
@@ -125,6 +139,54 @@ namespace Evteto
 			}
 			UpdateHierarchy(sprite, m_bodies);
 			m_pos = sprite.pos();
+
+			MonkeyObj monkey = MonkeyObj.Instance();
+			if (m_collected || monkey == null)
+			{
+				return;
+			}
+			if (m_subType == ObjectsIniFile.SubType.GEM && monkey.IsAbilityEnabled(MonkeyObj.Ability.GEM_EYE))
+			{
+				// The crystal eye: the gem sparkles now and then.
+				m_eyeTime -= UpdateTime();
+				if (m_eyeTime <= 0.0f)
+				{
+					m_eyeTime = GEM_EYE_TIME;
+					monkey.UseAbility(MonkeyObj.Ability.GEM_EYE);
+					Globals.ParticlesEngine().TriggerFile(Globals.m_particlesHash[Globals.ABILITY_GEM_EYE], Map.Fetch().GetParent(), m_pos.X, m_pos.Y);
+				}
+			}
+			if (m_string != null && m_string.m_magnet != 0)
+			{
+				Pull(monkey, sprite);
+			}
+		}
+
+		/// <summary>
+		/// The magnet pulls the banana to aMonkey, its trail behind it, and it is collected there.
+		/// </summary>
+		private void Pull(MonkeyObj aMonkey, MeshSprite aSprite)
+		{
+			Vector2 toMonkey = aMonkey.GetPos() - m_pos;
+			float distance = (float)Math.Sqrt(toMonkey.LengthSquared());
+			float step = MAGNET_SPEED * UpdateTime();
+			if (distance <= step)
+			{
+				Collect(aMonkey);
+				return;
+			}
+			m_pos += toMonkey * (step / distance);
+			aSprite.SetPos(m_pos);
+
+			Particles.Engine2D particles = Globals.ParticlesEngine();
+			if (m_magnetHandle != 0 && particles.IsRunning(m_magnetHandle))
+			{
+				particles.SetContinuous(m_magnetHandle, m_pos.X, m_pos.Y);
+			}
+			else
+			{
+				m_magnetHandle = particles.TriggerFile(Globals.m_particlesHash[Globals.BANANA_MAGNET], Map.Fetch().GetParent(), m_pos.X, m_pos.Y);
+			}
 		}
 
 		/// <summary>
@@ -162,6 +224,13 @@ namespace Evteto
 					else
 					{
 						aMonkey.TouchString(m_string);
+						// The banana magnet pulls in the rest of a string once one is collected.
+						if (m_string.m_magnet == 0 && aMonkey.IsAbilityEnabled(MonkeyObj.Ability.BANANA_MAGNET))
+						{
+							m_string.m_magnet = 1;
+							aMonkey.UseAbility(MonkeyObj.Ability.BANANA_MAGNET);
+							AudioData.PlayEffect(AudioData.Backend.m_itemMagnet, false);
+						}
 					}
 				}
 				break;

@@ -21,6 +21,10 @@ namespace Evteto
 		private Vector2 m_dir;
 		private float m_length;
 		private float m_alpha;
+		/// <summary>
+		/// The launch preview's path while aimed (LaunchPointer.Preview), or null.
+		/// </summary>
+		private Vector2[] m_preview;
 
 		/// <summary>
 		/// A new direction at the length aimed last.
@@ -43,10 +47,19 @@ namespace Evteto
 		}
 
 		/// <summary>
-		/// The shot is taken: the pointer keeps its aim and fades down.
+		/// A dot at each of somePoints, screen positions, until the aim ends.
+		/// </summary>
+		public void Preview(Vector2[] somePoints)
+		{
+			m_preview = somePoints;
+		}
+
+		/// <summary>
+		/// The shot is taken: the pointer keeps its aim and fades down; the preview goes.
 		/// </summary>
 		public void StopAiming()
 		{
+			m_preview = null;
 		}
 
 		/// <summary>
@@ -56,6 +69,7 @@ namespace Evteto
 		{
 			m_length = 0.0f;
 			m_alpha = 0.0f;
+			m_preview = null;
 		}
 
 		public void FadeDown()
@@ -87,7 +101,16 @@ namespace Evteto
 
 		public void DoRender()
 		{
-			AddDots(m_pos, m_dir, GetPower(), Utils.MAKE_RGBA(255, 255, 255, (uint)(m_alpha * 255.0f)));
+			uint colour = Utils.MAKE_RGBA(255, 255, 255, (uint)(m_alpha * 255.0f));
+			if (m_preview != null)
+			{
+				Vector2 half = new Vector2(DOT_SIZE * 0.5f, DOT_SIZE * 0.5f);
+				for (int i = 0; i < m_preview.Length; i++)
+				{
+					Render.Quad2D.Add(m_preview[i] - half, m_preview[i] + half, colour);
+				}
+			}
+			AddDots(m_pos, m_dir, GetPower(), colour);
 		}
 
 		public void Dispose()

@@ -59,7 +59,8 @@ namespace Evteto.Tests
 				Assert.Equal(0x0A, lLevel.m_classicGems);
 				Assert.Equal(12, lMap.GetBananaTotal());
 				Assert.Equal(8 * 100 / 12, lLevel.m_bananaPercent);
-				Assert.Equal(100, lLevel.m_splinePercent);
+				// The climb's one string of bananas was not collected.
+				Assert.Equal(0, lLevel.m_splinePercent);
 				Assert.Equal(SaveData.FLAG_COMPLETED_CLASSIC, lLevel.m_genericFlags & (SaveData.FLAG_COMPLETED_CLASSIC | SaveData.FLAG_COMPLETED_PERFECT));
 				Assert.True(Globals.m_playData.m_completed);
 			}
