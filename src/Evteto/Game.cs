@@ -139,10 +139,12 @@ namespace Evteto
 
 			AudioData.Stop((int)m_ambience);
 
-			// The challenge's HUD and its event handlers go with its level.
+			// The challenge's HUD and its event handlers go with its level. The end screen saved
+			// before its banana bonus was banked; the save keeps the bonus.
 			if (m_challengeMode != null)
 			{
 				m_challengeMode.Dispose();
+				SaveData.Game.Save();
 			}
 			GameEvent.AddHandler(null);
 
@@ -397,11 +399,13 @@ namespace Evteto
 		}
 
 		/// <summary>
-		/// "ChallengeInfo"'s play: the challenge runs from the next frame.
+		/// "ChallengeInfo"'s play: the challenge runs from the next frame, with the clock
+		/// extension on its timer if one is held.
 		/// </summary>
 		public void StartChallenge()
 		{
 			m_challengeState = CHALLENGE_ACTIVE;
+			m_challengeMode.ExtendTimer();
 		}
 
 		/// <summary>
