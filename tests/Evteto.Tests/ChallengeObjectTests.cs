@@ -455,7 +455,9 @@ namespace Evteto.Tests
 		{
 			SetFinger(false, Vector2.Zero);
 			App.Manager.ChangeState(Globals.m_frontendAppState);
+			// Leaving the level saved the test's save: the file goes, as a fresh run has none.
 			Globals.m_saveData = aSave;
+			System.IO.File.Delete(SaveData.Game.SAVE_FILE);
 			Globals.m_playData.SetClassicMode();
 			TestGame.RunUntilProcess("MainMenu");
 		}
