@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using Sce.PlayStation.Core;
 using Evteto;
 using Xunit;
@@ -39,7 +38,7 @@ namespace Evteto.Tests
 			{
 				// Up past the first pod into hammock 2: the pod pops at the first touch, once, and
 				// is gone.
-				Launch(-32.0f, -110.0f);
+				TestGame.Launch(-32.0f, -110.0f);
 				Assert.Equal(new int[] { GameEvent.EVENT_POD_POPPED }, Events(GameEvent.EVENT_POD_POPPED));
 				Assert.IsType<PodObj>(s_objects[s_events.IndexOf(GameEvent.EVENT_POD_POPPED)]);
 				Assert.False(s_objects[s_events.IndexOf(GameEvent.EVENT_POD_POPPED)].IsEnabled());
@@ -47,8 +46,8 @@ namespace Evteto.Tests
 				Assert.True(Globals.m_gameAppState.IsChallengeActive());
 
 				// On to hammock 3, then up through the other two.
-				Launch(47.0f, -76.0f);
-				Launch(-56.0f, -110.0f);
+				TestGame.Launch(47.0f, -76.0f);
+				TestGame.Launch(-56.0f, -110.0f);
 				Assert.Equal(3, Events(GameEvent.EVENT_POD_POPPED).Length);
 				Assert.True(Globals.m_gameAppState.HasCompletedChallenge());
 			}
@@ -65,14 +64,14 @@ namespace Evteto.Tests
 			try
 			{
 				GameObj lNest = Find<BackgroundObj>(new Vector2(280.0f, -230.0f));
-				Launch(82.0f, -86.0f);
+				TestGame.Launch(82.0f, -86.0f);
 				Assert.False(lNest.IsEnabled());
 				Assert.True(Globals.m_gameAppState.IsChallengeActive());
 
-				Launch(10.0f, -110.0f);
-				Launch(-112.0f, -44.0f);
+				TestGame.Launch(10.0f, -110.0f);
+				TestGame.Launch(-112.0f, -44.0f);
 				Assert.True(Globals.m_gameAppState.IsChallengeActive());
-				Launch(50.0f, -110.0f);
+				TestGame.Launch(50.0f, -110.0f);
 				Assert.True(Globals.m_gameAppState.HasCompletedChallenge());
 			}
 			finally
@@ -88,11 +87,11 @@ namespace Evteto.Tests
 			try
 			{
 				// Hammock 3, then straight up past a pod (a life) into hammock 5, then home.
-				Launch(10.0f, -110.0f);
-				Launch(-7.0f, -109.0f);
+				TestGame.Launch(10.0f, -110.0f);
+				TestGame.Launch(-7.0f, -109.0f);
 				Assert.Equal(new int[] { GameEvent.EVENT_POD_POPPED }, Events(GameEvent.EVENT_POD_POPPED));
 				Assert.True(Globals.m_gameAppState.IsChallengeActive());
-				Launch(-18.0f, -90.0f);
+				TestGame.Launch(-18.0f, -90.0f);
 				Assert.True(MonkeyObj.Instance().HasReachedHome());
 				Assert.True(Globals.m_gameAppState.HasCompletedChallenge());
 			}
@@ -113,7 +112,7 @@ namespace Evteto.Tests
 				for (int i = 1; i <= 3; i++)
 				{
 					Assert.True(Globals.m_gameAppState.IsChallengeActive());
-					Launch(94.0f, -74.0f);
+					TestGame.Launch(94.0f, -74.0f);
 					Assert.Equal(i, Events(GameEvent.EVENT_HIT_SPIKE).Length);
 					Assert.IsType<SpikeObj>(s_objects[s_events.IndexOf(GameEvent.EVENT_HIT_SPIKE)]);
 				}
@@ -134,12 +133,12 @@ namespace Evteto.Tests
 			{
 				// Into the hive beside the start: its nest bursts, so the hive is gone.
 				GameObj lHive = Find<CritterHiveObj>(new Vector2(280.0f, -80.0f));
-				Launch(116.0f, -12.0f);
+				TestGame.Launch(116.0f, -12.0f);
 				Assert.False(lHive.IsEnabled());
 				Assert.True(Globals.m_gameAppState.IsChallengeActive());
 
-				Launch(10.0f, -110.0f);
-				Launch(-54.0f, -108.0f);
+				TestGame.Launch(10.0f, -110.0f);
+				TestGame.Launch(-32.0f, -112.0f);
 				Assert.True(Globals.m_gameAppState.HasCompletedChallenge());
 			}
 			finally
@@ -154,9 +153,9 @@ namespace Evteto.Tests
 			SaveData.Game lSave = StartChallenge(1, STING_IN_THE_TAIL);
 			try
 			{
-				Launch(10.0f, -110.0f);
-				Launch(-7.0f, -109.0f);
-				Launch(-18.0f, -90.0f);
+				TestGame.Launch(10.0f, -110.0f);
+				TestGame.Launch(-7.0f, -109.0f);
+				TestGame.Launch(-18.0f, -90.0f);
 				Assert.Empty(Events(GameEvent.EVENT_HIT_LADYBIRD));
 				Assert.True(Globals.m_gameAppState.HasCompletedChallenge());
 			}
@@ -174,10 +173,10 @@ namespace Evteto.Tests
 			{
 				// In hammock 3 the swarm comes after it (2 s), waits beside it (4 s), strikes it
 				// (1 s) and stays there: launched after that, the monkey flies out through it.
-				Launch(10.0f, -110.0f);
-				RunFrames(300);
+				TestGame.Launch(10.0f, -110.0f);
+				TestGame.PlayFrames(300);
 				Assert.True(Globals.m_gameAppState.IsChallengeActive());
-				Launch(-7.0f, -109.0f);
+				TestGame.Launch(-7.0f, -109.0f);
 				Assert.NotEmpty(Events(GameEvent.EVENT_HIT_LADYBIRD));
 				Assert.Equal(GameObj.Type.TYPE_CRITTER_HORNET, s_objects[s_events.IndexOf(GameEvent.EVENT_HIT_LADYBIRD)].GetType());
 				Assert.True(Globals.m_gameAppState.HasFailedChallenge());
@@ -196,15 +195,15 @@ namespace Evteto.Tests
 			{
 				// Through the first beetle and out of the level: it is hit once and flies off
 				// the screen, gone.
-				Launch(38.0f, -116.0f);
+				TestGame.Launch(38.0f, -116.0f);
 				Assert.Equal(new int[] { GameEvent.EVENT_HIT_BEETLE }, Events(GameEvent.EVENT_HIT_BEETLE));
 				GameObj lBeetle = s_objects[s_events.IndexOf(GameEvent.EVENT_HIT_BEETLE)];
 				Assert.IsType<CritterBeetleObj>(lBeetle);
 				Assert.False(lBeetle.IsEnabled());
 				Assert.True(Globals.m_gameAppState.IsChallengeActive());
 
-				Launch(10.0f, -110.0f);
-				Launch(-7.0f, -109.0f);
+				TestGame.Launch(10.0f, -110.0f);
+				TestGame.Launch(-7.0f, -109.0f);
 				Assert.Equal(2, Events(GameEvent.EVENT_HIT_BEETLE).Length);
 				Assert.True(Globals.m_gameAppState.HasCompletedChallenge());
 			}
@@ -221,23 +220,23 @@ namespace Evteto.Tests
 			try
 			{
 				// From hammock 3: the nest over the first caterpillar, then the caterpillar.
-				Launch(10.0f, -110.0f);
-				Launch(-112.0f, -44.0f);
+				TestGame.Launch(10.0f, -110.0f);
+				TestGame.Launch(-112.0f, -44.0f);
 				GameObj lCaterpillar = Find<CritterCaterpillarObj>(new Vector2(40.0f, -330.0f));
-				Launch(-120.0f, -12.0f, 0);
+				TestGame.Launch(-120.0f, -12.0f, 0);
 
 				// Knocked off its branch, it falls; it has hit the ground at the level's bottom.
 				Assert.Empty(Events(GameEvent.EVENT_CATERPILLAR_HIT_GROUND));
 				Assert.True(lCaterpillar.GetPos().Y > -330.0f);
-				RunFrames(100);
+				TestGame.PlayFrames(100);
 				Assert.Equal(new int[] { GameEvent.EVENT_CATERPILLAR_HIT_GROUND }, Events(GameEvent.EVENT_CATERPILLAR_HIT_GROUND));
 				Assert.Same(lCaterpillar, s_objects[s_events.IndexOf(GameEvent.EVENT_CATERPILLAR_HIT_GROUND)]);
 				Assert.True(lCaterpillar.GetPos().Y >= Globals.m_gameObjManager.GetBBox().m_max.Y);
 				Assert.False(lCaterpillar.IsEnabled());
 				Assert.True(Globals.m_gameAppState.IsChallengeActive());
 
-				Launch(-58.0f, -106.0f);
-				RunFrames(100);
+				TestGame.Launch(-30.0f, -102.0f);
+				TestGame.PlayFrames(100);
 				Assert.Equal(2, Events(GameEvent.EVENT_CATERPILLAR_HIT_GROUND).Length);
 				Assert.True(Globals.m_gameAppState.HasCompletedChallenge());
 			}
@@ -253,7 +252,7 @@ namespace Evteto.Tests
 			SaveData.Game lSave = StartChallenge(2, POISON_APPLE);
 			try
 			{
-				Launch(4.0f, -114.0f);
+				TestGame.Launch(4.0f, -114.0f);
 				Assert.True(Globals.m_gameAppState.HasFailedChallenge());
 				Assert.False(Globals.m_gameAppState.GetChallengeMode().RanOutOfTime());
 			}
@@ -269,9 +268,9 @@ namespace Evteto.Tests
 			SaveData.Game lSave = StartChallenge(2, POISON_APPLE);
 			try
 			{
-				Launch(10.0f, -110.0f);
-				Launch(-7.0f, -109.0f);
-				Launch(-18.0f, -90.0f);
+				TestGame.Launch(10.0f, -110.0f);
+				TestGame.Launch(-7.0f, -109.0f);
+				TestGame.Launch(-18.0f, -90.0f);
 				Assert.True(Globals.m_gameAppState.HasCompletedChallenge());
 			}
 			finally
@@ -286,9 +285,9 @@ namespace Evteto.Tests
 			SaveData.Game lSave = StartChallenge(2, LOST_AND_FOUND);
 			try
 			{
-				Launch(10.0f, -110.0f);
+				TestGame.Launch(10.0f, -110.0f);
 				Assert.True(Globals.m_gameAppState.IsChallengeActive());
-				Launch(70.0f, -98.0f, 0);
+				TestGame.Launch(70.0f, -98.0f, 0);
 				Assert.True(Globals.m_gameAppState.HasCompletedChallenge());
 			}
 			finally
@@ -314,7 +313,7 @@ namespace Evteto.Tests
 			{
 				Vector2 lPos = MonkeyObj.Instance().GetPos();
 				Map.Instance().SetEndBox(lPos - new Vector2(10.0f, 10.0f), lPos + new Vector2(10.0f, 10.0f));
-				Frame();
+				TestGame.PlayFrame();
 				Assert.True(Globals.m_gameAppState.HasFailedChallenge());
 			}
 			finally
@@ -342,7 +341,7 @@ namespace Evteto.Tests
 			TestGame.RunFrame();
 			TestGame.RunUntilProcess("ChallengeInfo");
 			Assert.Equal(UiScreen.PRESSED_YES, UiScreen.GetScreen("ChallengeInfo").Pressed("play", null));
-			RunFrames(60);
+			TestGame.PlayFrames(60);
 			Assert.Equal(MonkeyObj.State.STATE_SITTING, MonkeyObj.Instance().GetState());
 
 			s_events.Clear();
@@ -392,68 +391,9 @@ namespace Evteto.Tests
 			return null;
 		}
 
-		/// <summary>
-		/// The finger drags (aDx, aDy) from the monkey sitting on the screen and lifts: the
-		/// monkey flies until a hammock holds it (or, lost, it is put back in its own), then
-		/// aSettleFrames more frames let the view come to rest.
-		/// </summary>
-		private static void Launch(float aDx, float aDy, int aSettleFrames = 40)
-		{
-			MonkeyObj lMonkey = MonkeyObj.Instance();
-			Assert.Equal(MonkeyObj.State.STATE_SITTING, lMonkey.GetState());
-			Vector2 lSeat = lMonkey.GetPos().Vector2Transform(Map.Fetch().GetMatrix());
-			Vector2 lTo = lSeat + new Vector2(aDx, aDy);
-			Input.TouchFetch(0).m_startPos = lSeat;
-			SetFinger(true, lSeat);
-			Frame();
-			SetFinger(true, (lSeat + lTo) * 0.5f);
-			Frame();
-			SetFinger(true, lTo);
-			Frame();
-			SetFinger(false, lTo);
-			Frame();
-			Assert.True(lMonkey.IsFlying());
-			for (int i = 0; i < 200 && lMonkey.IsFlying(); i++)
-			{
-				Frame();
-			}
-			RunFrames(aSettleFrames);
-		}
-
-		private static void RunFrames(int aCount)
-		{
-			for (int i = 0; i < aCount; i++)
-			{
-				Frame();
-			}
-		}
-
-		/// <summary>
-		/// A frame of the app with the finger as SetFinger holds it (Input is not read from the
-		/// touch script).
-		/// </summary>
-		private static void Frame()
-		{
-			App.Manager.Update();
-			Render.Engine.GetEngine().RenderStart();
-			App.Manager.Render();
-			Render.Engine.GetEngine().RenderEnd();
-		}
-
-		/// <summary>
-		/// The finger as Input holds it (the touch script is not read here).
-		/// </summary>
-		private static void SetFinger(bool aDown, Vector2 aPos)
-		{
-			Input.Touch lTouch = Input.TouchFetch(0);
-			lTouch.m_active = aDown;
-			lTouch.m_currentPos = aPos;
-			typeof(Input).GetField("s_numTouches", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, aDown ? 1 : 0);
-		}
-
 		private static void BackToMainMenu(SaveData.Game aSave)
 		{
-			SetFinger(false, Vector2.Zero);
+			TestGame.SetFinger(false, Vector2.Zero);
 			App.Manager.ChangeState(Globals.m_frontendAppState);
 			// Leaving the level saved the test's save: the file goes, as a fresh run has none.
 			Globals.m_saveData = aSave;

@@ -38,6 +38,34 @@ namespace Evteto.Tests
 		}
 
 		[Fact]
+		public void LevelPlayedHammockByHammockEndsOnClassicEnd()
+		{
+			SaveData.Game lSave = StartLevel(0, 0);
+			try
+			{
+				TestGame.PlayFrames(10);
+				// Dragged through Input from the seated monkey, as a player aims: hammocks 2 to 5 of
+				// the climb, each caught in turn, then home.
+				Vector2[] lHammocks = { new Vector2(80.0f, -200.0f), new Vector2(240.0f, -350.0f), new Vector2(80.0f, -500.0f), new Vector2(240.0f, -650.0f) };
+				Vector2[] lDrags = { new Vector2(-32.0f, -110.0f), new Vector2(47.0f, -76.0f), new Vector2(-47.0f, -76.0f), new Vector2(47.0f, -76.0f) };
+				for (int i = 0; i < lHammocks.Length; i++)
+				{
+					TestGame.Launch(lDrags[i].X, lDrags[i].Y);
+					Assert.True((MonkeyObj.Instance().GetLaunchHammoc().GetPos() - lHammocks[i]).LengthSquared() < 1.0f);
+				}
+				UiScreen lEnd = UiScreen.GetScreen("ClassicEnd");
+				Assert.Equal(UiScreen.STATE_NOWT, lEnd.GetState());
+				TestGame.Launch(-18.0f, -90.0f);
+				TestGame.RunUntilProcess("ClassicEnd");
+				Assert.Equal(UiScreen.STATE_PROCESS, lEnd.GetState());
+			}
+			finally
+			{
+				BackToMainMenu(lSave);
+			}
+		}
+
+		[Fact]
 		public void UpdateClassicRecordsGemsAndPercentages()
 		{
 			SaveData.Game lSave = StartLevel(0, 3);

@@ -1,6 +1,8 @@
 using System.Reflection;
+using Sce.PlayStation.Core;
 using Sce.PlayStation.Core.Graphics;
 using Evteto;
+using Xunit;
 
 namespace Evteto.Tests
 {
@@ -82,6 +84,65 @@ namespace Evteto.Tests
 			FieldInfo lField = typeof(UiScreen).GetField("m_uiObjects", BindingFlags.NonPublic | BindingFlags.Instance);
 			Ui.UiObject[] lObjects = (Ui.UiObject[])lField.GetValue(UiScreen.GetScreen(aScreenName));
 			return lObjects[0];
+		}
+
+		/// <summary>
+		/// The finger drags (aDx, aDy) from the monkey sitting on the screen and lifts: the
+		/// monkey flies until a hammock holds it (or, lost, it is put back in its own), then
+		/// aSettleFrames more frames let the view come to rest.
+		/// </summary>
+		public static void Launch(float aDx, float aDy, int aSettleFrames = 40)
+		{
+			MonkeyObj lMonkey = MonkeyObj.Instance();
+			Assert.Equal(MonkeyObj.State.STATE_SITTING, lMonkey.GetState());
+			Vector2 lSeat = lMonkey.GetPos().Vector2Transform(Map.Fetch().GetMatrix());
+			Vector2 lTo = lSeat + new Vector2(aDx, aDy);
+			Input.TouchFetch(0).m_startPos = lSeat;
+			SetFinger(true, lSeat);
+			PlayFrame();
+			SetFinger(true, (lSeat + lTo) * 0.5f);
+			PlayFrame();
+			SetFinger(true, lTo);
+			PlayFrame();
+			SetFinger(false, lTo);
+			PlayFrame();
+			Assert.True(lMonkey.IsFlying());
+			for (int i = 0; i < 200 && lMonkey.IsFlying(); i++)
+			{
+				PlayFrame();
+			}
+			PlayFrames(aSettleFrames);
+		}
+
+		public static void PlayFrames(int aCount)
+		{
+			for (int i = 0; i < aCount; i++)
+			{
+				PlayFrame();
+			}
+		}
+
+		/// <summary>
+		/// A frame of the app with the finger as SetFinger holds it (Input is not read from the
+		/// touch script).
+		/// </summary>
+		public static void PlayFrame()
+		{
+			App.Manager.Update();
+			Render.Engine.GetEngine().RenderStart();
+			App.Manager.Render();
+			Render.Engine.GetEngine().RenderEnd();
+		}
+
+		/// <summary>
+		/// The finger as Input holds it (the touch script is not read here).
+		/// </summary>
+		public static void SetFinger(bool aDown, Vector2 aPos)
+		{
+			Input.Touch lTouch = Input.TouchFetch(0);
+			lTouch.m_active = aDown;
+			lTouch.m_currentPos = aPos;
+			typeof(Input).GetField("s_numTouches", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, aDown ? 1 : 0);
 		}
 	}
 }
