@@ -96,22 +96,14 @@ namespace Evteto.Tests
 			{
 				Assert.True(MonkeyObj.Instance().IsChaseHold());
 				Play();
-
-				// 3, 2, 1 count on the real frame time, at 1.5 times it, then GO frees the monkey;
-				// the ghost moves a record a game step. The frames take 15 ms here (the game holds
-				// them to 30), so the ghost is about half way at GO.
-				Stopwatch lTime = Stopwatch.StartNew();
-				while (MonkeyObj.Instance().IsChaseHold() && lTime.ElapsedMilliseconds < 5000)
-				{
-					RunFrameOf(15);
-				}
-				Assert.False(MonkeyObj.Instance().IsChaseHold());
+				RunUntilGo();
 				Assert.False(GhostData.PlaybackHasEnded());
 
-				// The shipped ghost is home after its 270 steps.
-				for (int i = 0; i < 300 && !Globals.m_gameAppState.HasFailedChallenge(); i++)
+				// Left alone, the monkey stays in its hammock and the ghost, a record a game step,
+				// gets home (the shipped ghost in under 500 steps).
+				for (int i = 0; i < 500 && !Globals.m_gameAppState.HasFailedChallenge(); i++)
 				{
-					RunFrameOf(15);
+					TestGame.RunFrame();
 				}
 				Assert.True(GhostData.PlaybackHasEnded());
 				Assert.True(Globals.m_gameAppState.HasFailedChallenge());
@@ -124,17 +116,27 @@ namespace Evteto.Tests
 		}
 
 		[Fact]
-		public void ChaseHomeBeforeTheGhostWins()
+		public void ChasePlayedQuicklyHammockByHammockBeatsTheGhostHome()
 		{
 			SaveData.Game lSave = StartChallenge(0, 0, CHASE, 0);
 			try
 			{
 				Play();
-				TestGame.RunFrame();
-				PutEndBoxRoundMonkey();
-				TestGame.RunFrame();
+				RunUntilGo();
+				// Dragged through Input two frames after each landing: hammocks 2 to 5, then home.
+				TestGame.Launch(-32.0f, -110.0f, 2);
+				TestGame.Launch(47.0f, -76.0f, 2);
+				TestGame.Launch(-47.0f, -76.0f, 2);
+				TestGame.Launch(47.0f, -76.0f, 2);
+				Assert.True(Globals.m_gameAppState.IsChallengeActive());
+				TestGame.Launch(-18.0f, -90.0f, 2);
+
 				Assert.False(GhostData.PlaybackHasEnded());
 				Assert.True(Globals.m_gameAppState.HasCompletedChallenge());
+				Assert.Equal(1 << CHASE, Globals.m_saveData.m_worlds[0].m_levels[0].m_challengeMedals);
+				UiScreen lEnd = UiScreen.GetScreen("ChallengeEnd");
+				RunUntilState(lEnd, ChallengeEndScreen.STATE_WAIT_BONUS);
+				Assert.Equal(Globals.m_langDatabase.FindString("text_challenge_completed"), UiText.Get(TestGame.ScreenObject("ChallengeEnd"), "title"));
 			}
 			finally
 			{
@@ -442,6 +444,20 @@ namespace Evteto.Tests
 		{
 			Vector2 lPos = MonkeyObj.Instance().GetPos();
 			Map.Instance().SetEndBox(lPos - new Vector2(10.0f, 10.0f), lPos + new Vector2(10.0f, 10.0f));
+		}
+
+		/// <summary>
+		/// 3, 2, 1 count on the real frame time, at 1.5 times it, then GO frees the monkey; the
+		/// frames take 30 ms, as the game holds them, and the ghost moves a record a game step.
+		/// </summary>
+		private static void RunUntilGo()
+		{
+			Stopwatch lTime = Stopwatch.StartNew();
+			while (MonkeyObj.Instance().IsChaseHold() && lTime.ElapsedMilliseconds < 5000)
+			{
+				RunFrameOf(30);
+			}
+			Assert.False(MonkeyObj.Instance().IsChaseHold());
 		}
 
 		/// <summary>

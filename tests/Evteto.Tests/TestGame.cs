@@ -87,24 +87,23 @@ namespace Evteto.Tests
 		}
 
 		/// <summary>
-		/// The finger drags (aDx, aDy) from the monkey sitting on the screen and lifts: the
-		/// monkey flies until a hammock holds it (or, lost, it is put back in its own), then
-		/// aSettleFrames more frames let the view come to rest.
+		/// The finger drags (aDx, aDy) from the monkey sitting on the screen, following it while
+		/// the view still moves, and lifts: the monkey flies until a hammock holds it (or, lost,
+		/// it is put back in its own), then aSettleFrames more frames let the view come to rest.
 		/// </summary>
 		public static void Launch(float aDx, float aDy, int aSettleFrames = 40)
 		{
 			MonkeyObj lMonkey = MonkeyObj.Instance();
 			Assert.Equal(MonkeyObj.State.STATE_SITTING, lMonkey.GetState());
-			Vector2 lSeat = lMonkey.GetPos().Vector2Transform(Map.Fetch().GetMatrix());
-			Vector2 lTo = lSeat + new Vector2(aDx, aDy);
-			Input.TouchFetch(0).m_startPos = lSeat;
-			SetFinger(true, lSeat);
+			Vector2 lDrag = new Vector2(aDx, aDy);
+			Input.TouchFetch(0).m_startPos = ScreenPos(lMonkey);
+			SetFinger(true, ScreenPos(lMonkey));
 			PlayFrame();
-			SetFinger(true, (lSeat + lTo) * 0.5f);
+			SetFinger(true, ScreenPos(lMonkey) + lDrag * 0.5f);
 			PlayFrame();
-			SetFinger(true, lTo);
+			SetFinger(true, ScreenPos(lMonkey) + lDrag);
 			PlayFrame();
-			SetFinger(false, lTo);
+			SetFinger(false, ScreenPos(lMonkey) + lDrag);
 			PlayFrame();
 			Assert.True(lMonkey.IsFlying());
 			for (int i = 0; i < 200 && lMonkey.IsFlying(); i++)
@@ -112,6 +111,11 @@ namespace Evteto.Tests
 				PlayFrame();
 			}
 			PlayFrames(aSettleFrames);
+		}
+
+		private static Vector2 ScreenPos(MonkeyObj aMonkey)
+		{
+			return aMonkey.GetPos().Vector2Transform(Map.Fetch().GetMatrix());
 		}
 
 		public static void PlayFrames(int aCount)
