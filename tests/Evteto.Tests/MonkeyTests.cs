@@ -63,7 +63,7 @@ namespace Evteto.Tests
 				int framesTouching = 0;
 				for (int i = 0; i < 200 && monkey.IsFlying(); i++)
 				{
-					Frame();
+					TestGame.PlayFrame();
 					// Monkey (24) and banana (16) radii apart.
 					if ((monkey.GetPos() - banana).LengthSquared() < 40.0f * 40.0f)
 					{
@@ -91,10 +91,10 @@ namespace Evteto.Tests
 			Globals.m_playData.m_level = 0;
 			Globals.m_playData.SetClassicMode();
 			App.Manager.ChangeState(Globals.m_loadingAppState);
-			Frame();
+			TestGame.PlayFrame();
 			for (int i = 0; i < 10; i++)
 			{
-				Frame();
+				TestGame.PlayFrame();
 			}
 		}
 
@@ -104,28 +104,17 @@ namespace Evteto.Tests
 		/// </summary>
 		private static void EndLevel()
 		{
-			SetFinger(false, Vector2.Zero);
+			TestGame.SetFinger(false, Vector2.Zero);
 			for (int i = 0; i < 300 && MonkeyObj.Instance() != null && MonkeyObj.Instance().IsFlying(); i++)
 			{
-				Frame();
+				TestGame.PlayFrame();
 			}
 			for (int i = 0; i < 40; i++)
 			{
-				Frame();
+				TestGame.PlayFrame();
 			}
 			App.Manager.ChangeState(Globals.m_frontendAppState);
 			TestGame.RunUntilProcess("MainMenu");
-		}
-
-		/// <summary>
-		/// A frame of the app with the finger as set (Input is not read from the touch script).
-		/// </summary>
-		private static void Frame()
-		{
-			App.Manager.Update();
-			Render.Engine.GetEngine().RenderStart();
-			App.Manager.Render();
-			Render.Engine.GetEngine().RenderEnd();
 		}
 
 		/// <summary>
@@ -134,22 +123,14 @@ namespace Evteto.Tests
 		private static void Drag(Vector2 aFrom, Vector2 aTo)
 		{
 			Input.TouchFetch(0).m_startPos = aFrom;
-			SetFinger(true, aFrom);
-			Frame();
-			SetFinger(true, (aFrom + aTo) * 0.5f);
-			Frame();
-			SetFinger(true, aTo);
-			Frame();
-			SetFinger(false, aTo);
-			Frame();
-		}
-
-		private static void SetFinger(bool aDown, Vector2 aPos)
-		{
-			Input.Touch touch = Input.TouchFetch(0);
-			touch.m_active = aDown;
-			touch.m_currentPos = aPos;
-			typeof(Input).GetField("s_numTouches", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, aDown ? 1 : 0);
+			TestGame.SetFinger(true, aFrom);
+			TestGame.PlayFrame();
+			TestGame.SetFinger(true, (aFrom + aTo) * 0.5f);
+			TestGame.PlayFrame();
+			TestGame.SetFinger(true, aTo);
+			TestGame.PlayFrame();
+			TestGame.SetFinger(false, aTo);
+			TestGame.PlayFrame();
 		}
 
 		private static Vector2 ScreenPos(MonkeyObj aMonkey)
