@@ -154,7 +154,7 @@ namespace Evteto
 		}
 
 		/// <summary>
-		/// One frame. The world (physics, objects, the view, the map) moves on unless the game is
+		/// One frame. The world (physics, the view, the map, objects) moves on unless the game is
 		/// paused; the HUD parts, the screens and the overlays always run, since the pause's own
 		/// screens and the credits' intro live there.
 		/// </summary>
@@ -169,15 +169,16 @@ namespace Evteto
 					Physics.Engine.GetEngine().UpdateWorld(Globals.m_timeStep);
 				}
 
+				// The view and the map move first, so the sprites see the map's stamp this frame.
+				UpdateCamera();
+				Map.Instance().Update();
+
 				// The render list is refilled here rather than emptied after drawing, so a paused
 				// game still draws its level.
 				Globals.m_gameObjManager.ClearRenderList();
 				Globals.m_gameObjManager.UpdateGlobals();
 				Globals.m_gameObjManager.Update();
 				Globals.m_gameObjManager.UpdateGlobalsVisibility();
-
-				UpdateCamera();
-				Map.Instance().Update();
 
 				// A challenge decides its own end; in classic play the level ends once the
 				// monkey is in the end box or caught by the home hammock.

@@ -196,26 +196,31 @@ namespace Evteto.Tests
 		}
 
 		[Fact]
-		public void JungleBellsWinsWhenEveryBellFlowerHasRung()
+		public void JungleBellsPlayedToHammock2RingsEveryBellInView()
 		{
-			// Level 1-3's fifth challenge; the map's remix bit adds the three bell flowers.
+			// Level 1-3's fifth challenge; the map's remix bit adds the three bell flowers. The
+			// bananas on the way up make the monkey land happy, and a happy monkey opens the
+			// flowers in view: once the view has moved up to hammock 2, the bell at (130, -520)
+			// too.
 			SaveData.Game lSave = StartChallenge(0, 2, 4, 0);
 			try
 			{
 				Assert.IsType<JungleBellsChallenge>(Globals.m_gameAppState.GetChallengeMode());
-				Map lMap = Map.Instance();
-				Assert.Equal(5, lMap.GetFlowerTotal());
+				Assert.Equal(5, Map.Instance().GetFlowerTotal());
 				Play();
-				while (lMap.GetFlowerCollected() < 4)
-				{
-					lMap.CollectFlower();
-				}
-				TestGame.RunFrame();
-				Assert.True(Globals.m_gameAppState.IsChallengeActive());
+				TestGame.PlayFrames(60);
+				TestGame.Launch(-32.0f, -110.0f);
 
-				lMap.CollectFlower();
-				TestGame.RunFrame();
+				// The view has moved up 150: hammock 2's sprite is where the map puts it.
+				Render.MeshSprite lSprite = (Render.MeshSprite)MonkeyObj.Instance().GetLaunchHammoc().GetRenderObj();
+				Vector2 lMapPos = lSprite.pos().Vector2Transform(Map.Instance().GetMatrix());
+				Vector4 lWorldPos = lSprite.matrix().GetPos();
+				Assert.True(System.Math.Abs(lWorldPos.X - lMapPos.X) < 1.0f && System.Math.Abs(lWorldPos.Y - lMapPos.Y) < 1.0f);
+
 				Assert.True(Globals.m_gameAppState.HasCompletedChallenge());
+				Assert.Equal(1 << 4, Globals.m_saveData.m_worlds[0].m_levels[2].m_challengeMedals);
+				RunUntilState(UiScreen.GetScreen("ChallengeEnd"), ChallengeEndScreen.STATE_WAIT_BONUS);
+				Assert.Equal("You rang every bell!", UiText.Get(TestGame.ScreenObject("ChallengeEnd"), "info"));
 			}
 			finally
 			{

@@ -88,7 +88,7 @@ namespace Evteto.Tests
 
 		/// <summary>
 		/// The finger drags (aDx, aDy) from the monkey sitting on the screen, following it while
-		/// the view still moves, and lifts: the monkey flies until a hammock holds it (or, lost,
+		/// the view still moves (a frame is watched first to see how it moves), and lifts: the monkey flies until a hammock holds it (or, lost,
 		/// it is put back in its own), then aSettleFrames more frames let the view come to rest.
 		/// </summary>
 		public static void Launch(float aDx, float aDy, int aSettleFrames = 40)
@@ -96,15 +96,23 @@ namespace Evteto.Tests
 			MonkeyObj lMonkey = MonkeyObj.Instance();
 			Assert.Equal(MonkeyObj.State.STATE_SITTING, lMonkey.GetState());
 			Vector2 lDrag = new Vector2(aDx, aDy);
-			Input.TouchFetch(0).m_startPos = ScreenPos(lMonkey);
-			SetFinger(true, ScreenPos(lMonkey));
+			Vector2 lLast = ScreenPos(lMonkey);
 			PlayFrame();
-			SetFinger(true, ScreenPos(lMonkey) + lDrag * 0.5f);
-			PlayFrame();
-			SetFinger(true, ScreenPos(lMonkey) + lDrag);
-			PlayFrame();
-			SetFinger(false, ScreenPos(lMonkey) + lDrag);
-			PlayFrame();
+			float[] lParts = { 0.0f, 0.5f, 1.0f, 1.0f };
+			for (int i = 0; i < lParts.Length; i++)
+			{
+				// The view moves before the monkey reads the finger; easing, it goes on by
+				// (1 - CAMERA_EASE) of its last step.
+				Vector2 lNow = ScreenPos(lMonkey);
+				Vector2 lSeen = lNow + (lNow - lLast) * (1.0f - Game.CAMERA_EASE);
+				lLast = lNow;
+				if (i == 0)
+				{
+					Input.TouchFetch(0).m_startPos = lSeen;
+				}
+				SetFinger(i < lParts.Length - 1, lSeen + lDrag * lParts[i]);
+				PlayFrame();
+			}
 			Assert.True(lMonkey.IsFlying());
 			for (int i = 0; i < 200 && lMonkey.IsFlying(); i++)
 			{
