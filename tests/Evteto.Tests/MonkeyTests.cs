@@ -23,7 +23,7 @@ namespace Evteto.Tests
 				Assert.Equal(MonkeyObj.State.STATE_SITTING, monkey.GetState());
 
 				// Dragged 30 left and 80 up from the monkey on the screen.
-				Vector2 seat = ScreenPos(monkey);
+				Vector2 seat = TestGame.ScreenPos(monkey);
 				Drag(seat, seat + new Vector2(-30.0f, -80.0f));
 				Assert.True(monkey.IsFlying());
 
@@ -56,7 +56,7 @@ namespace Evteto.Tests
 				Vector2 banana = new Vector2(135.0f, -110.0f);
 
 				// A short hop up past the climb's first banana and back into the start hammock.
-				Vector2 seat = ScreenPos(monkey);
+				Vector2 seat = TestGame.ScreenPos(monkey);
 				Drag(seat, seat + new Vector2(-4.6f, -43.1f));
 				Assert.True(monkey.IsFlying());
 
@@ -131,11 +131,6 @@ namespace Evteto.Tests
 			TestGame.PlayFrame();
 			TestGame.SetFinger(false, aTo);
 			TestGame.PlayFrame();
-		}
-
-		private static Vector2 ScreenPos(MonkeyObj aMonkey)
-		{
-			return aMonkey.GetPos().Vector2Transform(Map.Fetch().GetMatrix());
 		}
 
 		private static Box2D.XNA.b2Body Body(MonkeyObj aMonkey)

@@ -88,8 +88,9 @@ namespace Evteto.Tests
 
 		/// <summary>
 		/// The finger drags (aDx, aDy) from the monkey sitting on the screen, following it while
-		/// the view still moves (a frame is watched first to see how it moves), and lifts: the monkey flies until a hammock holds it (or, lost,
-		/// it is put back in its own), then aSettleFrames more frames let the view come to rest.
+		/// the view still moves (a frame is watched first to see how it moves), and lifts: the
+		/// monkey flies until a hammock holds it (or, lost, it is put back in its own), then
+		/// aSettleFrames more frames let the view come to rest.
 		/// </summary>
 		public static void Launch(float aDx, float aDy, int aSettleFrames = 40)
 		{
@@ -121,7 +122,10 @@ namespace Evteto.Tests
 			PlayFrames(aSettleFrames);
 		}
 
-		private static Vector2 ScreenPos(MonkeyObj aMonkey)
+		/// <summary>
+		/// Where the monkey is on the screen, in game coordinates.
+		/// </summary>
+		public static Vector2 ScreenPos(MonkeyObj aMonkey)
 		{
 			return aMonkey.GetPos().Vector2Transform(Map.Fetch().GetMatrix());
 		}
