@@ -54,12 +54,11 @@ namespace Evteto
       switch (format)
       {
         case VertexFormat.Float2:
-          // Float3 falls through to the default and counts as zero bytes, so buffers using it add
-          // nothing to the size total.
           return 2 * 4;
+        case VertexFormat.Float3:
+          return 3 * 4;
         case VertexFormat.Float4:
           return 4 * 4;
-        case VertexFormat.Float3:
         default:
           return 0;
       }

@@ -128,7 +128,7 @@ namespace Evteto
 
 				aNewAppState.SwitchTo();
 
-				s_isFirstUpdate = false;
+				s_isFirstUpdate = true;
 			}
 
 			public static void Update()

@@ -529,8 +529,8 @@ namespace Evteto
 		}
 		
 		/// <summary>
-		/// The first call creates the player at a fixed 0.4, ignoring m_musicVolume. Later calls
-		/// restore m_musicVolume and resume if stopped. aLoopFlag is used only on that first call.
+		/// The first call creates the player at m_musicVolume. Later calls restore m_musicVolume
+		/// and resume if stopped. aLoopFlag is used only on that first call.
 		/// </summary>
 		public static void PlayMusic(bool aLoopFlag)
 		{
@@ -547,7 +547,7 @@ namespace Evteto
 			{
 				m_musicTrack = new Bgm("/Application/Resources/music/front_end_music_theme.mp3");
 				m_bgmPlayer = m_musicTrack.CreatePlayer();
-				m_bgmPlayer.Volume = 0.4f;
+				m_bgmPlayer.Volume = m_musicVolume;
 				m_bgmPlayer.Play();
 				m_bgmPlayer.Loop = aLoopFlag;
 			}

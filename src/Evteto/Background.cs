@@ -204,8 +204,9 @@ namespace Evteto
 			// This will update if you scroll by campos, but will clamp the output if you breach the BBox.
 			Vector2 scrollCoords = m_bbox.m_min;	// LeftTop to begin
 			// Inside the box the scroll stays at min, so the subtraction below yields the camera
-			// offset itself; past either edge it is shifted so the offset stops changing.
-			if (campos.X < scrollCoords.X)
+			// offset itself; past either edge it is shifted so the offset stops changing. The
+			// title screen's drift is not clamped on the left, so it goes on without end.
+			if (campos.X < scrollCoords.X && !m_isFrontend)
 			{
 				scrollCoords.X = campos.X;
 			}

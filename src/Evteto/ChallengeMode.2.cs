@@ -278,8 +278,7 @@ public class LostAndFoundChallenge : ChallengeMode
 	{
 		if( aChallenge.m_data[1] > 0 )
 		{
-			// Any positive data[1] gives a fixed 400 s limit, not the data value.
-			m_hud.AddTimer(400.0f);
+			m_hud.AddTimer((float)aChallenge.m_data[1]);
 		}
 
 		m_hud.AddLocator();

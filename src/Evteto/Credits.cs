@@ -127,8 +127,8 @@ namespace Evteto
     }
 
     /// <summary>
-    /// The game is paused and the HUD hidden here. The pause is lifted only when the intro ends,
-    /// and the HUD flag is cleared again in Dispose.
+    /// The game is paused and the HUD and notifications hidden here. The pause is lifted only when
+    /// the intro ends, and the HUD and notifications are shown again in Dispose.
     /// </summary>
     public Credits(GameUi aParent)
       : base(aParent)
@@ -156,6 +156,7 @@ namespace Evteto
         }
       }
       Globals.m_hideHudFlag = false;
+      System.Software.HideNotifications(false);
 
       m_textureYippee.Unload();
       m_textureYippee = null;

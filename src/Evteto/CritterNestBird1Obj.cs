@@ -206,9 +206,9 @@ namespace Evteto {
 			if (monkey != null) {
 				Render.MeshSprite sprite = (Render.MeshSprite)GetRenderObj();
 				float diffX = m_pos.X - monkey.GetPos().X;
-				// Unlike the hornet's symmetric dead zone, the thresholds here are both +5, so the
-				// bird only turns when the monkey is clearly to the left or right of that point.
-				if (diffX < 5.0f && sprite.TestFlags((int)Render.MeshSprite.Flags.FLAG_XFLIP)) {
+				// The ±5 unit dead zone stops the sprite from flickering when the bird is
+				// directly above or below the monkey.
+				if (diffX < -5.0f && sprite.TestFlags((int)Render.MeshSprite.Flags.FLAG_XFLIP)) {
 					sprite.ClearFlags((int)Render.MeshSprite.Flags.FLAG_XFLIP);
 					sprite.SetFlags((int)Render.MeshSprite.Flags.FLAG_UPDATE_MATRIX_LOCAL);
 				} else if (diffX > 5.0f && !sprite.TestFlags((int)Render.MeshSprite.Flags.FLAG_XFLIP)) {

@@ -218,8 +218,9 @@ namespace Evteto
 				
 				Render.TexturePage.Frame f = aNumber >= 100 ? m_bananaFrame1 : m_bananaFrame0;
 				
-				// SetFrame is called only when the slot's frame changes.
-				if(f != fb.m_frame)
+				// SetFrame is called when the slot's frame changes, and always for frame 1, whose
+				// scale depends on the amount.
+				if(f != fb.m_frame || f == m_bananaFrame1)
 				{
 					fb.m_frame = f;
 					

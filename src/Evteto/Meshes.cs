@@ -275,22 +275,26 @@ namespace Evteto
 
 				var seenAlready = new List<int>();
 
-				for (int mesh = 0; mesh < s_pages[pageIndex].m_numMeshes; ++mesh)
+				// The page's batches are walked from the last one back, so cutting one out shifts
+				// only data above it and the offsets still to be walked stay as they are.
+				for (int mesh = (int)s_pages[pageIndex].m_numMeshes - 1; mesh >= 0; --mesh)
 				{
-					for (int batch = 0; batch < s_pages[pageIndex].m_meshes[mesh].m_numBatches; ++batch)
+					for (int batch = (int)s_pages[pageIndex].m_meshes[mesh].m_numBatches - 1; batch >= 0; --batch)
 					{
 						// Several batches can share one vertex offset, so each offset is removed
 						// only once. A second RemoveRange would cut into a neighbour's data.
 						if (!seenAlready.Contains((int)s_pages[pageIndex].m_meshes[mesh].m_batch[batch].m_vertexIndex))
 						{
-							// The removed range is always 8 floats, one quad's worth of positions.
-							// Batches built by CreatePolyMesh hold m_numVerts * 2 floats.
-							s_pos.RemoveRange((int)s_pages[pageIndex].m_meshes[mesh].m_batch[batch].m_vertexIndex, 8);
-							s_uvs.RemoveRange((int)s_pages[pageIndex].m_meshes[mesh].m_batch[batch].m_vertexIndex, 8);
+							// A strip of n primitives has n + 2 vertices of two floats each: 8
+							// floats for a quad, m_numVerts * 2 for a CreatePolyMesh batch.
+							int numFloats = (s_pages[pageIndex].m_meshes[mesh].m_batch[batch].m_numPrims + 2) * 2;
+							s_pos.RemoveRange((int)s_pages[pageIndex].m_meshes[mesh].m_batch[batch].m_vertexIndex, numFloats);
+							s_uvs.RemoveRange((int)s_pages[pageIndex].m_meshes[mesh].m_batch[batch].m_vertexIndex, numFloats);
 							seenAlready.Add((int)s_pages[pageIndex].m_meshes[mesh].m_batch[batch].m_vertexIndex);
-							// Once 8 floats are cut out, every later offset shifts down. For a
-							// batch at start+3 the shift is min(3, 8) = 3, landing it on start.
-							ResetVertexIndexs(8, (int)s_pages[pageIndex].m_meshes[mesh].m_batch[batch].m_vertexIndex);
+							// Once the floats are cut out, every later offset shifts down. For a
+							// batch at start+3 the shift is min(3, numFloats) = 3, landing it on
+							// start.
+							ResetVertexIndexs((ushort)numFloats, (int)s_pages[pageIndex].m_meshes[mesh].m_batch[batch].m_vertexIndex);
 						}
 					}
 				}

@@ -400,6 +400,7 @@ namespace Evteto
                s_subTypeLookup.Add("pod", SubType.POD);
                s_subTypeLookup.Add("clock", SubType.CLOCK);
                s_subTypeLookup.Add("poison", SubType.POISON);
+               s_subTypeLookup.Add("medal", SubType.MEDAL);
             }
 
             public void SetFromString(string fileContents)
@@ -885,8 +886,8 @@ namespace Evteto
                 if ((anAnim.m_flags & (uint)ObjectFlags.ANIM_LOOP_PINGPONG) != 0x0)
                 {
                     anAnim.m_flags |= (uint)ObjectFlags.ANIM_LOOP_LOOP;
-                    int aStop = anAnim.m_frameIndex + anAnim.m_frameCount - 1;
-                    for (int i = (anAnim.m_frameIndex + 1), iStop = aStop; iStop > i; iStop--)
+                    int aStop = anAnim.m_frameIndex + anAnim.m_frameCount - 2;
+                    for (int i = (anAnim.m_frameIndex + 1), iStop = aStop; iStop >= i; iStop--)
                     {
                         AnimFrame aFrame = m_animFrameMem[iStop].Clone();
                         m_animFrameMem.Add(aFrame);

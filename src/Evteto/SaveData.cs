@@ -1191,8 +1191,16 @@ namespace Evteto
 					SharpSerializer serializer = new SharpSerializer( true );
 					// The whole object graph is rebuilt through the public properties, so a member
 					// without a get/set pair is not stored in the file and comes back at its
-					// constructor default.
-					ret = ( Game )serializer.Deserialize( SAVE_FILE );
+					// constructor default. A file that cannot be read back, such as one cut short
+					// by an interrupted Save, gives a fresh Game.
+					try
+					{
+						ret = ( Game )serializer.Deserialize( SAVE_FILE );
+					}
+					catch( Exception )
+					{
+						ret = new Game( );
+					}
 					// A file whose version differs from VERSION skips the hash check and is kept
 					// as loaded, so only files of the current version are tested for tampering.
 					if( ret.m_header.m_version == VERSION )

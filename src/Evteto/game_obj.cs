@@ -435,7 +435,7 @@ namespace Evteto
             while (pObjs != null)
             {
                 GameObj pTmp = pObjs;
-                pObjs = pObjs.GetFullNext();
+                pObjs = pObjs.GetUpdateNext();
                 pTmp.Destroy();
             }
 
@@ -729,7 +729,7 @@ namespace Evteto
             {
                 // Invariant: the distance between ptr1 and ptr2 should be the cycle length (some multiple, eventually)
 
-                if (ptr2 == ptr1)
+                if (ptr1 != null && ptr2 == ptr1)
                 {
                     return true;
                 }

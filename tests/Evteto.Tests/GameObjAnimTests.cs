@@ -59,6 +59,22 @@ namespace Evteto.Tests
 		}
 
 		[Fact]
+		public void PingPongAnimPlaysBackWithoutRepeatingItsEnds()
+		{
+			ObjectsIniFile lFile = new ObjectsIniFile(new System.Text.StringBuilder(
+				"[swing]\ntype = object\nanimposition = constant, 0, 0, false, pingpong, smooth, 1, 0, 0, 1, 2, 0, 0, 1, 3, 0, 0, 1, 4, 0, 0, 1\n"));
+			lFile.Process();
+
+			ObjectsIniFile.Anim lAnim = lFile.GetAnim(0);
+			float[] lExpected = { 1.0f, 2.0f, 3.0f, 4.0f, 3.0f, 2.0f };
+			Assert.Equal(lExpected.Length, lAnim.m_frameCount);
+			for (int i = 0; i < lExpected.Length; i++)
+			{
+				Assert.Equal(lExpected[i], lFile.GetAnimFrame(lAnim.m_frameIndex + i).m_vec.m_x);
+			}
+		}
+
+		[Fact]
 		public void OpenedFlowerGrowsAndHolds()
 		{
 			LevelTestSetup.NewLevel();

@@ -307,6 +307,21 @@ namespace Evteto.Tests
 		}
 
 		[Fact]
+		public void CostumeTakenOffTakesAllItsVerticesWithIt()
+		{
+			TestGame.Boot();
+			int lWorn = Costumes.s_loadedIndex;
+			Costumes.Load(SaveData.IAP_COSTUMES_CHUCK);
+			int lFloats = Meshes.s_pos.Count;
+
+			Costumes.Load(SaveData.IAP_COSTUMES_SUPER_LINDY);
+			Costumes.Load(SaveData.IAP_COSTUMES_CHUCK);
+
+			Assert.Equal(lFloats, Meshes.s_pos.Count);
+			Costumes.Load(lWorn);
+		}
+
+		[Fact]
 		public void EighthLevelWithAGemOffersLindyFreeAndClaimGivesHer()
 		{
 			TestGame.Boot();

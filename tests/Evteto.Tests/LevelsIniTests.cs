@@ -15,6 +15,8 @@ namespace Evteto.Tests
 			game.Initialise();
 
 			Assert.Equal("WORLD_2", game.m_worlds[1].m_titleString);
+			// [level m1_1] follows the last world's lines directly.
+			Assert.Equal("LEVEL_1_1", game.m_worlds[0].m_levels[0].m_titleString);
 			GameData.Level level = game.m_worlds[1].m_levels[2];
 			Assert.Equal("m2_3", level.m_filename);
 			Assert.Equal("LEVEL_2_3", level.m_titleString);

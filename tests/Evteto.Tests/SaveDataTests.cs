@@ -40,5 +40,21 @@ namespace Evteto.Tests
 
 			Assert.Equal(0, Globals.m_saveData.m_cash.m_current);
 		}
+
+		[Fact]
+		public void SaveCutShortGivesAFreshGame()
+		{
+			Globals.m_saveData = new SaveData.Game();
+			Globals.m_saveData.m_cash.Collect(1234);
+			SaveData.Game.Save();
+
+			string text = File.ReadAllText(SaveData.Game.SAVE_FILE);
+			File.WriteAllText(SaveData.Game.SAVE_FILE, text.Substring(0, text.Length / 2));
+
+			SaveData.Game.Load();
+
+			Assert.Equal(0, Globals.m_saveData.m_cash.m_current);
+			Assert.True(Globals.m_saveData.m_worlds[0].m_numClassicUnlocked == 1);
+		}
 	}
 }

@@ -180,11 +180,14 @@ namespace Evteto.GameFiles
                             bool done = false;
                             while (done == false)
                             {
+                                // A world section ends at the next '[' or ';' line. Peeking for
+                                // '[' stops before the next header, so the outer loop reads it.
+                                if (file.Peek() == '[')
+                                {
+                                    break;
+                                }
                                 string l = file.ReadLine();
-                                // A world section ends at the next '[' or ';' line. That ending
-                                // line is consumed and lost, so a header placed right after a
-                                // world is skipped.
-                                if (l == null || l.StartsWith("[") || l.StartsWith(";"))
+                                if (l == null || l.StartsWith(";"))
                                 {
                                     break;
                                 }

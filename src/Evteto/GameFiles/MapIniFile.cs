@@ -81,9 +81,6 @@ namespace Evteto.GameFiles
 			// Splits "Key = Value" with any spacing around the equals sign; a line with no "="
 			// leaves split with one element and split[1] throws.
 			string[] split = Regex.Split(aLine, @"\s*=\s*");
-			// Before the first non-config section m_entryIndex is -1, so keys must not appear
-			// above the first section header.
-			Entry entry = m_entries[m_entryIndex];
 			// Parsed for every key; single-value keys simply ignore it.
 			string[] csv = Regex.Split(split[1], @"\s*,\s*");
 			
@@ -126,6 +123,9 @@ namespace Evteto.GameFiles
 				return;
 			}
 			
+			// Config keys are handled above, so only a tier or background section's keys reach
+			// the current entry.
+			Entry entry = m_entries[m_entryIndex];
 			switch (split[0])
 			{
 				case "Type":

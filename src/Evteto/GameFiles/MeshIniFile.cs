@@ -97,9 +97,8 @@ namespace Evteto.GameFiles
 			}
 			string[] array = Regex.Split(aLine, "\\s*,\\s*");
 			int num = array.Length;
-			// A trailing comma leaves an empty second field, which is not counted. A line with no
-			// comma throws when indexing array[1].
-			if (num >= 1 && string.IsNullOrEmpty(array[1]))
+			// A trailing comma leaves an empty last field, which is not counted.
+			if (num >= 1 && string.IsNullOrEmpty(array[num - 1]))
 			{
 				num--;
 			}
