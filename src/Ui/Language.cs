@@ -62,7 +62,7 @@ namespace Ui
 
 			// The file read is always the same; only the last three characters of the argument
 			// pick the column.
-			TextReader tsv = new StreamReader("/Application/Resources/ui/language.txt");
+			using TextReader tsv = new StreamReader("/Application/Resources/ui/language.txt");
 
 			// An unrecognised suffix leaves column 0, which yields the identifiers themselves.
 			int languageColumn = 0;

@@ -521,7 +521,7 @@ public class UiObject
 			Component comp = GetComponent(loop);
 			// Matching here ignores case and stops at the first match; SetString, CopyString and
 			// SetFrame compare names exactly.
-			string name = comp.m_data.GetName().ToLower();
+			string name = comp.m_data != null ? comp.m_data.GetName().ToLower() : null;
 			if (name == aComponentName.ToLower())
 			{
 				if (aFlag)
@@ -543,7 +543,7 @@ public class UiObject
 		for (int loop = 0; loop < m_numComponents; loop++)
 		{
 			Component comp = GetComponent(loop);
-			if (comp.m_data.GetName() == aComponentName)
+			if (comp.m_data != null && comp.m_data.GetName() == aComponentName)
 			{
 				return (comp.SetString(aString));
 			}
@@ -557,7 +557,7 @@ public class UiObject
 		for (int loop = 0; loop < m_numComponents; loop++)
 		{
 			Component comp = GetComponent(loop);
-			if (comp.m_data.GetName() == aComponentName)
+			if (comp.m_data != null && comp.m_data.GetName() == aComponentName)
 			{
 				return (comp.CopyString(aString));
 			}
@@ -571,7 +571,7 @@ public class UiObject
 		for (int loop = 0; loop < m_numComponents; loop++)
 		{
 			Component comp = GetComponent(loop);
-			if (comp.m_data.GetName() == aComponentName)
+			if (comp.m_data != null && comp.m_data.GetName() == aComponentName)
 			{
 				return (comp.SetFrame(ref aFrame));
 			}
