@@ -21,6 +21,10 @@ namespace System
 			{
 				Notification.s_notifyQueue[i] = new Notification.NotifyData();
 			}
+			for (int i = 0; i < Notification.MAX_EVENTS; i++)
+			{
+				Notification.s_notifyEventQueue[i] = new Notification.Event();
+			}
 		}
 			
 		/// <summary>
@@ -88,8 +92,7 @@ namespace System
 			int i = Notification.NotifyInc(Notification.s_notifyWrite);
 			if (i != Notification.s_notifyRead)
 			{
-				// The write relies on the slot already holding a NotifyData instance, since the
-				// array starts with null entries.
+				// The slot holds the NotifyData instance that Boot put there; only its fields change.
 				Notification.s_notifyQueue[Notification.s_notifyWrite].m_frame = anIcon;
 				Notification.s_notifyQueue[Notification.s_notifyWrite].m_line1 = aLine1;
 				Notification.s_notifyQueue[Notification.s_notifyWrite].m_line2 = aLine2;
