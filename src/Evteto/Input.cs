@@ -116,15 +116,15 @@ namespace Evteto
 		/// PSM touch X, Y run from -0.5 to 0.5 across the device screen, origin at its centre, Y
 		/// down. The render engine draws the game turned 90 degrees (Render.Engine.Reset): game
 		/// x runs up the screen from its bottom edge and game y runs right from its left edge,
-		/// each scaled by the integer ratio of screen to game size. For a 960x544 screen and a
-		/// 320x480 game, the screen centre is game (160, 272).
+		/// each scaled by the ratio of screen to game size. For a 960x544 screen and a 320x480
+		/// game, the screen centre is game (160, 240).
 		/// </summary>
 		private static Vector2 ToGame(float aX, float aY)
 		{
 			int lScreenWidth = AppMain.s_graphics.Screen.Width;
 			int lScreenHeight = AppMain.s_graphics.Screen.Height;
-			int lScaleX = lScreenWidth / StartConfig.s_render.m_width;
-			int lScaleY = lScreenHeight / StartConfig.s_render.m_height;
+			float lScaleX = (float)lScreenWidth / StartConfig.s_render.m_width;
+			float lScaleY = (float)lScreenHeight / StartConfig.s_render.m_height;
 
 			return new Vector2((0.5f - aY) * lScreenWidth / lScaleX, (0.5f + aX) * lScreenHeight / lScaleY);
 		}

@@ -168,10 +168,9 @@ namespace Render
 
             // build our orientation matrix (make x range from 0 to width, y from 0 to height and rotate 90 degrees clockwise)
             Mat44 matrix = new Mat44();
-            // Both operands are int, so this is integer division and the fraction is dropped
-            // before the float cast. A 960-wide screen over a 480-wide config gives 2, while 800
-            // over 480 gives 1.
-            matrix.SetScale((float)(s_es2ScreenWidth / StartConfig.s_render.m_width), (float)(s_es2ScreenHeight / StartConfig.s_render.m_height), 1.0f);
+            // The scale keeps its fraction, so the config size fills the screen: a 960-wide screen
+            // over a 480-wide config gives 2, and 800 over 480 gives 1.667.
+            matrix.SetScale((float)s_es2ScreenWidth / StartConfig.s_render.m_width, (float)s_es2ScreenHeight / StartConfig.s_render.m_height, 1.0f);
 
             Mat44 matrix_t0 = new Mat44();
             Mat44 matrix_r0 = new Mat44();
@@ -186,7 +185,7 @@ namespace Render
             matrix_m0.SetScale((float)s_es2ScreenWidth / (float)s_es2ScreenHeight, (float)s_es2ScreenHeight / (float)s_es2ScreenWidth, 1.0f);
             matrix_t1.SetTranslate((float)s_es2ScreenWidth * 0.5f, (float)s_es2ScreenHeight * 0.5f, 0);
 
-            // The multiply order sets the order of the steps: integer scale, then centre, rotate,
+            // The multiply order sets the order of the steps: scale, then centre, rotate,
             // aspect swap and uncentre.
             matrix = Mat44.Multiply(Mat44.Multiply(Mat44.Multiply(Mat44.Multiply(matrix, matrix_t0), matrix_r0), matrix_m0), matrix_t1);
             
@@ -317,8 +316,8 @@ namespace Render
             // below are swapped to match.
             int top = (int)((StartConfig.s_render.m_height - aClipRect.bottom()) * (float)s_es2ScreenWidth / StartConfig.s_render.m_height);
             int height = (int)((aClipRect.bottom() - aClipRect.top()) * (float)s_es2ScreenWidth / StartConfig.s_render.m_height);
-            int left = (int)aClipRect.left();
-            int width = (int)(aClipRect.right() * (float)s_es2ScreenHeight / StartConfig.s_render.m_width);
+            int left = (int)(aClipRect.left() * (float)s_es2ScreenHeight / StartConfig.s_render.m_width);
+            int width = (int)((aClipRect.right() - aClipRect.left()) * (float)s_es2ScreenHeight / StartConfig.s_render.m_width);
             graphics.SetScissor(s_es2ScreenWidth-height-top, left, height, width);
             graphics.Enable(EnableMode.ScissorTest);
             m_isScissor = true;
@@ -367,10 +366,9 @@ namespace Render
         {
             m_transformMatrix = aMatrix;
             Shaders.SetTransformMatrix(m_lastShader, ref aMatrix);
-            // Writing the transform directly breaks the cache's link with what the shader holds.
-            // Resetting it to identity means the next CacheTransformMatrix with a non-identity
-            // value is sent again.
-            m_cacheMatrix = Mat44.Identity(); // Screwed the cache now
+            // The cache follows what the shader now holds, so the next CacheTransformMatrix with
+            // any other value, identity included, is sent again.
+            m_cacheMatrix = aMatrix;
         }
 
         public void CacheTransformMatrix(Evteto.Mat44 aMatrix)
@@ -393,6 +391,7 @@ namespace Render
                 {
                     m_lastVertBuffer = aVertBuffer;
                     m_lastVertOffset = aVertOffset;
+                    Engine.s_boundVertBuffer = aVertBuffer;
 
                     Engine.graphics.SetVertexBuffer(0, aVertBuffer);
                 }
@@ -612,11 +611,12 @@ namespace Render
         // Buffers
         public void BindVert(VertexBuffer aBuffer)
         {
-            // This cache is static and separate from m_lastVertBuffer, so the two cached bindings
-            // can disagree about which buffer is bound.
+            // This cache is static and separate from m_lastVertBuffer; each bind updates both, so
+            // they agree about which buffer is bound.
             if (aBuffer != Engine.s_boundVertBuffer)
             {
                 Engine.s_boundVertBuffer = aBuffer;
+                m_lastVertBuffer = aBuffer;
 
                 Engine.graphics.SetVertexBuffer(0, aBuffer);
 

@@ -104,8 +104,8 @@ namespace Render
 
             m_numFrames = 0;
             m_extraFrames = (ushort) aNumExtraFrames;
-            // Spare slots sit after the loaded frames and stay null until the caller fills them;
-            // AddFrame hands them out without creating them.
+            m_sorted = false;
+            // Spare slots sit after the loaded frames and stay null until AddFrame creates them.
             m_frames = new Frame[ini.m_numLines + aNumExtraFrames];
             for(uint loop = 0; loop < ini.m_numLines; loop++)
             {
@@ -141,15 +141,16 @@ namespace Render
         }
 
         /// <summary>
-        /// Sorts by name hash, once only, so FindFrame can binary search. Frame indexes change, so
-        /// indexes taken before sorting no longer refer to the same frames.
+        /// Sorts the frames in use by name hash, once only, so FindFrame can binary search; spare
+        /// slots stay after them. Frame indexes change, so indexes taken before sorting no longer
+        /// refer to the same frames.
         /// </summary>
         public void Sort()
         {
             if(!m_sorted)
             {
                 m_sorted = true;
-                Array.Sort( m_frames, new CompareFrame() );
+                Array.Sort( m_frames, 0, m_numFrames, new CompareFrame() );
             }
         }
 
@@ -177,8 +178,8 @@ namespace Render
             if(m_sorted)
             {
                 // The search orders by hash and compares names for equality. Frames that share a
-                // hash, or null spare slots within m_numFrames, can send it the wrong way and
-                // return null.
+                // hash, or frames added after the sort, can send it the wrong way and return
+                // null.
                 int start = 0;
                 int end = m_numFrames-1;
                 while(start <= end)
@@ -242,15 +243,15 @@ namespace Render
         }
 
         /// <summary>
-        /// Returns null once all spare slots are used. If the page was sorted, a frame added
-        /// afterwards is not in hash order.
+        /// Returns a new, empty frame in the next spare slot, or null once all spare slots are
+        /// used. If the page was sorted, a frame added afterwards is not in hash order.
         /// </summary>
         public Frame AddFrame()
         {
             Frame f = null;
             if(m_extraFrames > 0)
             {
-                f = m_frames[m_numFrames];
+                f = m_frames[m_numFrames] = new Frame();
                 m_extraFrames--;
                 m_numFrames++;
             }
