@@ -238,10 +238,14 @@ namespace Render
 
 		public void SetFrame(TexturePage.Frame aFrame)
 		{
-			// When no frame is shown yet, or the frame is being cleared, the change is immediate.
-			// Otherwise it is deferred through m_frame2 until the next IsVisible.
+			// When no frame is shown yet, or the frame is being cleared, the change is immediate
+			// and drops any pending frame. Otherwise it is deferred through m_frame2 until the
+			// next IsVisible.
 			if (aFrame == null || m_data.m_frame == null)
+			{
 				m_data.m_frame = aFrame;
+				m_data.m_frame2 = null;
+			}
 			else
 				m_data.m_frame2 = aFrame;
 		}
@@ -307,6 +311,8 @@ namespace Render
 				}
 				if (TestFlags((uint)MeshSprite.Flags.FLAG_YFLIP))
 				{
+					// Mirroring in Y reverses the rotation sense too; with both flips it is restored.
+					rot = 360.0f-rot;
 					scale.Y *= -1.0f;
 				}
 
@@ -349,13 +355,13 @@ namespace Render
 		}
 		
 		/// <summary>
-		/// For a parented sprite, the box comes from the transformed render corners, which include
-		/// parent and parallax. Otherwise the unparented local box is used.
+		/// For a parented sprite with a frame, the box comes from the transformed render corners,
+		/// which include parent and parallax. Otherwise the unparented local box is used.
 		/// </summary>
 		public void GetScreenBbox(ref Evteto.Box2f anArea)
 		{
 			// A) Calculate Regular Local Bbox... then
-			if (m_data.m_parent != null)
+			if (m_data.m_parent != null && m_data.m_frame != null)
 			{
 				// B) Transform it using the Sprite's world matrix (which is distict from its final matrix!)
 				UpdateRenderBox();

@@ -204,7 +204,8 @@ namespace Render
 
         /// <summary>
         /// Returns the lowest free slot index and marks it used. It scans for the first byte that
-        /// is not 0xFF, then the first clear bit inside it.
+        /// is not 0xFF, then the first clear bit inside it. When every slot is taken, the pool
+        /// grows by a byte of eight slots, with the vertices they index.
         /// </summary>
         public static int AllocAlloc()
         {
@@ -214,6 +215,13 @@ namespace Render
             {
                 if (s_allocBuffer[chunk] != (byte)0xFF)
                     break;
+            }
+
+            if (chunk == s_allocSize)
+            {
+                Array.Resize(ref s_allocBuffer, ++s_allocSize);
+                Array.Resize(ref s_uvs, s_allocSize * 8 * NUM_INDEX_PER_SPRITE * 2);
+                Array.Resize(ref s_pos, s_uvs.Length);
             }
 
             byte value = s_allocBuffer[chunk];
@@ -522,13 +530,11 @@ namespace Render
             Vector2 TL = origin;
             Vector2 BR = m_size + origin;
 
-            // A Y flip swaps both UV corners. If an X flip already swapped U, swapping it again
-            // here restores it, so only V ends up reversed from this step.
+            // A Y flip swaps the V coordinates only, so it combines with an X flip.
             if (TestFlag((UInt16)Flags.FLAG_YFLIP))
             {
-                Vector2 temp = uv0.Clone();
-                uv0 = uv1;
-                uv1 = temp;
+                uv0.Y = m_uv1.Y;
+                uv1.Y = m_uv0.Y;
             }
 
             m_renderTL = TL;
@@ -640,9 +646,10 @@ namespace Render
 
                 float posX = m_matrix.GetRow3().X;
                 float posY = m_matrix.GetRow3().Y;
-                // The margin is the radius times the matrix's Z scale. A sprite whose centre lies
-                // within that distance of the screen edge is kept.
-                float lim = m_radius * m_matrix.r22();
+                // The margin is the radius times the scale in the matrix's 2D rows (the sprite's
+                // own scale, and its parent's). A sprite whose centre lies within that distance of
+                // the screen edge is kept.
+                float lim = m_radius * (float)Math.Sqrt(m_matrix.r00() * m_matrix.r00() + m_matrix.r01() * m_matrix.r01());
 
                 if (posX < -lim || posY < -lim || posX > StartConfig.s_render.m_width + lim || posY > StartConfig.s_render.m_height + lim)
                 {

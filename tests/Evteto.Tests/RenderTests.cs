@@ -70,6 +70,108 @@ namespace Evteto.Tests
 			lPage.Unload();
 		}
 
+		[Fact]
+		public void YFlipReversesVOnlyAndCombinesWithXFlip()
+		{
+			TestGame.Boot();
+			TexturePage.Frame lFrame = Globals.m_uiPage.FindFrame("hud_gem");
+			Sprite lSprite = new Sprite();
+			try
+			{
+				lSprite.SetFrame(ref lFrame, 1.0f);
+				lSprite.SetPos(new Vector2(160.0f, 240.0f));
+
+				// The top left vertex's U and V.
+				lSprite.SetFlags((UInt16)Sprite.Flags.FLAG_YFLIP);
+				float[] lVert = Drawn(lSprite);
+				Assert.Equal(lFrame.m_uv0.X, lVert[6]);
+				Assert.Equal(lFrame.m_uv1.Y, lVert[7]);
+
+				lSprite.SetFlags((UInt16)(Sprite.Flags.FLAG_XFLIP | Sprite.Flags.FLAG_UPDATE_VERTS));
+				lVert = Drawn(lSprite);
+				Assert.Equal(lFrame.m_uv1.X, lVert[6]);
+				Assert.Equal(lFrame.m_uv1.Y, lVert[7]);
+			}
+			finally
+			{
+				lSprite.Dispose();
+			}
+		}
+
+		[Fact]
+		public void ScaledSpritePartlyOnScreenIsKept()
+		{
+			TestGame.Boot();
+			TexturePage.Frame lFrame = Globals.m_uiPage.FindFrame("hud_gem");
+			Sprite lSprite = new Sprite();
+			try
+			{
+				// 32 units wide, centred, scaled 3 and seen once on screen: moved with its centre
+				// 30 units off the left edge, 18 units of it are still on screen.
+				lSprite.SetFrame(ref lFrame, 1.0f);
+				lSprite.SetScale(3.0f);
+				lSprite.SetPos(new Vector2(160.0f, 240.0f));
+				Assert.True(lSprite.IsVisible());
+				lSprite.SetPos(new Vector2(-30.0f, 240.0f));
+				Assert.True(lSprite.IsVisible());
+
+				lSprite.SetPos(new Vector2(-60.0f, 240.0f));
+				Assert.False(lSprite.IsVisible());
+			}
+			finally
+			{
+				lSprite.Dispose();
+			}
+		}
+
+		[Fact]
+		public void MoreSpritesThanConfigRoomAreMadeAndDrawn()
+		{
+			TestGame.Boot();
+			TexturePage.Frame lFrame = Globals.m_uiPage.FindFrame("hud_gem");
+			int lRoom = StartConfig.s_render.m_spriteVerts / Sprite.NUM_INDEX_PER_SPRITE;
+			List<Sprite> lSprites = new List<Sprite>();
+			try
+			{
+				for (int i = 0; i <= lRoom; i++)
+				{
+					lSprites.Add(new Sprite());
+				}
+				Sprite lLast = lSprites[lRoom];
+				lLast.SetFrame(ref lFrame, 1.0f);
+				lLast.SetPos(new Vector2(100.0f, 200.0f));
+
+				// The top left vertex, 16 units up and left of the centre.
+				float[] lVert = Drawn(lLast);
+				Assert.Equal(84.0f, lVert[0]);
+				Assert.Equal(184.0f, lVert[1]);
+			}
+			finally
+			{
+				for (int i = 0; i < lSprites.Count; i++)
+				{
+					lSprites[i].Dispose();
+				}
+			}
+		}
+
+		[Fact]
+		public void ParentedMeshSpriteWithNoFrameHasAScreenBox()
+		{
+			TestGame.Boot();
+			MeshSprite lSprite = new MeshSprite();
+			Parent lParent = new Parent();
+			lSprite.SetParent(ref lParent, 1.0f);
+			lSprite.SetPos(new Vector2(100.0f, 200.0f));
+
+			Box2f lBox = new Box2f();
+			lSprite.GetScreenBbox(ref lBox);
+			Assert.Equal(100.0f, lBox.m_min.X);
+			Assert.Equal(200.0f, lBox.m_min.Y);
+			Assert.Equal(100.0f, lBox.m_max.X);
+			Assert.Equal(200.0f, lBox.m_max.Y);
+		}
+
 		private static void AssertClip(Mat44 aCamera, Vector2 aGame, Vector2 aClip)
 		{
 			float lX = aGame.X * aCamera.r00() + aGame.Y * aCamera.r10() + aCamera.r30();
@@ -85,6 +187,22 @@ namespace Evteto.Tests
 				TexturePage.Frame lFrame = aPage.GetFrame(i);
 				Assert.Same(lFrame, aPage.FindFrame(lFrame.m_name));
 			}
+		}
+
+		/// <summary>
+		/// The sprite's first queued vertex (x, y, r, g, b, a, u, v, texture) once culled and
+		/// drawn into the UI batch, which is then flushed.
+		/// </summary>
+		private static float[] Drawn(Sprite aSprite)
+		{
+			UiScreen.RenderAllText();
+			Assert.True(aSprite.IsVisible());
+			aSprite.DoRender();
+			float[] lVerts = (float[])typeof(UiScreen).GetField("s_textVerts", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			float[] lVert = new float[9];
+			Array.Copy(lVerts, lVert, 9);
+			UiScreen.RenderAllText();
+			return lVert;
 		}
 	}
 }
