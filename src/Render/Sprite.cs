@@ -256,6 +256,7 @@ namespace Render
         {
             if (s_engineCreated == false)
             {
+                s_engineCreated = true;
                 // Rounds the vertex count up to a multiple of NUM_INDEX_PER_SPRITE so every sprite
                 // gets a whole group of four vertices; for example 101 becomes 104. The mask trick
                 // relies on NUM_INDEX_PER_SPRITE being a power of two.

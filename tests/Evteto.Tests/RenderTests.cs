@@ -156,6 +156,33 @@ namespace Evteto.Tests
 		}
 
 		[Fact]
+		public void EngineCreatedAgainGivesNoLiveSpriteSlotOut()
+		{
+			TestGame.Boot();
+			FieldInfo lIndex = typeof(Sprite).GetField("m_index", BindingFlags.NonPublic | BindingFlags.Instance);
+			Sprite lLive = new Sprite();
+			int lSlot = (ushort)lIndex.GetValue(lLive);
+			Sprite.EngineCreation();
+			List<Sprite> lSprites = new List<Sprite>();
+			try
+			{
+				for (int i = 0; i <= lSlot; i++)
+				{
+					lSprites.Add(new Sprite());
+					Assert.NotEqual(lSlot, (ushort)lIndex.GetValue(lSprites[i]));
+				}
+			}
+			finally
+			{
+				lLive.Dispose();
+				for (int i = 0; i < lSprites.Count; i++)
+				{
+					lSprites[i].Dispose();
+				}
+			}
+		}
+
+		[Fact]
 		public void ParentedMeshSpriteWithNoFrameHasAScreenBox()
 		{
 			TestGame.Boot();
