@@ -27,7 +27,7 @@ namespace Evteto
 
         public override GameObj.Type GetType() { return Type.TYPE_BACKGROUND; }
 
-        public override bool CollideWith(ref GameObj obj, ref Vector2 vec1, ref Vector2 vec3)
+        public override bool CollideWith(ref GameObj anObject, ref Vector2 aPos, ref Vector2 aNormal)
         {
             return !IsCollideNever();
         }

@@ -14,7 +14,7 @@ namespace Evteto
 			return Type.TYPE_IGNORE;
 		}
 
-		public override bool CollideWith(ref GameObj obj, ref Vector2 vec1, ref Vector2 vec2)
+		public override bool CollideWith(ref GameObj anObject, ref Vector2 aPos, ref Vector2 aNormal)
 		{
 			return false;
 		}

@@ -160,7 +160,7 @@ namespace Evteto {
 			return GameObj.Type.TYPE_IGNORE;
 		}
 
-		public override bool CollideWith(ref GameObj anObject, ref Vector2 vec2a, ref Vector2 vec2b) {
+		public override bool CollideWith(ref GameObj anObject, ref Vector2 aPos, ref Vector2 aNormal) {
 			return false;
 		}
 

@@ -121,7 +121,7 @@ namespace Evteto {
 			return GameObj.Type.TYPE_CRITTER;
 		}
 
-		public override bool CollideWith(ref GameObj anObject, ref Vector2 vec2a, ref Vector2 vec2b) {
+		public override bool CollideWith(ref GameObj anObject, ref Vector2 aPos, ref Vector2 aNormal) {
 			return false;
 		}
 

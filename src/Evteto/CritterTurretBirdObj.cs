@@ -209,7 +209,7 @@ namespace Evteto
 			return Type.TYPE_CRITTER_TURRET_BIRD;
 		}
 		
-		public override bool CollideWith( ref GameObj anObject, ref Vector2 vec2a, ref Vector2 vec2b ) { return false; }
+		public override bool CollideWith( ref GameObj anObject, ref Vector2 aPos, ref Vector2 aNormal ) { return false; }
 
 		public override void SetCollide(bool aBoolean) {}
 		public override void HandleCapture( ref MeshSprite aSprite, CaptureProcess aMessage ) {}
