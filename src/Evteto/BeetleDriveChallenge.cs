@@ -84,7 +84,7 @@ namespace Evteto
 			// Clamped at zero so extra hits after completion cannot drive the count negative.
 			m_beetleCount = System.Math.Max(m_beetleCount - 1, 0);
 			m_hud.UpdateCountdown(m_beetleCount);
-			AudioData.PlayEffect(23, false);
+			AudioData.PlayEffect(AudioData.Backend.m_collectBananaAll, false);
 		}
 
 

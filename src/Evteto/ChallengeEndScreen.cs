@@ -242,7 +242,7 @@ namespace Evteto
 			if (pickup != null && (m_counter & 0x7) == 0)
 			{
 				pickup.PickupBananas((int)incBonus);
-				AudioData.PlayEffect(7, false);
+				AudioData.PlayEffect(AudioData.Backend.m_eolGemCount, false);
 			}
 			else
 				Cash.AddCash(incBonus);

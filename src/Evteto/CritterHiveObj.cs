@@ -404,9 +404,9 @@ namespace Evteto {
 			// Handles are unsigned, so <= 0 means exactly 0, which is used as "no sound playing".
 			if (m_sfxHandle <= 0) {
 				// Start the normal swarm sfx
-				m_sfxHandle = AudioData.PlayEffect(52, true);
+				m_sfxHandle = AudioData.PlayEffect(AudioData.Backend.m_critterHornet, true);
 				if (m_sfxHandle > 0) {
-					m_sfxIniVolume = AudioData.GetVolume(52);
+					m_sfxIniVolume = AudioData.GetVolume(AudioData.Backend.m_critterHornet);
 				}
 			}
 		}
@@ -418,8 +418,8 @@ namespace Evteto {
 			}
 			if (m_sfxHandle <= 0 || !AudioData.IsPlaying((int)m_sfxHandle)) {
 				// Start the angry swarm sfx
-				m_sfxHandle = AudioData.PlayEffect(53, true);
-				m_sfxIniVolume = AudioData.GetVolume(53);
+				m_sfxHandle = AudioData.PlayEffect(AudioData.Backend.m_critterHornetAttack, true);
+				m_sfxIniVolume = AudioData.GetVolume(AudioData.Backend.m_critterHornetAttack);
 			}
 		}
 
@@ -435,19 +435,19 @@ namespace Evteto {
 			if (m_sfxVolume < m_sfxTargetVolume) {
 				m_sfxVolume += 0.5f * UpdateTime();
 				if (m_sfxVolume <= m_sfxTargetVolume) {
-					AudioData.SetVolume(52, m_sfxVolume);
+					AudioData.SetVolume(AudioData.Backend.m_critterHornet, m_sfxVolume);
 					return false;
 				}
 				m_sfxVolume = m_sfxTargetVolume;
 			} else if (m_sfxVolume > m_sfxTargetVolume) {
 				m_sfxVolume -= 0.5f * UpdateTime();
 				if (m_sfxVolume >= m_sfxTargetVolume) {
-					AudioData.SetVolume(52, m_sfxVolume);
+					AudioData.SetVolume(AudioData.Backend.m_critterHornet, m_sfxVolume);
 					return false;
 				}
 				m_sfxVolume = m_sfxTargetVolume;
 			} else {
-				AudioData.SetVolume(52, m_sfxVolume);
+				AudioData.SetVolume(AudioData.Backend.m_critterHornet, m_sfxVolume);
 			}
 			return true;
 		}

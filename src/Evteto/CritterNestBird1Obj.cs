@@ -137,7 +137,7 @@ namespace Evteto {
 			m_stateTime = 0.0f;
 			switch (m_state) {
 				case CritterNestBird1Obj.STATE.STATE_FLY_OFF: {
-					AudioData.PlayEffect(48, false);
+					AudioData.PlayEffect(AudioData.Backend.m_critterBirdSquawk, false);
 
 					m_spriteAnim.Flush();
 					m_spriteAnim.Play(ref m_flyAnim, 512u);
@@ -218,7 +218,7 @@ namespace Evteto {
 		}
 
 		private void StartSound() {
-			m_sfxHandle = AudioData.PlayEffect(49, false);
+			m_sfxHandle = AudioData.PlayEffect(AudioData.Backend.m_critterBirdFlee, false);
 		}
 
 		private void StopSound() {

@@ -223,7 +223,7 @@ namespace Evteto
 			{
 				case STATE.STATE_FLY_OFF:		
 				{
-					AudioData.PlayEffect(48, false);
+					AudioData.PlayEffect(AudioData.Backend.m_critterBirdSquawk, false);
 					
 					m_spriteAnim.Flush();
 					m_spriteAnim.Play( ref m_flyAnim, 512 );
@@ -234,7 +234,7 @@ namespace Evteto
 				
 				case STATE.STATE_ANGRY:		
 				{
-					AudioData.PlayEffect(48, false);
+					AudioData.PlayEffect(AudioData.Backend.m_critterBirdSquawk, false);
 					
 					m_spriteAnim.Flush();
 					m_spriteAnim.Play( ref m_angryAnim, 512 );
@@ -243,7 +243,7 @@ namespace Evteto
 				
 				case STATE.STATE_SHOOT:		
 				{
-					AudioData.PlayEffect(50, false);
+					AudioData.PlayEffect(AudioData.Backend.m_critterBirdThrow, false);
 					
 					// launch the rock
 					if ( m_rock != null )
@@ -434,12 +434,12 @@ namespace Evteto
 		
 		void StartSound()
 		{
-			m_sfxHandle = AudioData.PlayEffect( 49, false );
+			m_sfxHandle = AudioData.PlayEffect( AudioData.Backend.m_critterBirdFlee, false );
 		}
 		
 		void StartUpset()
 		{
-			m_sfxHandle = AudioData.PlayEffect( 48, false );
+			m_sfxHandle = AudioData.PlayEffect( AudioData.Backend.m_critterBirdSquawk, false );
 		}
 
 		void StopSound()
