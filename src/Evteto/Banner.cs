@@ -239,12 +239,12 @@ public static class Banner
 					tipToShow = "ITEM_SHIELD_TIP3";
 					// 'shields can be used in any level (for unreachable stings)'
 				}
-				else if ((currentBananas + (map.TrackTotal(3) - map.TrackCurrent(3))) == totalBananas)
+				else if ((currentBananas + (map.TrackTotal(Map.TRACK_BEETLES) - map.TrackCurrent(Map.TRACK_BEETLES))) == totalBananas)
 				{
 					tipToShow = "ITEM_BUGBOMB_TIP1";
 					// 'bug bomb removes all stings from a level (might help)'
 				}
-				else if ((currentBananas + (map.TrackTotal(2) - map.TrackCurrent(2))) == totalBananas)
+				else if ((currentBananas + (map.TrackTotal(Map.TRACK_HIVES) - map.TrackCurrent(Map.TRACK_HIVES))) == totalBananas)
 				{
 					tipToShow = "ITEM_IRONSKULL_TIP4";
 					// 'iron skull removes all small banans from level (but speeds you up)'

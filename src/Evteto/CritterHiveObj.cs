@@ -140,7 +140,7 @@ namespace Evteto {
 			map.AddBanana();
 			// Hives are tracked as instance type 2. HasBeenHit removes the same type when the hive
 			// is destroyed, so the two calls must stay paired.
-			map.TrackNewInstance(2);
+			map.TrackNewInstance(Map.TRACK_HIVES);
 		}
 
 		public override void Update() {
@@ -485,7 +485,7 @@ namespace Evteto {
 					if (Globals.m_playData.m_mode != (int)Game.MODE_E.MODE_PLAYING_END_RELAY) {
 						Map map = Map.Fetch();
 						map.CollectBanana();
-						map.TrackRemoved(2);
+						map.TrackRemoved(Map.TRACK_HIVES);
 						MonkeyObj monkey = MonkeyObj.Instance();
 						monkey.PickupBananaRun(100, false);
 

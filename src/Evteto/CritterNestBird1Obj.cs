@@ -81,7 +81,7 @@ namespace Evteto {
 			// Track new instances
 			Map map = Map.Fetch();
 			// Birds are tracked as instance type 8.
-			map.TrackNewInstance(8);
+			map.TrackNewInstance(Map.TRACK_BIRDS);
 		}
 
 		public override void Update() {

@@ -166,7 +166,7 @@ namespace Evteto
 			}
 			m_rock = rock;
 
-			Map.Fetch().TrackNewInstance(8);
+			Map.Fetch().TrackNewInstance(Map.TRACK_BIRDS);
 		}
 		
 		//-----------------------------------------------------------------
