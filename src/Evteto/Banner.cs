@@ -105,7 +105,7 @@ public static class Banner
 		{
 			// Next banner starts only when the top of the screen can be claimed, or always in mode
 			// 2.
-			if (MyUi.LockTop(MyUi.ScreenClaim.TOP_BANNER) || Globals.m_playData.m_mode == 2)
+			if (MyUi.LockTop(MyUi.ScreenClaim.TOP_BANNER) || Globals.m_playData.m_mode == PlayData.MODE_CHALLENGE)
 			{
 				if( MonkeyObj.Instance() != null )
 				{
@@ -191,7 +191,7 @@ public static class Banner
 
 		string tipToShow = null;
 
-		if (Globals.m_playData.m_mode == 1)
+		if (Globals.m_playData.m_mode == PlayData.MODE_CLASSIC)
 		{
 			ResetLastChallenge();
 

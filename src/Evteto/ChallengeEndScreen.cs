@@ -275,7 +275,7 @@ namespace Evteto
 				}
 				else
 				{
-					Globals.m_playData.m_challenge = 0xff;
+					Globals.m_playData.m_challenge = PlayData.INVALID_CHALLENGE;
 					Globals.m_gameAppState.ResetChallenge();
 					HudScreen.Instance().SetButtonSolid(false);
 					UiScreen.Activate("ChallengeInfo");
@@ -302,13 +302,13 @@ namespace Evteto
 			switch (aName)
 			{
 				case "back":
-					Globals.m_playData.m_challenge = 0xff;
+					Globals.m_playData.m_challenge = PlayData.INVALID_CHALLENGE;
 					Globals.m_gameAppState.ResetChallenge();
 					HudScreen.Instance().SetButtonSolid(false);
 					UiScreen.Activate("ChallengeInfo");
 					return PRESSED_NO;
 				case "quit":
-					Globals.m_playData.m_challenge = 0xff;
+					Globals.m_playData.m_challenge = PlayData.INVALID_CHALLENGE;
 					SetState(STATE_DEACTIVATE);
 					Fade.Global().FadeDown(0.25f, 0x000000, 0.0f, 1.0f);
 					m_quitFlag = true;

@@ -88,7 +88,7 @@ namespace Evteto
 					return 2; //2 for go to back
 
 				case "play":
-					Globals.m_playData.SetChallengeMode(255);
+					Globals.m_playData.SetChallengeMode(PlayData.INVALID_CHALLENGE);
 					Fade.Global().FadeDown(0.5f,0,0f,1f);	
 					Globals.m_frontendAppState.StartLoadingScreen();
 					return 1;

@@ -40,52 +40,52 @@ namespace Evteto
 		{
 			// Mode 2 is challenge play. These checks compare case-sensitively against the m_idHash
 			// spelling, while Create matches the lower-cased type.
-			return Globals.m_playData.m_mode == 2 && GetCurrent().m_type == "JungleBells";
+			return Globals.m_playData.m_mode == PlayData.MODE_CHALLENGE && GetCurrent().m_type == "JungleBells";
 		}
 		
 		public static bool IsNestBuster()
 		{
-			return Globals.m_playData.m_mode == 2 && GetCurrent().m_type == "NestBuster";
+			return Globals.m_playData.m_mode == PlayData.MODE_CHALLENGE && GetCurrent().m_type == "NestBuster";
 		}
 		
 		public static bool IsPodPop()
 		{
-			return Globals.m_playData.m_mode == 2 && GetCurrent().m_type == "PodPop";
+			return Globals.m_playData.m_mode == PlayData.MODE_CHALLENGE && GetCurrent().m_type == "PodPop";
 		}		
 
 		public static bool IsStingInTheTail()
 		{
-			return Globals.m_playData.m_mode == 2 && GetCurrent().m_type == "StingInTheTail";
+			return Globals.m_playData.m_mode == PlayData.MODE_CHALLENGE && GetCurrent().m_type == "StingInTheTail";
 		}	
 
 		public static bool IsLostAndFound()
 		{
-			return Globals.m_playData.m_mode == 2 && GetCurrent().m_type == "LostAndFound";
+			return Globals.m_playData.m_mode == PlayData.MODE_CHALLENGE && GetCurrent().m_type == "LostAndFound";
 		}		
 
 		public static bool IsCaterpillarSquash()
 		{
-			return Globals.m_playData.m_mode == 2 && GetCurrent().m_type == "CaterpillarSquash";
+			return Globals.m_playData.m_mode == PlayData.MODE_CHALLENGE && GetCurrent().m_type == "CaterpillarSquash";
 		}		
 
 		public static bool IsPoisonApple()
 		{
-			return Globals.m_playData.m_mode == 2 && GetCurrent().m_type == "PoisonApple";
+			return Globals.m_playData.m_mode == PlayData.MODE_CHALLENGE && GetCurrent().m_type == "PoisonApple";
 		}			
 
 		public static bool IsViciousVines()
 		{
-			return Globals.m_playData.m_mode == 2 && GetCurrent().m_type == "ViciousVines";
+			return Globals.m_playData.m_mode == PlayData.MODE_CHALLENGE && GetCurrent().m_type == "ViciousVines";
 		}
 		
 		public static bool IsChase()
 		{
-			return Globals.m_playData.m_mode == 2 && GetCurrent().m_type == "Chase";
+			return Globals.m_playData.m_mode == PlayData.MODE_CHALLENGE && GetCurrent().m_type == "Chase";
 		}
 		
 		public static bool IsHoneyPot()
 		{
-			return Globals.m_playData.m_mode == 2 && GetCurrent().m_type == "HoneyPot";
+			return Globals.m_playData.m_mode == PlayData.MODE_CHALLENGE && GetCurrent().m_type == "HoneyPot";
 		}
 
 		public int GetBananaBonus()
@@ -354,7 +354,7 @@ namespace Evteto
 		{
 			// 0xFF means no challenge is selected, and a default challenge is returned instead of
 			// indexing the level data.
-			if( Globals.m_playData.m_challenge == 0xFF )
+			if( Globals.m_playData.m_challenge == PlayData.INVALID_CHALLENGE )
 			{
 				return new GameData.Challenge();
 			}
