@@ -70,7 +70,7 @@ namespace Evteto
 		  */
 		public override int GetIndex()
 		{
-			return 11;
+			return ChallengeMode.INDEX_BEETLE_DRIVE;
 		}
 
 

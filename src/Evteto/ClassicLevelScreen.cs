@@ -35,9 +35,9 @@ namespace Evteto
 		
 			switch(GetState())
 			{
-				case 1: UpdateStateActivate();		break;
-				case 3: UpdateStateDeactivate();	break;
-				case 2: UpdateStateProcess();		break;				
+				case STATE_ACTIVATE: UpdateStateActivate();		break;
+				case STATE_DEACTIVATE: UpdateStateDeactivate();	break;
+				case STATE_PROCESS: UpdateStateProcess();		break;				
 			}
 			// Runs every frame in any state, so the purchase wait keeps counting.
 			UpdatePurchase();
@@ -85,13 +85,13 @@ namespace Evteto
 				{
 				case "cancel":
 					UiScreen.Resume("LevelSelectClassic");
-					return 2; //2 for go to back
+					return PRESSED_NO; //2 for go to back
 
 				case "play":
 					Globals.m_playData.SetClassicMode();
 					Fade.Global().FadeDown(0.5f,0,0f,1f);	
 					Globals.m_frontendAppState.StartLoadingScreen();
-					return 1;
+					return PRESSED_YES;
 					
 				case "buy":
 					StartPurchase();
@@ -99,7 +99,7 @@ namespace Evteto
 				}
 			}
 			
-			return 0;
+			return PRESSED_NOWT;
 		}
 		
 		void SetLevel()
