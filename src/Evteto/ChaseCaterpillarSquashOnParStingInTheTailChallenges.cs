@@ -43,7 +43,7 @@ namespace Evteto
             float yPos = StartConfig.s_render.m_height * 0.5f - 52.0f;
 
             m_current = new Ui.UiString();
-            m_current.Init(Globals.m_plokFont, 2.0f * Globals.m_uiScale, xPos, yPos, 2);
+            m_current.Init(Globals.m_plokFont, 2.0f * Globals.m_uiScale, xPos, yPos, Ui.UiString.TEXT_ALIGN_HCENTRE);
             // Starts fully transparent; SetDigits supplies colour and alpha from the first frame
             // on.
             m_current.SetColour(0);

@@ -110,7 +110,7 @@ namespace Evteto
         int total = 0;
         // Each world has 12 levels. The 60 passed to the format string is the fixed maximum shown
         // next to the total.
-        for (int i = 0; i < 12; ++i)
+        for (int i = 0; i < SaveData.NUM_LEVELS_PER_WORLD; ++i)
         {
           total += (int)SaveData.GemFlagsToCount( Globals.m_saveData.m_worlds[(int)Globals.m_playData.m_world].m_levels[i].m_classicGems );
         }
@@ -121,7 +121,7 @@ namespace Evteto
       }
 
       int perfectCount = 0;
-      for (int i = 0; i < 12; ++i)
+      for (int i = 0; i < SaveData.NUM_LEVELS_PER_WORLD; ++i)
       {
         // Component names are zero-padded, giving level00 to level11.
         string temp = "level" + i.ToString("00");
@@ -129,7 +129,7 @@ namespace Evteto
         comp = m_uiObjects[0].FindComponent(temp);
 
         bool perfect = !( 0 == ( Globals.m_saveData.m_worlds[(int)Globals.m_playData.m_world].m_levels[i].m_genericFlags &
-          32 ) );
+          SaveData.FLAG_COMPLETED_PERFECT ) );
  
         if (perfect)
         {

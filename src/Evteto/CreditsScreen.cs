@@ -45,7 +45,7 @@ namespace Evteto
         // positions on each activation so the scroll always restarts from the top.
         for (int j = 0; j < m_uiObjects[0].GetNumComponents(); ++j) {
           Ui.UiObject.Component comp = m_uiObjects[0].GetComponent(j);
-          if (comp.m_renderObj != null && comp.m_renderObj.GetType() == 2) {
+          if (comp.m_renderObj != null && comp.m_renderObj.GetType() == Render.RenderObj.TYPE_UISTRING) {
             comp.SetPos(comp.GetStartPos());
           }
         }
@@ -77,7 +77,7 @@ namespace Evteto
       Vector2 m = new Vector2(0.0f, -SCROLL_SPEED * App.Manager.GetUpdateTime());
       for (int j = 0; j < m_uiObjects[0].GetNumComponents(); ++j) {
         Ui.UiObject.Component comp = m_uiObjects[0].GetComponent(j);
-        if (comp.m_renderObj != null && comp.m_renderObj.GetType() == 2) {
+        if (comp.m_renderObj != null && comp.m_renderObj.GetType() == Render.RenderObj.TYPE_UISTRING) {
           comp.Move(m);
         }
       }
