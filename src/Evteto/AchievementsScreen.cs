@@ -102,7 +102,7 @@ namespace Evteto
 
 			//--------------------------------	
 			float maxDrag = ((float)Evteto.SaveData.NUM_ACHIEVEMENTS - 5.5f) * 60.0f;
-			float limitY = maxDrag - ( ((float)m_uiObjects[0].GetRect().m_max.Y) - StartConfig.s_render.m_height );
+			float limitY = maxDrag - ( m_uiObjects[0].GetRect().m_max.Y - StartConfig.s_render.m_height );
 
 			// first do we need to despeed?
 			if( m_dragSpeed != 0.0f )
@@ -112,7 +112,7 @@ namespace Evteto
 				{
 					// Previous Y minus current Y, so moving the finger up raises the offset. The
 					// last frame's delta is kept as the speed so a release carries momentum.
-					deltaY = m_dragPos.Y - (float)touch.GetCurrentPos().Y;
+					deltaY = m_dragPos.Y - touch.GetCurrentPos().Y;
 					m_dragSpeed = deltaY;
 					m_dragPos = touch.GetCurrentPos();
 				}
@@ -239,7 +239,7 @@ namespace Evteto
 					{
 						item.Dispatch( "conf", new MessageParam(full+i) ); // calls refresh
 					}
-					item.Dispatch( "conf", new MessageParam((int)offsetPage+i) );	// everytime we scroll...ack!!
+					item.Dispatch( "conf", new MessageParam(offsetPage+i) );	// everytime we scroll...ack!!
 
 					item.SetPos( new Vector2( 16.0f, 70.0f+ypos ) );
 				}

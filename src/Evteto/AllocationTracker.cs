@@ -203,7 +203,7 @@ namespace Evteto
     {
       MemoryScope l_scope      = new MemoryScope();
       l_scope.m_memUsageStart  = (float)System.GC.GetTotalMemory(false);
-      l_scope.m_name           = (string)name;
+      l_scope.m_name           = name;
       
       s_scopes.Add(l_scope);
     }

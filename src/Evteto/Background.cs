@@ -81,7 +81,7 @@ namespace Evteto
 				MeshSprite bg = env.CreateSprite(ini, aConfig);
 				bg.SetNullParent(1.0f);
 				bg.SetLocalTrans(Vector2.Zero);
-				bg.SetZ((float)aConfig.GetFogBlend(aConfig.m_fogFarDistance));
+				bg.SetZ(aConfig.GetFogBlend(aConfig.m_fogFarDistance));
 				if (bg.z() != 0.0f)
 				{
 					// this should always be true
@@ -111,7 +111,7 @@ namespace Evteto
 			
 			// Image size comes from the map entry rather than the texture; FirstUpdate scales each
 			// sprite to this size.
-			background.m_imageSize = new Vector2((float)aMapEntry.m_size.X, (float)aMapEntry.m_size.Y) * Map.MAP_SCALE;
+			background.m_imageSize = new Vector2(aMapEntry.m_size.X, aMapEntry.m_size.Y) * Map.MAP_SCALE;
 			
 			LoadTimer.LogTime("BackgroundDone");
 			
@@ -195,7 +195,7 @@ namespace Evteto
 
 			if (m_isFrontend)
 			{
-				m_frontendPos += FE_SCROLL_SPEED * (float)App.Manager.GetUpdateTime();
+				m_frontendPos += FE_SCROLL_SPEED * App.Manager.GetUpdateTime();
 				// On the title screen the camera X is replaced by a position that grows more
 				// negative over time, so the backdrop drifts without camera input.
 				campos.X = m_bbox.m_min.X + m_frontendPos;

@@ -88,7 +88,7 @@ public static class Banner
 
 			// Moves left at 150 units per second; once the whole width plus padding has left the
 			// screen it resets right and frees the slot.
-			s_xpos -= BANNER_SPEED * (float)App.Manager.GetUpdateTime();
+			s_xpos -= BANNER_SPEED * App.Manager.GetUpdateTime();
 
 			if (s_xpos < -(s_width + BANNER_CLIP_PADDING))
 			{

@@ -116,7 +116,7 @@ namespace Evteto
 			// after a third of a second, because m_introTime is multiplied by 3.
 			if( m_introFrac > 0.0f )
 			{
-				m_introTime += (float)App.Manager.GetUpdateTime();
+				m_introTime += App.Manager.GetUpdateTime();
 				
 				float introTimeFrac = Math.Min( m_introTime * 3.0f, 1.0f );
 				
@@ -171,11 +171,11 @@ namespace Evteto
 			if( Globals.m_gameAppState.IsPaused() )
 			{
 				// The HUD fades at 4 per second, so a full fade out or in takes 0.25 seconds.
-				m_alpha = Math.Max( m_alpha - ( (float)App.Manager.GetUpdateTime() ) * 4.0f, 0.0f );
+				m_alpha = Math.Max( m_alpha - App.Manager.GetUpdateTime() * 4.0f, 0.0f );
 			}
 			else if( m_alpha < 1.0f )
 			{
-				m_alpha = Math.Min( m_alpha + ( (float)App.Manager.GetUpdateTime() ) * 4.0f, 1.0f );
+				m_alpha = Math.Min( m_alpha + App.Manager.GetUpdateTime() * 4.0f, 1.0f );
 			}
 			
 			// The timer advances by the fixed game step, while the fades use the frame update

@@ -540,7 +540,7 @@ namespace Evteto
             // Burn time before the first shot
             m_stateTime += Globals.m_timeStep;
 
-            if (m_stateTime >= (float)m_stateDuration)
+            if (m_stateTime >= m_stateDuration)
             {
                 SetState(STATE.STATE_WAIT_TARGET, 0.0f);
             }
@@ -575,12 +575,12 @@ namespace Evteto
             // Clamped so the interpolation never overshoots the target.
             m_stateTime = System.Math.Min(m_stateTime + stateTime , m_stateDuration);
 
-            float interpolate = Utils.LerpQuadratic((float)m_stateTime / m_stateDuration);
+            float interpolate = Utils.LerpQuadratic(m_stateTime / m_stateDuration);
 
             Sce.PlayStation.Core.Vector2 pos = Utils.Lerp(m_hivePos, m_targetPos, interpolate);
             m_proxyHive.SetSwarmPos(pos);
 
-            if (m_stateTime >= (float)m_stateDuration)
+            if (m_stateTime >= m_stateDuration)
             {
                 // MAX_TARGETS is used here as the pause length in seconds (4).
                 SetState(STATE.STATE_PARTIAL_MOVE_WAIT, MAX_TARGETS);
@@ -592,7 +592,7 @@ namespace Evteto
             m_stateTime += Globals.m_timeStep;
 
             // The pause is cut short as soon as another hammock is queued.
-            if (m_stateTime >= (float)m_stateDuration || (m_numTargets > 1))
+            if (m_stateTime >= m_stateDuration || (m_numTargets > 1))
             {
                 SetState(STATE.STATE_FINAL_MOVE, 1.0f);
             }
@@ -604,12 +604,12 @@ namespace Evteto
 
             m_stateTime = System.Math.Min(m_stateTime + stateTime, m_stateDuration);
 
-            float interpolate = Utils.LerpQuadratic((float)m_stateTime / m_stateDuration);
+            float interpolate = Utils.LerpQuadratic(m_stateTime / m_stateDuration);
          
             Sce.PlayStation.Core.Vector2 pos = Utils.Lerp(m_targetPos, m_targets[0], interpolate);
             m_proxyHive.SetSwarmPos(pos);
 
-            if (m_stateTime >= (float)m_stateDuration)
+            if (m_stateTime >= m_stateDuration)
             {
                 // The strike end becomes the start of the next approach, so movement stays
                 // continuous.

@@ -275,7 +275,7 @@ namespace Evteto
     void UpdateStateFade()
     {
       // At a rate of 1 per second the grid takes one second to clear.
-      m_fade = Math.Min(1.0f, m_fade + 1.0f * (float)App.Manager.GetUpdateTime());
+      m_fade = Math.Min(1.0f, m_fade + 1.0f * App.Manager.GetUpdateTime());
       if (m_fade >= 1.0f) {
         SetState((int)STATE_WAIT_END);
       }
@@ -313,7 +313,7 @@ namespace Evteto
             const float FADE_TIME = 0.25f;
             // The alpha rises over the first 0.25s, holds at 255 and falls over the last 0.25s.
             // With a duration of 5, the fade-out starts at t = 4.75.
-            float n = (float)clump.m_duration - FADE_TIME;
+            float n = clump.m_duration - FADE_TIME;
             if (t < FADE_TIME) {
               a = (uint)(Utils.LerpQuadraticIn(t / FADE_TIME) * 255.0f);
             } 
@@ -348,17 +348,17 @@ namespace Evteto
       const float FADE_START = 3.0f;
       const float FADE_TIME = 3.0f;
 
-      float f = Math.Max(0.0f, 1.0f - (float)m_stateTime * 4.0f);
+      float f = Math.Max(0.0f, 1.0f - m_stateTime * 4.0f);
       uint c = Utils.MAKE_RGBA(255,255,255,(uint)(f * 255.0f));
       m_sprites[SPRITE_LOGO].SetColour(c);
       m_sprites[SPRITE_COPYRIGHT].SetColour(c);
 
       // "The End" fades in from 3s to 4s, holds until END_TIME (12s), then fades out over
       // FADE_TIME (3s). END_TIME_QUIT (15s) is when that fade-out finishes.
-      float t = (float)m_stateTime - FADE_START;
+      float t = m_stateTime - FADE_START;
       t = Utils.Clamp(0.0f, t, 1.0f);
       if (m_stateTime > END_TIME) {
-        t = ((float)m_stateTime - END_TIME) / FADE_TIME;
+        t = (m_stateTime - END_TIME) / FADE_TIME;
         t = 1.0f - Math.Min(t, 1.0f);
       }
       c = Utils.MAKE_RGBA(255,255,255,(uint)(t * 255.0f));

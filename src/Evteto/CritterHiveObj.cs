@@ -284,7 +284,7 @@ namespace Evteto {
 		private void UpdateStateGuardHive() {
 
 			// Spawn hornets
-			m_spawnTime += (float)UpdateTime();
+			m_spawnTime += UpdateTime();
 			// The pool is spawned at most one hornet every 0.5 s, in index order, up to
 			// m_hornetsTarget. Hornets that are already enabled are skipped but still counted.
 			if (m_spawnTime > CritterHiveObj.GUARD_SPAWN_TIME && m_hornetsCurrent < m_hornetsTarget) {
@@ -359,7 +359,7 @@ namespace Evteto {
 				return;
 			}
 
-			m_stateTime += (float)UpdateTime();
+			m_stateTime += UpdateTime();
 			if (m_stateTime > CritterHiveObj.SWARM_ATTACK_TIME) {
 				SetState(CritterHiveObj.STATE.STATE_SWARM_RETURN);
 				// The return counts down from the full return time, so the lerp runs from the
@@ -370,7 +370,7 @@ namespace Evteto {
 
 			// The normalised time runs from 0 to 1 over the attack. The quadratic easing is
 			// applied before positions are blended from the hive to m_swarmTarget.
-			float lerp = Utils.LerpQuadratic(((float)m_stateTime * (1.0f / SWARM_ATTACK_TIME)));
+			float lerp = Utils.LerpQuadratic(m_stateTime * (1.0f / SWARM_ATTACK_TIME));
 			Vector2 swarmPos = Utils.Lerp(m_pos, m_swarmTarget, lerp);
 			SetSwarmPos(swarmPos);
 		}
@@ -382,13 +382,13 @@ namespace Evteto {
 			// during a return. Its result is ignored, so a hit here does not restart an attack.
 			HasBeenHit();
 
-			m_stateTime -= (float)UpdateTime();
+			m_stateTime -= UpdateTime();
 			if (m_stateTime < 0.0f) {
 				SetState(CritterHiveObj.STATE.STATE_GUARD_HIVE);
 				return;
 			}
 
-			float lerp = Utils.LerpQuadratic(((float)m_stateTime * (1.0f / SWARM_RETURN_TIME)));
+			float lerp = Utils.LerpQuadratic(m_stateTime * (1.0f / SWARM_RETURN_TIME));
 			Vector2 swarmPos = Utils.Lerp(m_pos, m_swarmTarget, lerp);
 			SetSwarmPos(swarmPos);
 		}

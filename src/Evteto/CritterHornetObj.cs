@@ -78,7 +78,7 @@ namespace Evteto {
 
 			// Update anims
 			Render.MeshSprite sprite = (Render.MeshSprite)GetRenderObj();
-			m_spriteAnim.Update(ref sprite, (float)UpdateTime());
+			m_spriteAnim.Update(ref sprite, UpdateTime());
 
 			if (sprite.IsOnscreen()) {
 				if (m_parentHive != null) {
@@ -104,7 +104,7 @@ namespace Evteto {
 					m_collideTime = 0.5f;
 				}
 			} else {
-				m_collideTime -= (float)UpdateTime();
+				m_collideTime -= UpdateTime();
 				if (m_collideTime <= 0.0f && m_parentHive.ShouldHit()) {
 					m_collide = true;
 					m_bodies.SetCollide(true);
@@ -155,10 +155,10 @@ namespace Evteto {
 		}
 
 		private void UpdateStateSpawn() {
-			m_stateTime += (float)UpdateTime();
+			m_stateTime += UpdateTime();
 			Render.MeshSprite sprite = (Render.MeshSprite)GetRenderObj();
 			// Reaches full scale when m_stateTime reaches 1/3 s.
-			float scale = Math.Min((float)m_stateTime * 3.0f, 1.0f);
+			float scale = Math.Min(m_stateTime * 3.0f, 1.0f);
 			sprite.SetScale(GetStart().m_scale * scale);
 			if (scale >= 1.0f) {
 				SetState(CritterHornetObj.STATE.STATE_SWARM);
@@ -166,12 +166,12 @@ namespace Evteto {
 		}
 
 		private void UpdateStatePrepareToFlee() {
-			m_stateTime += (float)UpdateTime();
+			m_stateTime += UpdateTime();
 			// A growing, spinning shake lasting 0.5 s: six turns per second, with the offset
 			// capped at 3 × 1.5 units. Only the sprite moves, and m_pos stays put.
-			float xDiff = Math.Min((float)m_stateTime * 10.0f, 3.0f);
-			float yDiff = Math.Min((float)m_stateTime * 4.0f, 1.5f);
-			float angle = (float)m_stateTime * 360.0f * 6.0f;
+			float xDiff = Math.Min(m_stateTime * 10.0f, 3.0f);
+			float yDiff = Math.Min(m_stateTime * 4.0f, 1.5f);
+			float angle = m_stateTime * 360.0f * 6.0f;
 
 			Vector2 diff = new Vector2(xDiff, yDiff);
 			diff = diff.Rotate(Utils.DegreesToRadians(angle));
@@ -192,7 +192,7 @@ namespace Evteto {
 		}
 
 		private void UpdateStateFlee() {
-			m_stateTime += (float)UpdateTime();
+			m_stateTime += UpdateTime();
 
 			Render.MeshSprite sprite = (Render.MeshSprite)GetRenderObj();
 			// These are units per second, scaled by the frame time. The hornet disables itself
@@ -201,7 +201,7 @@ namespace Evteto {
 			if (!sprite.TestFlags((int)Render.MeshSprite.Flags.FLAG_XFLIP)) {
 				diff.X = diff.X * -1.0f;
 			}
-			diff *= (float)UpdateTime();
+			diff *= UpdateTime();
 			m_pos += diff;
 			sprite.SetPos(m_pos);
 
@@ -221,7 +221,7 @@ namespace Evteto {
 				if (m_stateTime == 0) {
 					sprite.SetScale(GetStart().m_scale);
 				}
-				m_stateTime += (float)UpdateTime();
+				m_stateTime += UpdateTime();
 
 				// Swarm around parent hive
 				Vector2 swarmPos = m_parentHive.GetSwarmPos();
@@ -233,7 +233,7 @@ namespace Evteto {
 				m_angle = TurnToFace(m_locPos, m_angle, m_rotSpeedBase - pingPong * m_rotSpeedPulse);
 
 				// Move forward
-				Vector2 move = new Vector2(m_moveSpeedBase + pingPong * m_moveSpeedPulse * ((float)UpdateTime() * 60.0f), 0.0f);
+				Vector2 move = new Vector2(m_moveSpeedBase + pingPong * m_moveSpeedPulse * (UpdateTime() * 60.0f), 0.0f);
 				move = move.Rotate(Utils.DegreesToRadians(m_angle));
 				m_locPos += move;
 				m_pos = swarmPos + m_locPos;

@@ -88,7 +88,7 @@ namespace Evteto {
 
 			// Update anims
 			Render.MeshSprite sprite = (Render.MeshSprite)GetRenderObj();
-			m_spriteAnim.Update(ref sprite, (float)UpdateTime());
+			m_spriteAnim.Update(ref sprite, UpdateTime());
 
 			// Obj level collision
 			if (GetAnim() != null) {
@@ -164,7 +164,7 @@ namespace Evteto {
 		private void UpdateStateWaitHit() {
 			FaceMonkey();
 			if (Globals.m_creditsMapFlag == true) {
-				m_stateTime += (float)UpdateTime();
+				m_stateTime += UpdateTime();
 				if (m_stateTime > 0.75f) {
 					m_nest = null;
 				}
