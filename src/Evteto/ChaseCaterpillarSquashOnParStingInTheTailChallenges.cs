@@ -570,10 +570,10 @@ namespace Evteto
         {
             // Time advances by the queue length each frame, so the swarm speeds up when more
             // hammocks are pending; e.g. 3 targets move three times as fast.
-            float stateTime = m_numTargets * Globals.m_timeStep;
+            float timeStep = m_numTargets * Globals.m_timeStep;
 
             // Clamped so the interpolation never overshoots the target.
-            m_stateTime = System.Math.Min(m_stateTime + stateTime , m_stateDuration);
+            m_stateTime = System.Math.Min(m_stateTime + timeStep , m_stateDuration);
 
             float interpolate = Utils.LerpQuadratic(m_stateTime / m_stateDuration);
 
@@ -600,9 +600,9 @@ namespace Evteto
 
         void UpdateFinalMove()
         {
-            float stateTime = m_numTargets * Globals.m_timeStep;
+            float timeStep = m_numTargets * Globals.m_timeStep;
 
-            m_stateTime = System.Math.Min(m_stateTime + stateTime, m_stateDuration);
+            m_stateTime = System.Math.Min(m_stateTime + timeStep, m_stateDuration);
 
             float interpolate = Utils.LerpQuadratic(m_stateTime / m_stateDuration);
          
@@ -633,8 +633,7 @@ namespace Evteto
             {
                 // Only hornets fail the challenge; other critters under this event are ignored
                 // here.
-                GameObj hitObj = anObject;
-                if (hitObj.GetType() == GameObj.Type.TYPE_CRITTER_HORNET)
+                if (anObject.GetType() == GameObj.Type.TYPE_CRITTER_HORNET)
                 {
                     challenge.HitByHornet();
                 }

@@ -283,16 +283,15 @@ namespace Evteto
 		{
 			FaceMonkey();
 			
-			// Despite its name, this is true when there is no nest or the nest is disabled, and
-			// true makes the bird leave.
-			bool isNestEnabled = !( m_nest != null && m_nest.IsEnabled() == true );
+			// True when there is no nest or the nest is disabled, so the bird flies off.
+			bool flyOff = !( m_nest != null && m_nest.IsEnabled() == true );
 			bool nestFightMore = false;
 			
 			// A nest with several children does not send the bird away. A disabled nest makes it
 			// angry instead.
 			if ( m_nest != null && m_nest.GetNumChildren() > 1 )
 			{
-				isNestEnabled = false;
+				flyOff = false;
 				nestFightMore = !m_nest.IsEnabled();
 			}
 		
@@ -302,11 +301,11 @@ namespace Evteto
 				m_stateTime += UpdateTime();
 				if( m_stateTime > 0.75f )
 				{
-					isNestEnabled = true;
+					flyOff = true;
 				}
 			}
 
-			if ( isNestEnabled == true )
+			if ( flyOff == true )
 			{
 				GameObj obj = this;
 				if ( GetAnim() != null )
@@ -335,16 +334,16 @@ namespace Evteto
 			m_stateTime += UpdateTime();
 			FaceMonkey();
 			
-			bool isNestEnabled = !( m_nest != null && m_nest.IsEnabled() == true );
+			bool flyOff = !( m_nest != null && m_nest.IsEnabled() == true );
 			bool nestFightMore = false;
 			
 			if ( m_nest != null && m_nest.GetNumChildren() > 1 )
 			{
-				isNestEnabled = false;
+				flyOff = false;
 				nestFightMore = !m_nest.IsEnabled();
 			}
 			
-			if ( isNestEnabled == true )
+			if ( flyOff == true )
 			{
 				GameObj obj = this;
 				if ( GetAnim() != null )
