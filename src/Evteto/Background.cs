@@ -17,7 +17,6 @@ namespace Evteto
 		const uint FOGAWARE_FLAG = 16u;
 		const uint TRANSLUCENT_FLAG = 32u;
 		const uint YDEPTH_FLAG = 64u;
-		const int GAME_STATE_FRONTEND = 1;
 		
 		MeshSprite[]	m_bgs = new MeshSprite[2];
 		GameObjSpriteAnim m_animAnim = new GameObjSpriteAnim();
@@ -278,7 +277,7 @@ namespace Evteto
 				m_bgs[i].SetScale(m_imageSize / dim);
 			}
 			
-			m_isFrontend = (Globals.m_gameState == GAME_STATE_FRONTEND);
+			m_isFrontend = (Globals.m_gameState == Globals.GAMESTATE_FRONTEND);
 		}
 	} // class
 } // namespace

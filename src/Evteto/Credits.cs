@@ -78,7 +78,6 @@ namespace Evteto
     static Clump[] s_creditClumps;
 
     private const int FOLDER_COMMON = 0;
-    private const uint TEXT_ALIGN_HCENTRE = 2;
     private const int MAX_STRINGS_PER_CLUMP = 4;
     private const float INTRO_TIME = 0.5f;
     private const float HOLD_TIME = 5.0f;
@@ -246,12 +245,12 @@ namespace Evteto
       // 278.
       for (uint i = 0; i < MAX_STRINGS_PER_CLUMP; ++i, yPos += yOff) {
         m_strings[i] = new Ui.UiString();
-        m_strings[i].Init(Globals.m_plokFont, i == 0 ? uiScale : uiScale*1.5f, (float)StartConfig.s_render.m_width*0.5f, yPos, TEXT_ALIGN_HCENTRE);
+        m_strings[i].Init(Globals.m_plokFont, i == 0 ? uiScale : uiScale*1.5f, (float)StartConfig.s_render.m_width*0.5f, yPos, Ui.UiString.TEXT_ALIGN_HCENTRE);
         // A zero colour keeps each slot invisible until a clump fades it in.
         m_strings[i].SetColour(0);
       }
       m_strings[STRING_THE_END] = new Ui.UiString();
-      m_strings[STRING_THE_END].Init(Globals.m_plokFont, uiScale, (float)StartConfig.s_render.m_width*0.5f, 300, TEXT_ALIGN_HCENTRE);
+      m_strings[STRING_THE_END].Init(Globals.m_plokFont, uiScale, (float)StartConfig.s_render.m_width*0.5f, 300, Ui.UiString.TEXT_ALIGN_HCENTRE);
       m_strings[STRING_THE_END].SetString(Globals.m_langDatabase.FindString("CREDITS_THE_END"));
       m_strings[STRING_THE_END].SetColour(0);
 
