@@ -8,7 +8,7 @@ namespace Evteto
     {
         public ChaseChallenge(GameData.Challenge aChallenge)
         {
-            s_countdownHash = new string[]
+            m_countdownHash = new string[]
             {
                 "CHASE_COUNTDOWN_3",
                 "CHASE_COUNTDOWN_2",
@@ -129,7 +129,7 @@ namespace Evteto
                     {
                         MonkeyObj.Instance().ClearChaseHold();
                     }
-                    m_current.SetString(Globals.m_langDatabase.FindString(s_countdownHash[newIndex]));
+                    m_current.SetString(Globals.m_langDatabase.FindString(m_countdownHash[newIndex]));
                 }
                 else
                 {
@@ -173,7 +173,7 @@ namespace Evteto
         private bool m_firstUpdate;
         private Ui.UiString m_current;
 
-        private string[] s_countdownHash;
+        private string[] m_countdownHash;
         static uint[] s_baseColour;
     }
 

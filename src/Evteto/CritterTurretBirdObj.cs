@@ -41,11 +41,10 @@ namespace Evteto
 		EnvObject.Anim m_flyAnim;		
 		EnvObject.Anim m_fireAnim;		
 		/// <summary>
-		/// Despite the s_ prefix these are instance fields. Each bird clones its own entry and
-		/// creates its own rock.
+		/// Each bird clones its own entry and creates its own rock.
 		/// </summary>
-		EnvObject s_rockObject;
-		TierIniFile.Entry s_rockEntry;
+		EnvObject m_rockObject;
+		TierIniFile.Entry m_rockEntry;
 		
 		//-----------------------------------------------------------------
 		// Create
@@ -145,19 +144,19 @@ namespace Evteto
 			// create rock
 			CritterRockObj rock = null;
 
-			if ( s_rockObject == null )
+			if ( m_rockObject == null )
 			{
-				s_rockEntry = anEntry.Clone();
-				s_rockEntry.m_source = "rock";
-				s_rockObject = EnvObject.Find( s_rockEntry.m_source );
+				m_rockEntry = anEntry.Clone();
+				m_rockEntry.m_source = "rock";
+				m_rockObject = EnvObject.Find( m_rockEntry.m_source );
 			}
-			if ( s_rockObject != null )
+			if ( m_rockObject != null )
 			{
-				MeshSprite tmpSprite = s_rockObject.CreateSprite( s_rockEntry, aConfig );
+				MeshSprite tmpSprite = m_rockObject.CreateSprite( m_rockEntry, aConfig );
 				if( tmpSprite != null )
 				{
 					tmpSprite.SetDepth( 0.0f );
-					rock = new CritterRockObj( s_rockObject, tmpSprite, s_rockEntry, aConfig );
+					rock = new CritterRockObj( m_rockObject, tmpSprite, m_rockEntry, aConfig );
 					// The rock starts disabled and is handed to the object manager, which updates
 					// it.
 					rock.Disable();
