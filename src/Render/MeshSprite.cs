@@ -109,14 +109,14 @@ namespace Render
 		public override void Enable(bool aFlag)
 		{	// Enable/disable rendering (normally).
 		    if (aFlag)
-                SetFlags((uint)Flags.FLAG_RENDER | 1<<16);
+                SetFlags((uint)(Flags.FLAG_RENDER | Flags.FLAG_UPDATE_MATRIX_WORLD));
             else
                 ClearFlags((uint)Flags.FLAG_RENDER);
 		}
 
 		public override int GetType()
 		{
-		    return 1; // Distinghuish between MeshSprite and RenderSprite: 0x1 for MeshSprites and 0x0 for RenderSprites
+		    return TYPE_MESHSPRITE; // Distinghuish between MeshSprite and RenderSprite: 0x1 for MeshSprites and 0x0 for RenderSprites
 		}
 		#endregion
 

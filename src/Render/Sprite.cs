@@ -84,7 +84,7 @@ namespace Render
 
         public override int GetType()
         {
-            return 0;
+            return TYPE_SPRITE;
         }
 
         public void SetDepth(float aDepth)
