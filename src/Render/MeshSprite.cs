@@ -401,21 +401,18 @@ namespace Render
 				float rs = Utils.DegreesToRadians(m_data.m_localRotation);
                 float scaleX = TestFlags((uint)Flags.FLAG_XFLIP) ? -m_data.m_localScale.X : m_data.m_localScale.X;
                 float scaleY = TestFlags((uint)Flags.FLAG_YFLIP) ? -m_data.m_localScale.Y : m_data.m_localScale.Y;
-                // The names are swapped: "cs" holds the sine and "sn" holds the cosine. The rows
-                // below are built with that in mind, so renaming one without the other changes the
-                // rotation direction.
-                float cs = (float)Math.Sin(rs);
-                float sn = (float)Math.Cos(rs);
+                float sn = (float)Math.Sin(rs);
+                float cs = (float)Math.Cos(rs);
                 // The local translation is scaled before it is rotated, so a flip mirrors the
                 // offset as well as the image.
                 float xtrans = m_data.m_localTrans.X * scaleX;
                 float ytrans = m_data.m_localTrans.Y * scaleY;
-                m_localMat.m_r00 = scaleX * sn;
-                m_localMat.m_r01 = scaleX * cs;
-                m_localMat.m_r10 = scaleY * -cs;
-                m_localMat.m_r11 = scaleY * sn;
-                m_localMat.m_r30 = (xtrans * sn) + (ytrans * -cs);
-                m_localMat.m_r31 = (xtrans * cs) + (ytrans * sn);
+                m_localMat.m_r00 = scaleX * cs;
+                m_localMat.m_r01 = scaleX * sn;
+                m_localMat.m_r10 = scaleY * -sn;
+                m_localMat.m_r11 = scaleY * cs;
+                m_localMat.m_r30 = (xtrans * cs) + (ytrans * -sn);
+                m_localMat.m_r31 = (xtrans * sn) + (ytrans * cs);
             }
             if (TestFlags((uint)Flags.FLAG_UPDATE_MATRIX_WORLD))
             {
