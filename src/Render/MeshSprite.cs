@@ -471,8 +471,8 @@ namespace Render
 				Vector4 pos = m_matrix.GetPos();
 
 				// Affine rotation axis are buggered - transform to screen space - where 0,0 is bottom left rather than the middle. 
-				pos.X = ((pos.X-xpos4) * m_data.m_parentScale) + xpos4 + ((float)m_data.m_parent.GetParallaxX() * m_data.m_invParentScale); // <- To understand this: Take 0,0 *as* the middle of the screen and then parallax it (and bolt the parent on the centre of the parallaxing screen)
-				pos.Y = ((pos.Y-ypos4) * m_data.m_parentScale) + ypos4 + ((float)m_data.m_parent.GetParallaxY() * m_data.m_invParentScale);
+				pos.X = ((pos.X-xpos4) * m_data.m_parentScale) + xpos4 + (m_data.m_parent.GetParallaxX() * m_data.m_invParentScale); // <- To understand this: Take 0,0 *as* the middle of the screen and then parallax it (and bolt the parent on the centre of the parallaxing screen)
+				pos.Y = ((pos.Y-ypos4) * m_data.m_parentScale) + ypos4 + (m_data.m_parent.GetParallaxY() * m_data.m_invParentScale);
 
 				m_matrix.SetPos(pos);
 		    }

@@ -134,7 +134,7 @@ namespace Render
 
         public void SetFlags(UInt16 aFlagSetting)
         {
-            m_flags |= (UInt16)aFlagSetting;
+            m_flags |= aFlagSetting;
         }
 
         public void ClearFlags(UInt16 aFlagSetting)
