@@ -261,9 +261,8 @@ namespace Render
                 // gets a whole group of four vertices; for example 101 becomes 104. The mask trick
                 // relies on NUM_INDEX_PER_SPRITE being a power of two.
                 uint aVertAllocCount = (uint)(StartConfig.s_render.m_spriteVerts + NUM_INDEX_PER_SPRITE - 1) & ~(uint)(NUM_INDEX_PER_SPRITE - 1);
-                uint aVertBufferSize = aVertAllocCount;
                 
-                s_vertexBuffer = AllocationTracker.CreateVertexBuffer((int)aVertBufferSize, VertexFormat.Float, VertexFormat.None, VertexFormat.Float);
+                s_vertexBuffer = AllocationTracker.CreateVertexBuffer((int)aVertAllocCount, VertexFormat.Float, VertexFormat.None, VertexFormat.Float);
 
                 s_uvs = new float[aVertAllocCount * 2];
                 s_pos = new float[aVertAllocCount * 2];
