@@ -109,14 +109,14 @@ namespace Render
 		public override void Enable(bool aFlag)
 		{	// Enable/disable rendering (normally).
 		    if (aFlag)
-                SetFlags((uint)Flags.FLAG_RENDER | 1<<16);
+                SetFlags((uint)(Flags.FLAG_RENDER | Flags.FLAG_UPDATE_MATRIX_WORLD));
             else
                 ClearFlags((uint)Flags.FLAG_RENDER);
 		}
 
 		public override int GetType()
 		{
-		    return 1; // Distinghuish between MeshSprite and RenderSprite: 0x1 for MeshSprites and 0x0 for RenderSprites
+		    return TYPE_MESHSPRITE; // Distinghuish between MeshSprite and RenderSprite: 0x1 for MeshSprites and 0x0 for RenderSprites
 		}
 		#endregion
 
@@ -401,21 +401,18 @@ namespace Render
 				float rs = Utils.DegreesToRadians(m_data.m_localRotation);
                 float scaleX = TestFlags((uint)Flags.FLAG_XFLIP) ? -m_data.m_localScale.X : m_data.m_localScale.X;
                 float scaleY = TestFlags((uint)Flags.FLAG_YFLIP) ? -m_data.m_localScale.Y : m_data.m_localScale.Y;
-                // The names are swapped: "cs" holds the sine and "sn" holds the cosine. The rows
-                // below are built with that in mind, so renaming one without the other changes the
-                // rotation direction.
-                float cs = (float)Math.Sin(rs);
-                float sn = (float)Math.Cos(rs);
+                float sn = (float)Math.Sin(rs);
+                float cs = (float)Math.Cos(rs);
                 // The local translation is scaled before it is rotated, so a flip mirrors the
                 // offset as well as the image.
                 float xtrans = m_data.m_localTrans.X * scaleX;
                 float ytrans = m_data.m_localTrans.Y * scaleY;
-                m_localMat.m_r00 = scaleX * sn;
-                m_localMat.m_r01 = scaleX * cs;
-                m_localMat.m_r10 = scaleY * -cs;
-                m_localMat.m_r11 = scaleY * sn;
-                m_localMat.m_r30 = (xtrans * sn) + (ytrans * -cs);
-                m_localMat.m_r31 = (xtrans * cs) + (ytrans * sn);
+                m_localMat.m_r00 = scaleX * cs;
+                m_localMat.m_r01 = scaleX * sn;
+                m_localMat.m_r10 = scaleY * -sn;
+                m_localMat.m_r11 = scaleY * cs;
+                m_localMat.m_r30 = (xtrans * cs) + (ytrans * -sn);
+                m_localMat.m_r31 = (xtrans * sn) + (ytrans * cs);
             }
             if (TestFlags((uint)Flags.FLAG_UPDATE_MATRIX_WORLD))
             {
@@ -474,8 +471,8 @@ namespace Render
 				Vector4 pos = m_matrix.GetPos();
 
 				// Affine rotation axis are buggered - transform to screen space - where 0,0 is bottom left rather than the middle. 
-				pos.X = ((pos.X-xpos4) * m_data.m_parentScale) + xpos4 + ((float)m_data.m_parent.GetParallaxX() * m_data.m_invParentScale); // <- To understand this: Take 0,0 *as* the middle of the screen and then parallax it (and bolt the parent on the centre of the parallaxing screen)
-				pos.Y = ((pos.Y-ypos4) * m_data.m_parentScale) + ypos4 + ((float)m_data.m_parent.GetParallaxY() * m_data.m_invParentScale);
+				pos.X = ((pos.X-xpos4) * m_data.m_parentScale) + xpos4 + (m_data.m_parent.GetParallaxX() * m_data.m_invParentScale); // <- To understand this: Take 0,0 *as* the middle of the screen and then parallax it (and bolt the parent on the centre of the parallaxing screen)
+				pos.Y = ((pos.Y-ypos4) * m_data.m_parentScale) + ypos4 + (m_data.m_parent.GetParallaxY() * m_data.m_invParentScale);
 
 				m_matrix.SetPos(pos);
 		    }
