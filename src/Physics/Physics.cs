@@ -246,7 +246,7 @@ namespace Physics
 			
 			// Values below float epsilon make the joint rigid, because a frequency of 0 disables
 			// the spring.
-			if (aSoftValue < 1.1920929e-07f)
+			if (aSoftValue < Globals.FLT_EPSILON)
 			{
 				jd.SetFrequency(0.0f);
 				jd.SetDampingRatio(0.0f);
