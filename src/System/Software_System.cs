@@ -569,13 +569,13 @@ namespace Ui
 		{
 			// The fade-in begins after POPUP_TRANSITION_DELAY. Example: at 0.35 s the blend is
 			// (0.35 - 0.2) / 0.3 = 0.5.
-			float blend = Utils.Clamp(0.0f, ((float) m_time - POPUP_TRANSITION_DELAY)/ POPUP_TRANSITION_ON_TIME, 1.0f);
+			float blend = Utils.Clamp(0.0f, (m_time - POPUP_TRANSITION_DELAY)/ POPUP_TRANSITION_ON_TIME, 1.0f);
 			SetColour(Utils.MAKE_RGBA(255, 255, 255, (uint) (blend * 255)));
 			if(blend >= 1.0f)
 			{
 				ChangeState(STATE_PROCESS);
 			}
-			float scaleTime = Math.Min((float) m_time / POPUP_TRANSITION_ICON_GROW1, 1.0f);
+			float scaleTime = Math.Min(m_time / POPUP_TRANSITION_ICON_GROW1, 1.0f);
 			// The pulse rises from 0 to 1 and back to 0 over 0.5 s, so the circle grows and then
 			// shrinks away.
 			float pulse = (float) Math.Sin(System.Math.PI * scaleTime);
@@ -590,7 +590,7 @@ namespace Ui
 		{
 			// The fade-out is linear over 0.1 s, and reaching zero returns the popup to the nowt
 			// state, which frees the queue to show the next message.
-			float blend = 1.0f - Math.Min((float) m_time / POPUP_TRANSITION_OFF_TIME, 1.0f);
+			float blend = 1.0f - Math.Min(m_time / POPUP_TRANSITION_OFF_TIME, 1.0f);
 			SetColour(Utils.MAKE_RGBA(255, 255, 255, (uint) (blend * 255)));
 			if(blend <= 0.0f)
 			{
@@ -600,7 +600,7 @@ namespace Ui
 
 		private void UpdateProcess()
 		{
-			float scaleTime = Math.Min((float) m_time / POPUP_TRANSITION_ICON_GROW1, 1.0f);
+			float scaleTime = Math.Min(m_time / POPUP_TRANSITION_ICON_GROW1, 1.0f);
 			float pulse = (float) Math.Sin(System.Math.PI * scaleTime);
 			if (m_flags.Test(FLAG_RENDER_SPRITE1))
 			{
