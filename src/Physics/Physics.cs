@@ -42,9 +42,9 @@ namespace Physics
             // The normal is a direction and is not scaled.
             Vector2 normal = new Vector2(manifold._normal.X, manifold._normal.Y);
             // Only the first manifold point is reported, even when the contact has two.
-            float nx = manifold._points[0].X;
-            float ny = manifold._points[0].Y;
-            Vector2 pos = new Vector2(nx * scale, ny * scale);
+            float px = manifold._points[0].X;
+            float py = manifold._points[0].Y;
+            Vector2 pos = new Vector2(px * scale, py * scale);
             
             if (!func(aContact.GetFixtureA().GetUserData(), aContact.GetFixtureB().GetUserData(), ref pos, ref normal))
             {
