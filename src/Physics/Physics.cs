@@ -242,33 +242,33 @@ namespace Physics
 		
 		public override void SetSoftness(float aSoftValue)
 		{
-			DistanceJoint jd = (DistanceJoint)m_joint;
+			DistanceJoint joint = (DistanceJoint)m_joint;
 			
 			// Values below float epsilon make the joint rigid, because a frequency of 0 disables
 			// the spring.
 			if (aSoftValue < Globals.FLT_EPSILON)
 			{
-				jd.SetFrequency(0.0f);
-				jd.SetDampingRatio(0.0f);
+				joint.SetFrequency(0.0f);
+				joint.SetDampingRatio(0.0f);
 			}
 			else
 			{
-				jd.SetFrequency(30.0f);
-				jd.SetDampingRatio(0.0f);
+				joint.SetFrequency(30.0f);
+				joint.SetDampingRatio(0.0f);
 			}
 		}
 		
 		public override void Reset()
 		{
-			DistanceJoint jd = (DistanceJoint)m_joint;
-			jd.Reset();
+			DistanceJoint joint = (DistanceJoint)m_joint;
+			joint.Reset();
 		}
 		
 		public override void Reset(float aLength)
 		{
-			DistanceJoint jd = (DistanceJoint)m_joint;
-			jd.Reset();
-			jd.SetLength(aLength);
+			DistanceJoint joint = (DistanceJoint)m_joint;
+			joint.Reset();
+			joint.SetLength(aLength);
 		}
 	}
 }
