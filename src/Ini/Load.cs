@@ -77,11 +77,11 @@ namespace Ini
             // Split the name from the rest
             string[] tokens = Regex.Split(aLine, "\\s*=\\s*");
             // Split the rest
-            string[] tokens2 = Regex.Split(tokens[1], "\\s*,\\s*");
+            string[] fields = Regex.Split(tokens[1], "\\s*,\\s*");
 
             // Field 6 is the sheet number. The highest one seen sets how many sheets GetNumPlates
             // reports, so sheet numbers are expected to run from 0 without gaps.
-            uint plate = Convert.ToUInt32(tokens2[6]);
+            uint plate = Convert.ToUInt32(fields[6]);
 
             if (plate >m_maxPlate)
             {
@@ -92,27 +92,27 @@ namespace Ini
             int origSize_y = 0;
             // The original size is optional and needs both fields 7 and 8; if either is absent it
             // stays 0,0.
-            if (tokens2.Length > 8)
+            if (fields.Length > 8)
             {
-                origSize_x = Convert.ToInt32(tokens2[7]);
-                origSize_y = Convert.ToInt32(tokens2[8]);
+                origSize_x = Convert.ToInt32(fields[7]);
+                origSize_y = Convert.ToInt32(fields[8]);
             }
 
             float duration = 1.0f;
-            if (tokens2.Length > 9)
+            if (fields.Length > 9)
             {
-                duration = Convert.ToSingle(tokens2[9]);
+                duration = Convert.ToSingle(fields[9]);
             }
             // Duration is given in 60ths of a second and stored in seconds, e.g. 6 becomes 0.1. A
             // missing duration means one 60th.
             duration *= 1.0f / 60.0f;
             
             m_lines[m_currentLine].m_name = tokens[0];
-            m_lines[m_currentLine].m_pos_x = Convert.ToInt32(tokens2[0]);
-            m_lines[m_currentLine].m_pos_y = Convert.ToInt32(tokens2[1]);
-            m_lines[m_currentLine].m_size_x = Convert.ToInt32(tokens2[2]);
-            m_lines[m_currentLine].m_size_y = Convert.ToInt32(tokens2[3]);
-            m_lines[m_currentLine].m_offset = new Vector2( Convert.ToSingle(tokens2[4]) , Convert.ToSingle(tokens2[5]) );
+            m_lines[m_currentLine].m_pos_x = Convert.ToInt32(fields[0]);
+            m_lines[m_currentLine].m_pos_y = Convert.ToInt32(fields[1]);
+            m_lines[m_currentLine].m_size_x = Convert.ToInt32(fields[2]);
+            m_lines[m_currentLine].m_size_y = Convert.ToInt32(fields[3]);
+            m_lines[m_currentLine].m_offset = new Vector2( Convert.ToSingle(fields[4]) , Convert.ToSingle(fields[5]) );
             m_lines[m_currentLine].m_plate = (int ) plate;
             m_lines[m_currentLine].m_origSize_x = origSize_x;
             m_lines[m_currentLine].m_origSize_y = origSize_y;
