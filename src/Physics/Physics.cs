@@ -42,9 +42,9 @@ namespace Physics
             // The normal is a direction and is not scaled.
             Vector2 normal = new Vector2(manifold._normal.X, manifold._normal.Y);
             // Only the first manifold point is reported, even when the contact has two.
-            float nx = manifold._points[0].X;
-            float ny = manifold._points[0].Y;
-            Vector2 pos = new Vector2(nx * scale, ny * scale);
+            float px = manifold._points[0].X;
+            float py = manifold._points[0].Y;
+            Vector2 pos = new Vector2(px * scale, py * scale);
             
             if (!func(aContact.GetFixtureA().GetUserData(), aContact.GetFixtureB().GetUserData(), ref pos, ref normal))
             {
@@ -242,33 +242,33 @@ namespace Physics
 		
 		public override void SetSoftness(float aSoftValue)
 		{
-			DistanceJoint jd = (DistanceJoint)m_joint;
+			DistanceJoint joint = (DistanceJoint)m_joint;
 			
 			// Values below float epsilon make the joint rigid, because a frequency of 0 disables
 			// the spring.
-			if (aSoftValue < 1.1920929e-07f)
+			if (aSoftValue < Globals.FLT_EPSILON)
 			{
-				jd.SetFrequency(0.0f);
-				jd.SetDampingRatio(0.0f);
+				joint.SetFrequency(0.0f);
+				joint.SetDampingRatio(0.0f);
 			}
 			else
 			{
-				jd.SetFrequency(30.0f);
-				jd.SetDampingRatio(0.0f);
+				joint.SetFrequency(30.0f);
+				joint.SetDampingRatio(0.0f);
 			}
 		}
 		
 		public override void Reset()
 		{
-			DistanceJoint jd = (DistanceJoint)m_joint;
-			jd.Reset();
+			DistanceJoint joint = (DistanceJoint)m_joint;
+			joint.Reset();
 		}
 		
 		public override void Reset(float aLength)
 		{
-			DistanceJoint jd = (DistanceJoint)m_joint;
-			jd.Reset();
-			jd.SetLength(aLength);
+			DistanceJoint joint = (DistanceJoint)m_joint;
+			joint.Reset();
+			joint.SetLength(aLength);
 		}
 	}
 }
