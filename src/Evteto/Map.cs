@@ -471,11 +471,11 @@ namespace Evteto
 				// Overlap test of a box against a square of half size aRadius; touching edges
 				// count as outside.
 				Vector2 a = m_endBoxPos - aPos;
-				float num = Math.Abs(a.X);
-				if (num < m_endBoxRadius.X + aRadius)
+				float distX = Math.Abs(a.X);
+				if (distX < m_endBoxRadius.X + aRadius)
 				{
-					float num2 = Math.Abs(a.Y);
-					if (num2 < m_endBoxRadius.Y + aRadius)
+					float distY = Math.Abs(a.Y);
+					if (distY < m_endBoxRadius.Y + aRadius)
 					{
 						return true;
 					}
@@ -489,11 +489,11 @@ namespace Evteto
 			if (m_hasEndArea)
 			{
 				Vector2 a = new Vector2(aRadius, aRadius);
-				Vector2 vector = m_endAreaBox.m_min - a;
-				Vector2 vector2 = m_endAreaBox.m_max + a;
+				Vector2 min = m_endAreaBox.m_min - a;
+				Vector2 max = m_endAreaBox.m_max + a;
 				// Min edges are inclusive and max edges exclusive after growing the box by aRadius
 				// on all sides.
-				if (aPos.X >= vector.X && aPos.X < vector2.X && aPos.Y >= vector.Y && aPos.Y < vector2.Y)
+				if (aPos.X >= min.X && aPos.X < max.X && aPos.Y >= min.Y && aPos.Y < max.Y)
 				{
 					return true;
 				}
@@ -534,8 +534,8 @@ namespace Evteto
 			// entry copies fog and colour from mapConfig.
 			map.m_fogColour = mapIniFile.GetFogColour();
 			MapConfig mapConfig = new MapConfig();
-			mapConfig.m_fogNearStrength = (float)mapIniFile.GetNearFogPercent() * 0.01f;
-			mapConfig.m_fogFarStrength = (float)mapIniFile.GetFarFogPercent() * 0.01f;
+			mapConfig.m_fogNearStrength = mapIniFile.GetNearFogPercent() * 0.01f;
+			mapConfig.m_fogFarStrength = mapIniFile.GetFarFogPercent() * 0.01f;
 			mapConfig.m_fogNearDistance = mapIniFile.GetNearFogDistance();
 			mapConfig.m_fogFarDistance = mapIniFile.GetFarFogDistance();
 			switch (mapIniFile.GetAudioEnv())
@@ -567,9 +567,7 @@ namespace Evteto
 			if (Globals.m_playData.m_mode == 2)
 			{
 				GameData.Challenge current = ChallengeMode.GetCurrent();
-				uint remixOff = current.m_remixOff;
-				uint remixOn = current.m_remixOn;
-				mapIniFile.UpdateRemix((ushort)remixOff, (ushort)remixOn);
+				mapIniFile.UpdateRemix(current.m_remixOff, current.m_remixOn);
 			}
 			// All tier files are queued first so the async loader can work while the second pass
 			// builds entries in order.
@@ -578,41 +576,41 @@ namespace Evteto
 				GameFiles.MapIniFile.Entry entry = mapIniFile.GetEntry(i);
 				if (entry != null && entry.m_filename != null)
 				{
-					string fileName2 = Globals.m_name1.Set(5, entry.m_filename, "ini");
-					AsyncLoader.QueueLoadTier(fileName2, entry.m_flipTierX);
+					string tierFileName = Globals.m_name1.Set(5, entry.m_filename, "ini");
+					AsyncLoader.QueueLoadTier(tierFileName, entry.m_flipTierX);
 				}
 			}
 			LoadTimer.LogTime("Queued LoadTiers " + mapIniFile.GetNumEntries());
 			for (int j = 0; j < mapIniFile.GetNumEntries(); j++)
 			{
-				GameFiles.MapIniFile.Entry entry2 = mapIniFile.GetEntry(j);
-				if (entry2 != null)
+				GameFiles.MapIniFile.Entry entry = mapIniFile.GetEntry(j);
+				if (entry != null)
 				{
 					Globals.m_loadingAppState.DoLoadingRender();
-					string aName = Globals.m_name1.Set(5, entry2.m_filename, "ini");
-					mapConfig.m_xOffset = entry2.m_position.X * MAP_SCALE;
+					string aName = Globals.m_name1.Set(5, entry.m_filename, "ini");
+					mapConfig.m_xOffset = entry.m_position.X * MAP_SCALE;
 					// Map Z becomes screen Y with the sign flipped, since screen Y grows downward.
-					mapConfig.m_yOffset = entry2.m_position.Z * -MAP_SCALE;
-					mapConfig.m_flipTierX = entry2.m_flipTierX;
+					mapConfig.m_yOffset = entry.m_position.Z * -MAP_SCALE;
+					mapConfig.m_flipTierX = entry.m_flipTierX;
 					map.m_pickupUid = j.ToString("x8");
-					if (entry2.m_type == GameFiles.MapIniFile.Type.TYPE_TIER)
+					if (entry.m_type == GameFiles.MapIniFile.Type.TYPE_TIER)
 					{
-						if ((entry2.m_challengeMask & challengeMask) != 0)
+						if ((entry.m_challengeMask & challengeMask) != 0)
 						{
-							bool isVillageFlag = entry2.m_filename.Contains("village");
+							bool isVillageFlag = entry.m_filename.Contains("village");
 							map.SetIsVillage(isVillageFlag);
 							mapConfig.m_fogEnabled = true;
 							mapConfig.m_colour = mapIniFile.GetObjectColour();
 							// Each entry's remix flags take the low 16 bits and the challenge mask
 							// the high bits.
-							map.AddTier(aName, ref mapConfig, entry2.m_remixFlag | challengeMask << 16);
+							map.AddTier(aName, ref mapConfig, entry.m_remixFlag | challengeMask << 16);
 						}
 					}
-					else if (entry2.m_type == GameFiles.MapIniFile.Type.TYPE_BACKGROUND)
+					else if (entry.m_type == GameFiles.MapIniFile.Type.TYPE_BACKGROUND)
 					{
 						mapConfig.m_fogEnabled = mapIniFile.ShouldBackgroundFog();
 						mapConfig.m_colour = mapIniFile.GetBackgroundColour();
-						map.AddBackground(aName, ref mapConfig, ref entry2);
+						map.AddBackground(aName, ref mapConfig, ref entry);
 						LoadTimer.LogTime("AddBackground " + j);
 					}
 				}
@@ -670,8 +668,8 @@ namespace Evteto
 				s_pages[s_numPages] = Globals.LoadTexturePage(aFilename);
 				if (s_pages[s_numPages] != null)
 				{
-					string aFilename2 = aFilename + ".mesh.ini";
-					Meshes.AddPage(anId, s_pages[s_numPages], aFilename2);
+					string meshFilename = aFilename + ".mesh.ini";
+					Meshes.AddPage(anId, s_pages[s_numPages], meshFilename);
 					s_numPages++;
 				}
 			}
@@ -760,25 +758,25 @@ namespace Evteto
 
 		public void Rotate(float anAngle)
 		{
-			float num = Utils.DegreesToRadians(anAngle);
-			float num2 = (float)Math.Sin(num);
-			float num3 = (float)Math.Cos(num);
-			float num4 = StartConfig.s_render.m_width * 0.5f;
-			float num5 = StartConfig.s_render.m_height * 0.5f;
+			float radians = Utils.DegreesToRadians(anAngle);
+			float sin = (float)Math.Sin(radians);
+			float cos = (float)Math.Cos(radians);
+			float halfWidth = StartConfig.s_render.m_width * 0.5f;
+			float halfHeight = StartConfig.s_render.m_height * 0.5f;
 			// The translation keeps the screen centre fixed while rotating about it.
-			float x = num4 - num3 * num4 - -num2 * num5;
-			float y = num5 - num2 * num4 - num3 * num5;
-			Mat44 m = new Mat44(num3, num2, 0f, 0f, -num2, num3, 0f, 0f, 0f, 0f, 1f, 0f, x, y, 0f, 1f);
+			float x = halfWidth - cos * halfWidth - -sin * halfHeight;
+			float y = halfHeight - sin * halfWidth - cos * halfHeight;
+			Mat44 m = new Mat44(cos, sin, 0f, 0f, -sin, cos, 0f, 0f, 0f, 0f, 1f, 0f, x, y, 0f, 1f);
 			m_spriteParent.m_matrix.MultiplyEquals(m);
 			m_updated = true;
 		}
 
 		public void Scale(float aDiff)
 		{
-			float num = StartConfig.s_render.m_width * 0.5f;
-			float num2 = StartConfig.s_render.m_height * 0.5f;
+			float halfWidth = StartConfig.s_render.m_width * 0.5f;
+			float halfHeight = StartConfig.s_render.m_height * 0.5f;
 			// Zooms about the screen centre: a point at the centre maps to itself for any aDiff.
-			Mat44 m = new Mat44(new Vector4(aDiff, 0f, 0f, 0f), new Vector4(0f, aDiff, 0f, 0f), new Vector4(0f, 0f, aDiff, 0f), new Vector4(num - num * aDiff, num2 - num2 * aDiff, 0f, 1f));
+			Mat44 m = new Mat44(new Vector4(aDiff, 0f, 0f, 0f), new Vector4(0f, aDiff, 0f, 0f), new Vector4(0f, 0f, aDiff, 0f), new Vector4(halfWidth - halfWidth * aDiff, halfHeight - halfHeight * aDiff, 0f, 1f));
 			m_spriteParent.m_matrix.MultiplyEquals(m);
 			m_updated = true;
 		}
@@ -802,30 +800,30 @@ namespace Evteto
 				// so it never overshoots.
 				for (int j = 0; j < Globals.m_timeTicks; j++)
 				{
-					float num = 1f - GetScale();
-					if (num != 0f)
+					float scaleDiff = 1f - GetScale();
+					if (scaleDiff != 0f)
 					{
-						if (num > -0.01f && num < 0.01f)
+						if (scaleDiff > -0.01f && scaleDiff < 0.01f)
 						{
 							ResetScale();
 						}
 						else
 						{
-							Scale((!(num > 0f)) ? 0.99f : 1.01f);
+							Scale(scaleDiff > 0f ? 1.01f : 0.99f);
 						}
 					}
 				}
 			}
-			float num2 = StartConfig.s_render.m_width * 0.5f;
-			float num3 = StartConfig.s_render.m_height * 0.5f;
+			float halfWidth = StartConfig.s_render.m_width * 0.5f;
+			float halfHeight = StartConfig.s_render.m_height * 0.5f;
 			float scale = GetScale();
-			float num4 = 1f / scale;
+			float invScale = 1f / scale;
 			// Removes the current zoom about the screen centre so m_pos reflects an unzoomed
 			// position.
-			Mat44 m = new Mat44(new Vector4(num4, 0f, 0f, 0f), new Vector4(0f, num4, 0f, 0f), new Vector4(0f, 0f, num4, 0f), new Vector4(num2 - num2 * num4, num3 - num3 * num4, 0f, 1f));
+			Mat44 m = new Mat44(new Vector4(invScale, 0f, 0f, 0f), new Vector4(0f, invScale, 0f, 0f), new Vector4(0f, 0f, invScale, 0f), new Vector4(halfWidth - halfWidth * invScale, halfHeight - halfHeight * invScale, 0f, 1f));
 			Mat44 mat = Mat44.Multiply(m_spriteParent.m_matrix, m);
 			Box2f bBox = Globals.m_gameObjManager.GetBBox();
-			m_pos = new Vector2(0f - mat.r30(), 0f - mat.r31() - bBox.m_min.Y);
+			m_pos = new Vector2(-mat.r30(), -mat.r31() - bBox.m_min.Y);
 			if (m_updated)
 			{
 				m_updated = false;
@@ -842,9 +840,9 @@ namespace Evteto
 				{
 					perfect.PromoteToGlobal();
 					perfect.Enable();
-					Vector2 vector = new Vector2(StartConfig.s_render.m_width * 0.5f, 0f);
-					vector = Extensions.Vector2Transform(vector, m_inverted);
-					perfect.SetStartPos(vector);
+					Vector2 startPos = new Vector2(StartConfig.s_render.m_width * 0.5f, 0f);
+					startPos = Extensions.Vector2Transform(startPos, m_inverted);
+					perfect.SetStartPos(startPos);
 				}
 			}
 		}
@@ -857,18 +855,18 @@ namespace Evteto
 
 		public float GetRot()
 		{
-			float num = m_spriteParent.m_matrix.GetRow2().Z;
-			float num2 = 0f;
-			if (num >= 0f)
+			float scale = m_spriteParent.m_matrix.GetRow2().Z;
+			float rot = 0f;
+			if (scale >= 0f)
 			{
 				Vector4 row = m_spriteParent.m_matrix.GetRow1();
 				// Row 1 is divided by the scale before atan2, leaving only the rotation; a
 				// negative scale returns 0.
-				row /= num;
-				num2 = Utils.RadiansToDegrees((float)Math.Atan2(row.X, row.Y));
-				num2 = ((!(num2 < 0f)) ? (360f - num2) : (0f - num2));
+				row /= scale;
+				rot = Utils.RadiansToDegrees((float)Math.Atan2(row.X, row.Y));
+				rot = rot < 0f ? -rot : 360f - rot;
 			}
-			return num2;
+			return rot;
 		}
 
 		public void ResetRot()
@@ -876,7 +874,7 @@ namespace Evteto
 			float rot = GetRot();
 			if (rot > 0f && rot < 360f)
 			{
-				Rotate(0f - rot);
+				Rotate(-rot);
 			}
 			float scale = GetScale();
 			// Rebuilt as pure scale to remove rounding left by the inverse rotation.
@@ -886,10 +884,10 @@ namespace Evteto
 
 		public void ResetScale()
 		{
-			float num = 1f / GetScale();
-			if (num != 1f)
+			float invScale = 1f / GetScale();
+			if (invScale != 1f)
 			{
-				Scale(num);
+				Scale(invScale);
 			}
 			// Forced to exactly 1 so repeated resets do not drift.
 			m_spriteParent.m_matrix.SetRow2(new Vector4(0f, 0f, 1f, 0f));
@@ -948,11 +946,11 @@ namespace Evteto
 
 		public void CollectGem(int anIndex)
 		{
-			uint num = 1u << anIndex;
-			m_gemMask |= num;
-			m_gemCollectedMask |= num;
+			uint gemBit = 1u << anIndex;
+			m_gemMask |= gemBit;
+			m_gemCollectedMask |= gemBit;
 			// Only the low 8 bits reach the play data, so indexes 8 and above are lost there.
-			Globals.m_playData.m_gemFlags |= (byte)num;
+			Globals.m_playData.m_gemFlags |= (byte)gemBit;
 			if (Globals.m_playData.m_mode == 1)
 			{
 				Globals.m_saveData.UpdateClassicGems(Globals.m_gameData, Globals.m_playData);
