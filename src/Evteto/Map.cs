@@ -49,7 +49,7 @@ namespace Evteto
 
 		private int m_numBackgrounds;
 
-		private Background[] m_backgrounds = new Background[4];
+		private Background[] m_backgrounds = new Background[MAX_BGS];
 
 		private uint m_fogColour;
 
@@ -81,17 +81,17 @@ namespace Evteto
 
 		private Box2f m_endAreaBox;
 
-		private static string[] s_pageName = new string[10];
+		private static string[] s_pageName = new string[MAX_PAGES];
 
-		private static Render.TexturePage[] s_pages = new Render.TexturePage[10];
+		private static Render.TexturePage[] s_pages = new Render.TexturePage[MAX_PAGES];
 
 		/// <summary>
 		/// Both arrays are indexed by the TRACK_ constants, so any index must stay below
 		/// NUM_OBJTYPES.
 		/// </summary>
-		private int[] m_objTotal = new int[9];
+		private int[] m_objTotal = new int[NUM_OBJTYPES];
 
-		private int[] m_objCurrent = new int[9];
+		private int[] m_objCurrent = new int[NUM_OBJTYPES];
 
 		private int m_totalHammocs;
 
@@ -419,7 +419,7 @@ namespace Evteto
 			m_totalGems = 0;
 			m_gemMask = 0u;
 			m_gemCollectedMask = 0u;
-			if (Globals.m_playData.m_mode == 1)
+			if (Globals.m_playData.m_mode == PlayData.MODE_CLASSIC)
 			{
 				m_gemMask = Globals.m_saveData.m_worlds[Globals.m_playData.m_world].m_levels[Globals.m_playData.m_level].m_classicGems;
 			}
@@ -524,7 +524,7 @@ namespace Evteto
 		public static void Load(string aMap)
 		{
 			Globals.m_loadingAppState.DoLoadingRender();
-			string fileName = Globals.m_name1.Set(4, aMap, "ini");
+			string fileName = Globals.m_name1.Set(Globals.FOLDER_MAPS, aMap, "ini");
 			GameFiles.MapIniFile mapIniFile = new GameFiles.MapIniFile(fileName);
 			mapIniFile.Process();
 			LoadTimer.LogTime("ProcessIni done");
@@ -543,28 +543,28 @@ namespace Evteto
 			case "Jungle1":
 			case "level_jungle":
 			case "level_jungle_soft":
-				Globals.m_gameAppState.AudioConfigure(67);
+				Globals.m_gameAppState.AudioConfigure(AudioData.Backend.m_level_jungle);
 				break;
 			case "level_jungle2":
 			case "level_jungle2_soft":
-				Globals.m_gameAppState.AudioConfigure(68);
+				Globals.m_gameAppState.AudioConfigure(AudioData.Backend.m_level_jungle2);
 				break;
 			case "level_storm":
 			case "level_storm_soft":
-				Globals.m_gameAppState.AudioConfigure(69);
+				Globals.m_gameAppState.AudioConfigure(AudioData.Backend.m_level_storm);
 				break;
 			case "level_waterfall":
 			case "level_waterfall_soft":
-				Globals.m_gameAppState.AudioConfigure(70);
+				Globals.m_gameAppState.AudioConfigure(AudioData.Backend.m_level_waterfall);
 				break;
 			case "level_village":
-				Globals.m_gameAppState.AudioConfigure(5);
+				Globals.m_gameAppState.AudioConfigure(AudioData.Backend.m_gameBgVillage);
 				break;
 			}
 			LoadTimer.LogTime("AudioConfigure done");
 			// Mode 2 rewrites the remix flags in the ini entries before the loop reads them.
 			uint challengeMask = Globals.m_gameAppState.GetChallengeMask();
-			if (Globals.m_playData.m_mode == 2)
+			if (Globals.m_playData.m_mode == PlayData.MODE_CHALLENGE)
 			{
 				GameData.Challenge current = ChallengeMode.GetCurrent();
 				mapIniFile.UpdateRemix(current.m_remixOff, current.m_remixOn);
@@ -576,7 +576,7 @@ namespace Evteto
 				GameFiles.MapIniFile.Entry entry = mapIniFile.GetEntry(i);
 				if (entry != null && entry.m_filename != null)
 				{
-					string tierFileName = Globals.m_name1.Set(5, entry.m_filename, "ini");
+					string tierFileName = Globals.m_name1.Set(Globals.FOLDER_TIERS, entry.m_filename, "ini");
 					AsyncLoader.QueueLoadTier(tierFileName, entry.m_flipTierX);
 				}
 			}
@@ -587,7 +587,7 @@ namespace Evteto
 				if (entry != null)
 				{
 					Globals.m_loadingAppState.DoLoadingRender();
-					string aName = Globals.m_name1.Set(5, entry.m_filename, "ini");
+					string aName = Globals.m_name1.Set(Globals.FOLDER_TIERS, entry.m_filename, "ini");
 					mapConfig.m_xOffset = entry.m_position.X * MAP_SCALE;
 					// Map Z becomes screen Y with the sign flipped, since screen Y grows downward.
 					mapConfig.m_yOffset = entry.m_position.Z * -MAP_SCALE;
@@ -662,7 +662,7 @@ namespace Evteto
 		{
 			// Pages past the tenth are dropped silently; a page whose texture fails to load takes
 			// no slot.
-			if (s_numPages < 10)
+			if (s_numPages < MAX_PAGES)
 			{
 				s_pageName[s_numPages] = aName;
 				s_pages[s_numPages] = Globals.LoadTexturePage(aFilename);
@@ -677,7 +677,7 @@ namespace Evteto
 
 		public static void AddPage(uint anId, string aName, ref Render.TexturePage aPreLoadedPage)
 		{
-			if (s_numPages < 10)
+			if (s_numPages < MAX_PAGES)
 			{
 				s_pageName[s_numPages] = aName;
 				s_pages[s_numPages] = aPreLoadedPage;
@@ -693,7 +693,7 @@ namespace Evteto
 
 		public void AddBackground(string aName, ref MapConfig aConfig, ref GameFiles.MapIniFile.Entry aMapEntry)
 		{
-			if (m_numBackgrounds < 4)
+			if (m_numBackgrounds < MAX_BGS)
 			{
 				m_backgrounds[m_numBackgrounds] = Background.Load(aName, ref aConfig, ref aMapEntry);
 				m_numBackgrounds++;
@@ -951,7 +951,7 @@ namespace Evteto
 			m_gemCollectedMask |= gemBit;
 			// Only the low 8 bits reach the play data, so indexes 8 and above are lost there.
 			Globals.m_playData.m_gemFlags |= (byte)gemBit;
-			if (Globals.m_playData.m_mode == 1)
+			if (Globals.m_playData.m_mode == PlayData.MODE_CLASSIC)
 			{
 				Globals.m_saveData.UpdateClassicGems(Globals.m_gameData, Globals.m_playData);
 			}
@@ -970,7 +970,7 @@ namespace Evteto
 		public bool IsPerfect()
 		{
 			// Perfect needs 5 gems from this run plus every banana still held and every spline.
-			if (SaveData.GemFlagsToCount((byte)m_gemCollectedMask) == 5 && GetBananaPercentage(GetBananaCurrent()) > 99 && GetSplinePercentage(GetSplineCollected()) > 99)
+			if (SaveData.GemFlagsToCount((byte)m_gemCollectedMask) == SaveData.NUM_GEMS_PER_LEVEL && GetBananaPercentage(GetBananaCurrent()) > 99 && GetSplinePercentage(GetSplineCollected()) > 99)
 			{
 				return true;
 			}
