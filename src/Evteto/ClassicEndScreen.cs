@@ -167,7 +167,7 @@ namespace Evteto
 
             // Slides up over 0.5 s; each frame moves by the change from the last offset because
             // Move is relative.
-            float k1 = System.Math.Min((float)GetStateTime() * 2.0f, 1.0f);
+            float k1 = System.Math.Min(GetStateTime() * 2.0f, 1.0f);
 
             float yPos = StartConfig.s_render.m_height * (1.0f - k1);
 
@@ -190,7 +190,7 @@ namespace Evteto
         void UpdateStateDeactivate()
         {
             // Slides down twice as fast as it came in, over 0.25 s.
-            float k1 = System.Math.Min((float)GetStateTime() * 4.0f, 1.0f);
+            float k1 = System.Math.Min(GetStateTime() * 4.0f, 1.0f);
 
             float yPos = StartConfig.s_render.m_height * k1;
 

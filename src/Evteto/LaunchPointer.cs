@@ -31,7 +31,7 @@ namespace Evteto
         zeroOnePointFive=1.0f-zeroOnePointFive;
       // With a fade scale of 1, a quarter-turn gap (0.25) gives 0.5 and the alpha is 0.5; a
       // half-turn gap gives alpha 0.
-      zeroOnePointFive*=2*(float)Globals.m_compassFadeScale;
+      zeroOnePointFive*=2*Globals.m_compassFadeScale;
       return Utils.Clamp(0.0f,1.0f-zeroOnePointFive,1.0f);
     }
     //===============================================================================================

@@ -130,7 +130,7 @@ namespace Evteto
 				
 				// Grows with index, e.g. SCORE_PLUS5 (4) gives 0.24 and SCORE_MULT5 (17) gives
 				// 0.37.
-				ds.m_scale = 0.2f + (float)(anIndex * 0.01f);
+				ds.m_scale = 0.2f + anIndex * 0.01f;
 				
 				// +100 and every item icon are drawn at a fixed 0.3 instead.
 				if(anIndex == SCORE_PLUS100 || anIndex >= SCORE_ITEM00)
