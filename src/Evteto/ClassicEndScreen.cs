@@ -262,7 +262,7 @@ namespace Evteto
                         // Shop opens the pause screen without leaving this one or disabling the
                         // HUD button.
                         UiScreen.Call("Pause");
-                        return(1);
+                        return PRESSED_YES;
 
                     case "next":
                         // A disabled next button is ignored and the screen stays open.
@@ -289,11 +289,11 @@ namespace Evteto
                     // slide-out.
                     HudScreen.Instance().EnableButton(false);
                     SetState(STATE_DEACTIVATE);
-                    return(1);
+                    return PRESSED_YES;
                 }
             }
 
-            return(0);
+            return PRESSED_NOWT;
         }
 
         void StartScreen()
@@ -331,7 +331,7 @@ namespace Evteto
 
             // Levels run 0..11 per world; passing 11 moves to level 0 of the next world.
             nextLevelFind++;
-            if (nextLevelFind == 12)
+            if (nextLevelFind == GameData.NUM_LEVELS_PER_WORLD)
             {
                 nextLevelFind = 0;
                 nextWorldFind++;
@@ -345,7 +345,7 @@ namespace Evteto
             else
             {
                 // No world past index 3 exists, so there is no gem requirement to show.
-                if (nextWorldFind >= 4)
+                if (nextWorldFind >= GameData.NUM_WORLDS)
                 {
                     m_uiObjects[0].Enable("progress1", false);
                 }

@@ -62,7 +62,7 @@ namespace Evteto
 
 		public override int GetIndex()
 		{
-			return 8;
+			return INDEX_MARDY_MONKEY;
 		}
 
 		private void HitPodOrSpike()

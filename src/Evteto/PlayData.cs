@@ -110,8 +110,7 @@ namespace Evteto
 				for(uint i=0u, c=300u; i!=c && (randomLevel == m_lastChallengeLevel && randomIndex == m_lastChallengeIndex); i++)
 				{
 					randomLevel = Random.U32(aNumLevelsAvailable);
-					// The 5 matches NUM_CHALLENGES_PER_LEVEL.
-					randomIndex = Random.U32(5u);
+					randomIndex = Random.U32(GameData.NUM_CHALLENGES_PER_LEVEL);
 				}
 				m_lastChallengeLevel = (ushort)randomLevel;
 				m_lastChallengeIndex = (ushort)randomIndex;

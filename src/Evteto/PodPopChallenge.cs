@@ -57,7 +57,7 @@ namespace Evteto
 
 		public override int GetIndex()
 		{
-			return 7;
+			return INDEX_POD_POP;
 		}
 
 		private void HitPod()

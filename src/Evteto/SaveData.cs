@@ -1544,7 +1544,7 @@ namespace Evteto
 				if( w < NUM_WORLDS )
 				{
 					// Mode 1 means classic; any other mode value checks the challenge unlock flag.
-					uint tool = ( uint )( somePlayData.m_mode == 1 ? FLAG_UNLOCKED_CLASSIC : FLAG_UNLOCKED_CHALLENGE );
+					uint tool = ( uint )( somePlayData.m_mode == PlayData.MODE_CLASSIC ? FLAG_UNLOCKED_CLASSIC : FLAG_UNLOCKED_CHALLENGE );
 					return ( ( m_worlds[ w ].m_levels[ l ].m_genericFlags & tool ) != 0 );
 				}
 

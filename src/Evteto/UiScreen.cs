@@ -31,15 +31,15 @@ namespace Evteto
 			switch (aPressed)
 			{
 				case PRESSED_YES :
-					AudioData.PlayEffect(60, false);
+					AudioData.PlayEffect(AudioData.Common.m_buttonYes, false);
 					break;
 
 				case PRESSED_NO :
-					AudioData.PlayEffect(61, false);
+					AudioData.PlayEffect(AudioData.Common.m_buttonNo, false);
 					break;
 					
 				case PRESSED_PURCHASE :
-					AudioData.PlayEffect(63, false);
+					AudioData.PlayEffect(AudioData.Common.m_buttonPurchase, false);
 					break;
 			}
 		}
