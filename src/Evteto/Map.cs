@@ -180,13 +180,13 @@ namespace Evteto
 
 		public void AddBanana()
 		{
-			m_bananasTotal = m_bananasTotal + 1;
+			m_bananasTotal++;
 		}
 
 		public void CollectBanana()
 		{
-			m_bananasCollected = m_bananasCollected + 1;
-			m_bananasCurrent = m_bananasCurrent + 1;
+			m_bananasCollected++;
+			m_bananasCurrent++;
 		}
 
 		public void DropBananas(int aNumNanas)
@@ -230,7 +230,7 @@ namespace Evteto
 
 		public void AddGem()
 		{
-			m_totalGems = m_totalGems + 1;
+			m_totalGems++;
 		}
 
 		public int GetGemTotal()
@@ -245,12 +245,12 @@ namespace Evteto
 
 		public void AddFlower()
 		{
-			m_totalFlowers = m_totalFlowers + 1;
+			m_totalFlowers++;
 		}
 
 		public void CollectFlower()
 		{
-			m_collectedFlowers = m_collectedFlowers + 1;
+			m_collectedFlowers++;
 		}
 
 		public int GetFlowerTotal()
@@ -274,7 +274,7 @@ namespace Evteto
 
 		public void CollectSpline()
 		{
-			m_collectedSplines = m_collectedSplines + 1;
+			m_collectedSplines++;
 		}
 
 		public int GetSplineTotal()
@@ -313,14 +313,14 @@ namespace Evteto
 
 		public void TrackNewInstance(int aObjType)
 		{
-			m_objTotal[aObjType] = m_objTotal[aObjType] + 1;
+			m_objTotal[aObjType]++;
 		}
 
 		public void TrackRemoved(int aObjType)
 		{
 			// This counts removals, not live instances, so TrackTotal minus TrackCurrent is the
 			// number still alive.
-			m_objCurrent[aObjType] = m_objCurrent[aObjType] + 1;
+			m_objCurrent[aObjType]++;
 		}
 
 		public int TrackCurrent(int aObjType)
@@ -431,12 +431,12 @@ namespace Evteto
 			m_fogColour = Utils.MAKE_RGBA(255u, 255u, 255u, 255u);
 			m_hasEndBox = false;
 			m_hasEndArea = false;
-			m_isVillage = (m_hasVillage = false);
+			m_isVillage = m_hasVillage = false;
 			// Y starts at the float maximum so the first village hammoc always replaces it in
 			// AddHammoc.
 			m_topHammoc = new Vector2(0f, float.MaxValue);
 			m_cameraObj = null;
-			m_perfectObj = (m_totemObj = (m_totemGoldObj = null));
+			m_perfectObj = m_totemObj = m_totemGoldObj = null;
 			m_hasStartPos = false;
 		}
 
@@ -647,10 +647,10 @@ namespace Evteto
 					MapSpline mapSpline = m_pickupSpline[aSpline];
 					// Repeated names add to the existing spline's count and do not raise
 					// m_totalSplines; the byte count wraps past 255.
-					mapSpline.m_total = (byte)(mapSpline.m_total + 1);
+					mapSpline.m_total++;
 					return mapSpline;
 				}
-				m_totalSplines = m_totalSplines + 1;
+				m_totalSplines++;
 				m_pickupSpline.Add(aSpline, new MapSpline());
 				m_pickupSpline[aSpline].m_total = 1;
 				return m_pickupSpline[aSpline];
