@@ -86,9 +86,9 @@ namespace Evteto
 				bool showAll = (Globals.m_saveData.NumUnlockedClassic() > 2 || Globals.m_saveData.NumUnlockedChallenge() > 2);
 				// one bit per entry of s_buttonList, lowest bit first
 				uint flags = showAll? 28u : 3u;
-            	for(uint flag = 0; flag < s_buttonList.Length; flag++)
+            	for(uint i = 0; i < s_buttonList.Length; i++)
             	{
-					m_uiObjects[BUTTON_ROOT].Enable(s_buttonList[flag], ((flags & 1) != 0));
+					m_uiObjects[BUTTON_ROOT].Enable(s_buttonList[i], ((flags & 1) != 0));
 					flags >>= 1;
             	}
 			}
