@@ -36,7 +36,7 @@ namespace Hud
 				m_sprites[i].m_sprite.SetRotation(rot);
 				// Flag 4 is cleared here and set again in Update once the delay runs out, so the
 				// sprite stays hidden until then.
-				m_sprites[i].m_sprite.ClearFlags(4);
+				m_sprites[i].m_sprite.ClearFlags((ushort)Sprite.Flags.FLAG_RENDER);
 				m_sprites[i].m_sprite.SetPos(pos);
 			}
 		}
@@ -54,7 +54,7 @@ namespace Hud
 					m_sprites[i].m_delay = System.Math.Max(0, m_sprites[i].m_delay - Globals.m_timeTicks);
 					if (m_sprites[i].m_delay == 0)
 					{
-						m_sprites[i].m_sprite.SetFlags(4);
+						m_sprites[i].m_sprite.SetFlags((ushort)Sprite.Flags.FLAG_RENDER);
 					}
 				}
 				else

@@ -172,7 +172,7 @@ namespace Ui
 			for (int i = 0; i < NUM_SPRITES; ++i)
 			{
 
-				if (m_sprites[i].TestFlag(4) &&
+				if (m_sprites[i].TestFlag((UInt16)Sprite.Flags.FLAG_RENDER) &&
 					m_sprites[i].IsVisible())
 				{
 					m_sprites[i].DoRender();
@@ -202,14 +202,14 @@ namespace Ui
 			{
 				for (int i = 0; i < NUM_SPRITES; ++i)
 				{
-					m_sprites[i].SetFlags(4);
+					m_sprites[i].SetFlags((UInt16)Sprite.Flags.FLAG_RENDER);
 				}
 			}
 			else
 			{
 				for (int i = 0; i < NUM_SPRITES; ++i)
 				{
-					m_sprites[i].ClearFlags(4);
+					m_sprites[i].ClearFlags((UInt16)Sprite.Flags.FLAG_RENDER);
 				}
 			}
 		}

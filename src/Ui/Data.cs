@@ -215,14 +215,14 @@ namespace Ui
 					// Alignment bits: 1 left, 2 centre, 8 right, and 16 adds word wrapping.
 					// GetStartPos and CreateRenderObj rely on these exact values to offset x.
 					if (aSrcComponent.IsHorizontalAlignLeft()) {
-						m_stringData.m_alignFlags = 1;
+						m_stringData.m_alignFlags = (ushort)UiString.TEXT_ALIGN_LEFT;
 					} else if (aSrcComponent.IsHorizontalAlignRight()) {
-						m_stringData.m_alignFlags = 8;
+						m_stringData.m_alignFlags = (ushort)UiString.TEXT_ALIGN_RIGHT;
 					} else {
-						m_stringData.m_alignFlags = 2;
+						m_stringData.m_alignFlags = (ushort)UiString.TEXT_ALIGN_HCENTRE;
 					}
 					if (aSrcComponent.IsWrapped()) {
-						m_stringData.m_alignFlags |= 16;
+						m_stringData.m_alignFlags |= (ushort)UiString.TEXT_ALIGN_WRAP;
 					}
 					break;
 				case "line":
@@ -313,9 +313,9 @@ namespace Ui
 				case TYPE_RENDER_STRING:
 					float x = pos.X;
 					float y = pos.Y + m_stringData.m_fontOffset;
-					if ((m_stringData.m_alignFlags & 8) != 0)
+					if ((m_stringData.m_alignFlags & UiString.TEXT_ALIGN_RIGHT) != 0)
 						x += size.X;
-					if ((m_stringData.m_alignFlags & 2) != 0)
+					if ((m_stringData.m_alignFlags & UiString.TEXT_ALIGN_HCENTRE) != 0)
 						x += size.X * 0.5f;
 					return new Vector2(x, y);
 			}
@@ -345,7 +345,7 @@ namespace Ui
 					// is made positive and sprite flag 1 is set.
 					if (size.X < 0.0f) {
 						size.X *= -1.0f;
-						sprite.SetFlags(1);
+						sprite.SetFlags((ushort)Sprite.Flags.FLAG_XFLIP);
 					}
 
 					if (m_imageData.m_paramIndex >= 0 && m_imageData.m_paramIndex < aParent.GetNumParams())
@@ -368,14 +368,14 @@ namespace Ui
 					UiString label = new UiString();
 					float x = pos.X;
 					float y = pos.Y + m_stringData.m_fontOffset;
-					if ((m_stringData.m_alignFlags & 8) != 0)
+					if ((m_stringData.m_alignFlags & UiString.TEXT_ALIGN_RIGHT) != 0)
 						x += size.X;
-					if ((m_stringData.m_alignFlags & 2) != 0)
+					if ((m_stringData.m_alignFlags & UiString.TEXT_ALIGN_HCENTRE) != 0)
 						x += size.X * 0.5f;
 					label.Init(m_stringData.m_font, m_stringData.m_fontSize, x, y, m_stringData.m_alignFlags);
 					label.SetColour(m_colour);
 					// Wrapping uses the layout width as the split width.
-					if ((m_stringData.m_alignFlags & 16) != 0)
+					if ((m_stringData.m_alignFlags & UiString.TEXT_ALIGN_WRAP) != 0)
 						label.SetSplitString(size.X);
 					uint combinedIndex = m_stringData.m_combinedResIndex;
 					if (m_stringData.m_paramIndex >= 0 && m_stringData.m_paramIndex < aParent.GetNumParams())

@@ -286,7 +286,7 @@ public class UiObject
 	/// <summary>
 	/// The first MAX_INBUILT_COMPONENTS components live here; any beyond that go in m_compList.
 	/// </summary>
-	private Component[] m_compArray = new Component[4];
+	private Component[] m_compArray = new Component[MAX_INBUILT_COMPONENTS];
 	
 	private string m_name;
 	private Component m_parent;
@@ -323,7 +323,7 @@ public class UiObject
 	/// </summary>
 	public Component GetComponent(int anIndex)
 	{
-		if (anIndex < 4)
+		if (anIndex < MAX_INBUILT_COMPONENTS)
 		{
 			if (m_compArray[anIndex] == null) { m_compArray[anIndex] = new Component(); }
 			return (m_compArray[anIndex]);

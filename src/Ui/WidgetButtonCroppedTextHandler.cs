@@ -39,7 +39,7 @@ namespace Ui
 					m_text = uicomp;
 					// Render-object type 2 is treated as a UiString. Other types keep the default
 					// font scale of 1.
-					if (m_text != null && m_text.m_renderObj != null && m_text.m_renderObj.GetType() == 2)
+					if (m_text != null && m_text.m_renderObj != null && m_text.m_renderObj.GetType() == Render.RenderObj.TYPE_UISTRING)
 					{
 						Ui.UiString s = (Ui.UiString)m_text.m_renderObj;
 						m_fontScale = (s.GetFontScale() * 2.0f);
