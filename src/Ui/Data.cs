@@ -757,7 +757,7 @@ namespace Ui
 		public static int AllocResource() {
 			int index = s_numResourcesUsed;
 			s_resources.Add(new Resource());
-			s_numResourcesUsed = s_numResourcesUsed + 1;
+			s_numResourcesUsed++;
 			return index;
 		}
 

@@ -29,7 +29,7 @@ namespace Ui
 				// so the slot becomes visible again when it scrolls back in range.
 				if( (achievement < 0) || (achievement >= Evteto.SaveData.NUM_ACHIEVEMENTS ) )
 				{
-					m_index = (int)achievement;
+					m_index = achievement;
 					aParent.SetAlpha( 0.0f );
 					break;
 				}
@@ -38,7 +38,7 @@ namespace Ui
 				{
 					aParent.SetAlpha( 1.0f );
 				}
-				m_index = (int)achievement;
+				m_index = achievement;
 				aParent.SetString( "name", Evteto.SaveData.Achievements.GetName( achievement ) );
 				aParent.SetString( "line1", Evteto.SaveData.Achievements.GetDescription( achievement ) );		
 				// Without the frontend texture page only the name and description are set. The

@@ -126,7 +126,7 @@ namespace Ui
 			// The head turns at half the hand rate, with vertical sway scaled to 0.3 of the
 			// radius.
 			v.Rotate(m_handsTime * 180.0f);
-			v.X = Evteto.Utils.LerpQuadratic((float)System.Math.Abs(v.X));
+			v.X = Evteto.Utils.LerpQuadratic(System.Math.Abs(v.X));
 			v.Y *= 0.3f;
 			if (m_components[COMPONENT_HEAD].m_renderObj != null && m_components[COMPONENT_HEAD].m_renderObj.GetType() == Render.RenderObj.TYPE_SPRITE)
 				((Render.Sprite)m_components[COMPONENT_HEAD].m_renderObj).SetPos(v);

@@ -42,14 +42,14 @@ namespace Ui
 			case "slds":	// set display of slider
 				{
 					Evteto.Box2f box = aParent.GetRect();
-					float pad00 = ((float)box.m_min.X) + SLIDER_LEFT_BORDER_WIDTH;
-					float pad01 = ((float)box.m_max.X) - SLIDER_RIGHT_BORDER_WIDTH;
+					float pad00 = box.m_min.X + SLIDER_LEFT_BORDER_WIDTH;
+					float pad01 = box.m_max.X - SLIDER_RIGHT_BORDER_WIDTH;
 					float width = pad01 - SLIDER_LEFT_BORDER_WIDTH;
 
 					// The value is taken as it comes and is not clamped. Callers pass the stored
 					// volume.
 					m_dragPos = someMessageData.m_float;
-					float fullWidth = (float)(width * m_dragPos);
+					float fullWidth = width * m_dragPos;
 
 					m_full.SetWidth( fullWidth );
 					m_empty.SetX( pad00 + fullWidth + SLIDER_EMPTY_WIDTH*0.5f );
@@ -61,15 +61,15 @@ namespace Ui
 			case "drag":	// TOUCH
 				{
 					Evteto.Box2f box = aParent.GetRect();
-					float pad00 = ((float)box.m_min.X) + SLIDER_LEFT_BORDER_WIDTH;
-					float pad01 = ((float)box.m_max.X) - SLIDER_RIGHT_BORDER_WIDTH;
+					float pad00 = box.m_min.X + SLIDER_LEFT_BORDER_WIDTH;
+					float pad01 = box.m_max.X - SLIDER_RIGHT_BORDER_WIDTH;
 					float width = pad01 - SLIDER_LEFT_BORDER_WIDTH;
 
 					// The touch X is mapped to a fraction of the track and clamped, so a finger
 					// beyond either end pins the slider to 0 or 1.
-					m_dragPos =((float)someMessageData.m_vec2.X - pad00)/width;
+					m_dragPos =(someMessageData.m_vec2.X - pad00)/width;
 					m_dragPos = Evteto.Utils.Clamp( 0.0f, m_dragPos, 1.0f );
-					float fullWidth = (float)(width * m_dragPos);
+					float fullWidth = width * m_dragPos;
 
 					m_full.SetWidth( fullWidth );
 					m_empty.SetX( pad00 + fullWidth + SLIDER_EMPTY_WIDTH*0.5f );
