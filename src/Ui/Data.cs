@@ -94,12 +94,12 @@ namespace Ui
 				componentIndex += uiObject.m_objectData.m_numChildren;
 				
 				for (int c = 0; c < uiData.m_objects[f].m_numComponents; c++) {
-				    ComponentIniFile.Component sr = uiData.m_objects[f].m_components[c];
+				    ComponentIniFile.Component srcComponent = uiData.m_objects[f].m_components[c];
 
 					s_entries[uiObject.m_objectData.m_childrenStartIndex + c] = new Data();
 					Data uiComponent = s_entries[uiObject.m_objectData.m_childrenStartIndex + c];
 					ComponentIniFile.UiObject srcObject = uiData.m_objects[f];
-					uiComponent.Init(ref srcObject, ref sr);
+					uiComponent.Init(ref srcObject, ref srcComponent);
 				}
 			}
 		}
@@ -799,12 +799,12 @@ namespace Ui
 		public static uint FindStringIndex(string aHash) {
 			// Stays 0xffff only when no language resource has been registered.
 			int defaultIndex = 0xffff;
-			for (int asc = 0; asc < s_numResourcesUsed; asc++) {
-				if (s_resources[asc].m_type == RESOURCE_LANGUAGE) {
-					int localIndex = s_resources[asc].m_textDatabase.FindIndex(aHash);
+			for (int c = 0; c < s_numResourcesUsed; c++) {
+				if (s_resources[c].m_type == RESOURCE_LANGUAGE) {
+					int localIndex = s_resources[c].m_textDatabase.FindIndex(aHash);
 					if (localIndex >= 0)
-						return (uint) asc << MAX_LINENAME_LENGTH | (uint) localIndex;
-					defaultIndex = asc;
+						return (uint) c << MAX_LINENAME_LENGTH | (uint) localIndex;
+					defaultIndex = c;
 				}
 			}
 			// On a miss the low half is 0xffff and the high half is the last language resource

@@ -52,15 +52,15 @@ namespace Ui
 					// description and hide line2.
 					if( Evteto.Globals.m_saveData.m_achievements.HasBeenAwarded( achievement ) )
 					{
-						Render.TexturePage.Frame frame2 = Evteto.Globals.m_fePage.FindFrame("achieve_earned");
-						aParent.SetFrame( "icon", ref frame2 );
+						Render.TexturePage.Frame iconFrame = Evteto.Globals.m_fePage.FindFrame("achieve_earned");
+						aParent.SetFrame( "icon", ref iconFrame );
 						aParent.SetString( "line1", " ");
 						aParent.Enable( "line2", true );
 					}					
 					else
 					{
-						Render.TexturePage.Frame frame2 = Evteto.Globals.m_fePage.FindFrame("achieve_notearned");
-						aParent.SetFrame( "icon", ref frame2 );
+						Render.TexturePage.Frame iconFrame = Evteto.Globals.m_fePage.FindFrame("achieve_notearned");
+						aParent.SetFrame( "icon", ref iconFrame );
 						aParent.SetString( "line1", Evteto.SaveData.Achievements.GetDescription( achievement ) );
 						aParent.Enable( "line2", false );
 					}
