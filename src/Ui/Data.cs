@@ -803,18 +803,18 @@ namespace Ui
 				if (s_resources[c].m_type == RESOURCE_LANGUAGE) {
 					int localIndex = s_resources[c].m_textDatabase.FindIndex(aHash);
 					if (localIndex >= 0)
-						return (uint) c << MAX_LINENAME_LENGTH | (uint) localIndex;
+						return (uint) c << 16 | (uint) localIndex;
 					defaultIndex = c;
 				}
 			}
 			// On a miss the low half is 0xffff and the high half is the last language resource
 			// seen, or 0xffff when none is registered, which ConvertStringIndex then rejects as
 			// out of range and returns null.
-			return (uint) defaultIndex << MAX_LINENAME_LENGTH | 0xffff;
+			return (uint) defaultIndex << 16 | 0xffff;
 		}
 
 		public static string ConvertStringIndex(uint aCombinedIndex) {
-			int index1 = (int) (aCombinedIndex >> MAX_LINENAME_LENGTH);
+			int index1 = (int) (aCombinedIndex >> 16);
 			int index2 = (int) (aCombinedIndex & 0xffff);
 			if (index1 >= 0 && index1 < s_numResourcesUsed && s_resources[index1].m_type == RESOURCE_LANGUAGE)
 				return s_resources[index1].m_textDatabase.GetString(index2);
