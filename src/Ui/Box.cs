@@ -55,15 +55,13 @@ namespace Ui
 
 		public Box(TexturePage aPage, string aBaseName)
 		{
-			var baseName = aBaseName;
-
 			m_sprites = new Sprite[NUM_SPRITES];
 			for (int i = 0; i < NUM_SPRITES; ++i)
 			{
 				m_sprites[i] = new Sprite();
 				// A missing frame leaves its sprite untextured and that cell is skipped during
 				// layout.
-				m_frames[i] = aPage.FindFrame(baseName + i.ToString());
+				m_frames[i] = aPage.FindFrame(aBaseName + i.ToString());
 				if (m_frames[i] != null)
 				{
 					m_sprites[i].SetTexture(m_frames[i].m_texture, m_frames[i].m_uv0, m_frames[i].m_uv1);

@@ -77,7 +77,7 @@ namespace Ui
 		{
 			Ui.UiString text = (Ui.UiString)m_text.m_renderObj;
 
-			bool isActive = text.IsVisible();
+			text.IsVisible();
 			Vector2 size = text.GetSize();
 			size = size.Clone();
 
