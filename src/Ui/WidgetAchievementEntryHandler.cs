@@ -29,7 +29,7 @@ namespace Ui
 				// so the slot becomes visible again when it scrolls back in range.
 				if( (achievement < 0) || (achievement >= Evteto.SaveData.NUM_ACHIEVEMENTS ) )
 				{
-					m_index = (int)achievement;
+					m_index = achievement;
 					aParent.SetAlpha( 0.0f );
 					break;
 				}
@@ -38,7 +38,7 @@ namespace Ui
 				{
 					aParent.SetAlpha( 1.0f );
 				}
-				m_index = (int)achievement;
+				m_index = achievement;
 				aParent.SetString( "name", Evteto.SaveData.Achievements.GetName( achievement ) );
 				aParent.SetString( "line1", Evteto.SaveData.Achievements.GetDescription( achievement ) );		
 				// Without the frontend texture page only the name and description are set. The
@@ -52,15 +52,15 @@ namespace Ui
 					// description and hide line2.
 					if( Evteto.Globals.m_saveData.m_achievements.HasBeenAwarded( achievement ) )
 					{
-						Render.TexturePage.Frame frame2 = Evteto.Globals.m_fePage.FindFrame("achieve_earned");
-						aParent.SetFrame( "icon", ref frame2 );
+						Render.TexturePage.Frame iconFrame = Evteto.Globals.m_fePage.FindFrame("achieve_earned");
+						aParent.SetFrame( "icon", ref iconFrame );
 						aParent.SetString( "line1", " ");
 						aParent.Enable( "line2", true );
 					}					
 					else
 					{
-						Render.TexturePage.Frame frame2 = Evteto.Globals.m_fePage.FindFrame("achieve_notearned");
-						aParent.SetFrame( "icon", ref frame2 );
+						Render.TexturePage.Frame iconFrame = Evteto.Globals.m_fePage.FindFrame("achieve_notearned");
+						aParent.SetFrame( "icon", ref iconFrame );
 						aParent.SetString( "line1", Evteto.SaveData.Achievements.GetDescription( achievement ) );
 						aParent.Enable( "line2", false );
 					}

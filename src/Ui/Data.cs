@@ -94,12 +94,12 @@ namespace Ui
 				componentIndex += uiObject.m_objectData.m_numChildren;
 				
 				for (int c = 0; c < uiData.m_objects[f].m_numComponents; c++) {
-				    ComponentIniFile.Component sr = uiData.m_objects[f].m_components[c];
+				    ComponentIniFile.Component srcComponent = uiData.m_objects[f].m_components[c];
 
 					s_entries[uiObject.m_objectData.m_childrenStartIndex + c] = new Data();
 					Data uiComponent = s_entries[uiObject.m_objectData.m_childrenStartIndex + c];
 					ComponentIniFile.UiObject srcObject = uiData.m_objects[f];
-					uiComponent.Init(ref srcObject, ref sr);
+					uiComponent.Init(ref srcObject, ref srcComponent);
 				}
 			}
 		}
@@ -215,14 +215,14 @@ namespace Ui
 					// Alignment bits: 1 left, 2 centre, 8 right, and 16 adds word wrapping.
 					// GetStartPos and CreateRenderObj rely on these exact values to offset x.
 					if (aSrcComponent.IsHorizontalAlignLeft()) {
-						m_stringData.m_alignFlags = 1;
+						m_stringData.m_alignFlags = (ushort)UiString.TEXT_ALIGN_LEFT;
 					} else if (aSrcComponent.IsHorizontalAlignRight()) {
-						m_stringData.m_alignFlags = 8;
+						m_stringData.m_alignFlags = (ushort)UiString.TEXT_ALIGN_RIGHT;
 					} else {
-						m_stringData.m_alignFlags = 2;
+						m_stringData.m_alignFlags = (ushort)UiString.TEXT_ALIGN_HCENTRE;
 					}
 					if (aSrcComponent.IsWrapped()) {
-						m_stringData.m_alignFlags |= 16;
+						m_stringData.m_alignFlags |= (ushort)UiString.TEXT_ALIGN_WRAP;
 					}
 					break;
 				case "line":
@@ -313,9 +313,9 @@ namespace Ui
 				case TYPE_RENDER_STRING:
 					float x = pos.X;
 					float y = pos.Y + m_stringData.m_fontOffset;
-					if ((m_stringData.m_alignFlags & 8) != 0)
+					if ((m_stringData.m_alignFlags & UiString.TEXT_ALIGN_RIGHT) != 0)
 						x += size.X;
-					if ((m_stringData.m_alignFlags & 2) != 0)
+					if ((m_stringData.m_alignFlags & UiString.TEXT_ALIGN_HCENTRE) != 0)
 						x += size.X * 0.5f;
 					return new Vector2(x, y);
 			}
@@ -345,7 +345,7 @@ namespace Ui
 					// is made positive and sprite flag 1 is set.
 					if (size.X < 0.0f) {
 						size.X *= -1.0f;
-						sprite.SetFlags(1);
+						sprite.SetFlags((ushort)Sprite.Flags.FLAG_XFLIP);
 					}
 
 					if (m_imageData.m_paramIndex >= 0 && m_imageData.m_paramIndex < aParent.GetNumParams())
@@ -368,14 +368,14 @@ namespace Ui
 					UiString label = new UiString();
 					float x = pos.X;
 					float y = pos.Y + m_stringData.m_fontOffset;
-					if ((m_stringData.m_alignFlags & 8) != 0)
+					if ((m_stringData.m_alignFlags & UiString.TEXT_ALIGN_RIGHT) != 0)
 						x += size.X;
-					if ((m_stringData.m_alignFlags & 2) != 0)
+					if ((m_stringData.m_alignFlags & UiString.TEXT_ALIGN_HCENTRE) != 0)
 						x += size.X * 0.5f;
 					label.Init(m_stringData.m_font, m_stringData.m_fontSize, x, y, m_stringData.m_alignFlags);
 					label.SetColour(m_colour);
 					// Wrapping uses the layout width as the split width.
-					if ((m_stringData.m_alignFlags & 16) != 0)
+					if ((m_stringData.m_alignFlags & UiString.TEXT_ALIGN_WRAP) != 0)
 						label.SetSplitString(size.X);
 					uint combinedIndex = m_stringData.m_combinedResIndex;
 					if (m_stringData.m_paramIndex >= 0 && m_stringData.m_paramIndex < aParent.GetNumParams())
@@ -757,7 +757,7 @@ namespace Ui
 		public static int AllocResource() {
 			int index = s_numResourcesUsed;
 			s_resources.Add(new Resource());
-			s_numResourcesUsed = s_numResourcesUsed + 1;
+			s_numResourcesUsed++;
 			return index;
 		}
 
@@ -799,22 +799,22 @@ namespace Ui
 		public static uint FindStringIndex(string aHash) {
 			// Stays 0xffff only when no language resource has been registered.
 			int defaultIndex = 0xffff;
-			for (int asc = 0; asc < s_numResourcesUsed; asc++) {
-				if (s_resources[asc].m_type == RESOURCE_LANGUAGE) {
-					int localIndex = s_resources[asc].m_textDatabase.FindIndex(aHash);
+			for (int c = 0; c < s_numResourcesUsed; c++) {
+				if (s_resources[c].m_type == RESOURCE_LANGUAGE) {
+					int localIndex = s_resources[c].m_textDatabase.FindIndex(aHash);
 					if (localIndex >= 0)
-						return (uint) asc << MAX_LINENAME_LENGTH | (uint) localIndex;
-					defaultIndex = asc;
+						return (uint) c << 16 | (uint) localIndex;
+					defaultIndex = c;
 				}
 			}
 			// On a miss the low half is 0xffff and the high half is the last language resource
 			// seen, or 0xffff when none is registered, which ConvertStringIndex then rejects as
 			// out of range and returns null.
-			return (uint) defaultIndex << MAX_LINENAME_LENGTH | 0xffff;
+			return (uint) defaultIndex << 16 | 0xffff;
 		}
 
 		public static string ConvertStringIndex(uint aCombinedIndex) {
-			int index1 = (int) (aCombinedIndex >> MAX_LINENAME_LENGTH);
+			int index1 = (int) (aCombinedIndex >> 16);
 			int index2 = (int) (aCombinedIndex & 0xffff);
 			if (index1 >= 0 && index1 < s_numResourcesUsed && s_resources[index1].m_type == RESOURCE_LANGUAGE)
 				return s_resources[index1].m_textDatabase.GetString(index2);
