@@ -37,23 +37,23 @@ namespace Evteto.GameFiles
 		public MeshIniFile(string aFilename) : base(aFilename)
 		{
 			// Sized from the line count, which covers every entry a single section could hold.
-			this.m_numEntries = base.GetLineCount();
-			if (this.m_numEntries > 0)
+			m_numEntries = GetLineCount();
+			if (m_numEntries > 0)
 			{
-				this.m_entryList = new MeshIniFile.Entry[this.m_numEntries];
+				m_entryList = new MeshIniFile.Entry[m_numEntries];
 			}
 			else
 			{
-				this.m_entryList = null;
+				m_entryList = null;
 			}
-			this.m_entryIndex = 0;
+			m_entryIndex = 0;
 		}
 
 		public int FindFrame(string aFrameName)
 		{
-			for (int i = 0; i < this.m_entryIndex; i++)
+			for (int i = 0; i < m_entryIndex; i++)
 			{
-				if (this.m_entryList[i].m_hash == aFrameName)
+				if (m_entryList[i].m_hash == aFrameName)
 				{
 					return i;
 				}
@@ -64,7 +64,7 @@ namespace Evteto.GameFiles
 		public int FindNextFrame(int aStartIndex, string aFrameName)
 		{
 			int num = aStartIndex + 1;
-			if (num < this.m_entryIndex && this.m_entryList[num].m_hash == aFrameName)
+			if (num < m_entryIndex && m_entryList[num].m_hash == aFrameName)
 			{
 				return num;
 			}
@@ -73,26 +73,26 @@ namespace Evteto.GameFiles
 
 		public int GetNumEntries()
 		{
-			return this.m_entryIndex;
+			return m_entryIndex;
 		}
 
 		public MeshIniFile.Entry GetEntry(int anIndex)
 		{
-			return this.m_entryList[anIndex];
+			return m_entryList[anIndex];
 		}
 
 		protected void ProcessSection(string aLine)
 		{
 			// Every header restarts at slot 0, so each section overwrites the one before it; only
 			// the last section's entries remain.
-			this.m_entryIndex = 0;
+			m_entryIndex = 0;
 		}
 
 		protected override void ProcessLine(string aLine)
 		{
 			if (aLine.StartsWith("["))
 			{
-				this.ProcessSection(aLine);
+				ProcessSection(aLine);
 				return;
 			}
 			string[] array = Regex.Split(aLine, "\\s*,\\s*");
@@ -112,8 +112,8 @@ namespace Evteto.GameFiles
 				m_numVerts = num2,
 				m_meshType = meshType
 			};
-			this.m_entryList[this.m_entryIndex] = entry;
-			this.m_entryIndex++;
+			m_entryList[m_entryIndex] = entry;
+			m_entryIndex++;
 		}
 
 		protected override void ProcessEnded()

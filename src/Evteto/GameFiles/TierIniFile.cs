@@ -33,11 +33,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_delay;
+					return m_delay;
 				}
 				set
 				{
-					this.m_delay = value;
+					m_delay = value;
 				}
 			}
 
@@ -45,11 +45,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_name;
+					return m_name;
 				}
 				set
 				{
-					this.m_name = value;
+					m_name = value;
 				}
 			}
 
@@ -57,11 +57,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_scale;
+					return m_scale;
 				}
 				set
 				{
-					this.m_scale = value;
+					m_scale = value;
 				}
 			}
 
@@ -71,7 +71,7 @@ namespace Evteto.GameFiles
 			/// </summary>
 			public TierIniFile.Tweak Clone()
 			{
-				return (TierIniFile.Tweak)base.MemberwiseClone();
+				return (TierIniFile.Tweak)MemberwiseClone();
 			}
 		}
 
@@ -133,32 +133,32 @@ namespace Evteto.GameFiles
 
 			public bool IsFlipEntryX()
 			{
-				return this.m_generalFlags.Test(1u);
+				return m_generalFlags.Test(1u);
 			}
 
 			public bool IsFlipTierX()
 			{
-				return this.m_generalFlags.Test(2u);
+				return m_generalFlags.Test(2u);
 			}
 
 			public bool HasRect()
 			{
-				return this.m_generalFlags.Test(4u);
+				return m_generalFlags.Test(4u);
 			}
 
 			public bool HasSpikes()
 			{
-				return this.m_generalFlags.Test(8u);
+				return m_generalFlags.Test(8u);
 			}
 
 			public bool IsDoubleScore()
 			{
-				return this.m_generalFlags.Test(16u);
+				return m_generalFlags.Test(16u);
 			}
 
 			public bool StopSolid()
 			{
-				return this.m_generalFlags.Test(32u);
+				return m_generalFlags.Test(32u);
 			}
 
 			public string GetSourceName()
@@ -185,15 +185,15 @@ namespace Evteto.GameFiles
 			{
 				// A memberwise clone would leave the copy sharing the flags object and the tweak
 				// array, so both are rebuilt. m_splineEntries is still shared.
-				TierIniFile.Entry entry = (TierIniFile.Entry)base.MemberwiseClone();
+				TierIniFile.Entry entry = (TierIniFile.Entry)MemberwiseClone();
 				entry.m_generalFlags = new Bits.Flags();
-				entry.m_generalFlags.FlagsAccessor = this.m_generalFlags.FlagsAccessor;
-				entry.m_tweaks = new TierIniFile.Tweak[this.m_tweaks.Length];
-				for (int i = 0; i < this.m_tweaks.Length; i++)
+				entry.m_generalFlags.FlagsAccessor = m_generalFlags.FlagsAccessor;
+				entry.m_tweaks = new TierIniFile.Tweak[m_tweaks.Length];
+				for (int i = 0; i < m_tweaks.Length; i++)
 				{
-					if (this.m_tweaks[i] != null)
+					if (m_tweaks[i] != null)
 					{
-						entry.m_tweaks[i] = this.m_tweaks[i].Clone();
+						entry.m_tweaks[i] = m_tweaks[i].Clone();
 					}
 				}
 				return entry;
@@ -203,11 +203,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_enable;
+					return m_enable;
 				}
 				set
 				{
-					this.m_enable = value;
+					m_enable = value;
 				}
 			}
 
@@ -215,11 +215,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_generalFlags;
+					return m_generalFlags;
 				}
 				set
 				{
-					this.m_generalFlags = value;
+					m_generalFlags = value;
 				}
 			}
 
@@ -227,11 +227,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_name;
+					return m_name;
 				}
 				set
 				{
-					this.m_name = value;
+					m_name = value;
 				}
 			}
 
@@ -239,11 +239,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_nameLocal;
+					return m_nameLocal;
 				}
 				set
 				{
-					this.m_nameLocal = value;
+					m_nameLocal = value;
 				}
 			}
 
@@ -251,11 +251,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_numSplineEntries;
+					return m_numSplineEntries;
 				}
 				set
 				{
-					this.m_numSplineEntries = value;
+					m_numSplineEntries = value;
 				}
 			}
 
@@ -263,11 +263,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_numTweaks;
+					return m_numTweaks;
 				}
 				set
 				{
-					this.m_numTweaks = value;
+					m_numTweaks = value;
 				}
 			}
 
@@ -275,11 +275,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_parent;
+					return m_parent;
 				}
 				set
 				{
-					this.m_parent = value;
+					m_parent = value;
 				}
 			}
 
@@ -287,11 +287,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_position;
+					return m_position;
 				}
 				set
 				{
-					this.m_position = value;
+					m_position = value;
 				}
 			}
 
@@ -299,11 +299,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_rectPos;
+					return m_rectPos;
 				}
 				set
 				{
-					this.m_rectPos = value;
+					m_rectPos = value;
 				}
 			}
 
@@ -311,11 +311,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_rectSize;
+					return m_rectSize;
 				}
 				set
 				{
-					this.m_rectSize = value;
+					m_rectSize = value;
 				}
 			}
 
@@ -323,11 +323,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_rotation;
+					return m_rotation;
 				}
 				set
 				{
-					this.m_rotation = value;
+					m_rotation = value;
 				}
 			}
 
@@ -335,11 +335,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_scale;
+					return m_scale;
 				}
 				set
 				{
-					this.m_scale = value;
+					m_scale = value;
 				}
 			}
 
@@ -347,11 +347,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_source;
+					return m_source;
 				}
 				set
 				{
-					this.m_source = value;
+					m_source = value;
 				}
 			}
 
@@ -359,11 +359,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_spline;
+					return m_spline;
 				}
 				set
 				{
-					this.m_spline = value;
+					m_spline = value;
 				}
 			}
 
@@ -371,11 +371,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_splineBlend;
+					return m_splineBlend;
 				}
 				set
 				{
-					this.m_splineBlend = value;
+					m_splineBlend = value;
 				}
 			}
 
@@ -383,11 +383,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_remixFlags;
+					return m_remixFlags;
 				}
 				set
 				{
-					this.m_remixFlags = value;
+					m_remixFlags = value;
 				}
 			}
 
@@ -395,11 +395,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_splineEntries;
+					return m_splineEntries;
 				}
 				set
 				{
-					this.m_splineEntries = value;
+					m_splineEntries = value;
 				}
 			}
 
@@ -407,11 +407,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_targetPos;
+					return m_targetPos;
 				}
 				set
 				{
-					this.m_targetPos = value;
+					m_targetPos = value;
 				}
 			}
 
@@ -419,11 +419,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_targetRecSize;
+					return m_targetRecSize;
 				}
 				set
 				{
-					this.m_targetRecSize = value;
+					m_targetRecSize = value;
 				}
 			}
 
@@ -431,11 +431,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_targetRectPos;
+					return m_targetRectPos;
 				}
 				set
 				{
-					this.m_targetRectPos = value;
+					m_targetRectPos = value;
 				}
 			}
 
@@ -443,11 +443,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_tweaks;
+					return m_tweaks;
 				}
 				set
 				{
-					this.m_tweaks = value;
+					m_tweaks = value;
 				}
 			}
 
@@ -455,11 +455,11 @@ namespace Evteto.GameFiles
 			{
 				get
 				{
-					return this.m_type;
+					return m_type;
 				}
 				set
 				{
-					this.m_type = value;
+					m_type = value;
 				}
 			}
 		}
@@ -529,11 +529,11 @@ namespace Evteto.GameFiles
 		{
 			get
 			{
-				return this.m_entryIndex;
+				return m_entryIndex;
 			}
 			set
 			{
-				this.m_entryIndex = value;
+				m_entryIndex = value;
 			}
 		}
 
@@ -541,11 +541,11 @@ namespace Evteto.GameFiles
 		{
 			get
 			{
-				return this.m_numEntries;
+				return m_numEntries;
 			}
 			set
 			{
-				this.m_numEntries = value;
+				m_numEntries = value;
 			}
 		}
 
@@ -553,11 +553,11 @@ namespace Evteto.GameFiles
 		{
 			get
 			{
-				return this.m_entries;
+				return m_entries;
 			}
 			set
 			{
-				this.m_entries = value;
+				m_entries = value;
 			}
 		}
 
@@ -565,11 +565,11 @@ namespace Evteto.GameFiles
 		{
 			get
 			{
-				return this.m_uid;
+				return m_uid;
 			}
 			set
 			{
-				this.m_uid = value;
+				m_uid = value;
 			}
 		}
 
@@ -577,11 +577,11 @@ namespace Evteto.GameFiles
 		{
 			get
 			{
-				return this.m_splineEntries;
+				return m_splineEntries;
 			}
 			set
 			{
-				this.m_splineEntries = value;
+				m_splineEntries = value;
 			}
 		}
 
@@ -591,9 +591,9 @@ namespace Evteto.GameFiles
 			{
 				return null;
 			}
-			if (this.m_splineEntries.ContainsKey(aName))
+			if (m_splineEntries.ContainsKey(aName))
 			{
-				return this.m_splineEntries[aName];
+				return m_splineEntries[aName];
 			}
 			return null;
 		}
@@ -604,24 +604,24 @@ namespace Evteto.GameFiles
 		/// </summary>
 		public TierIniFile(string aFilename, uint aUid) : base(aFilename)
 		{
-			this.m_numEntries = 0;
-			this.m_entries = null;
-			this.m_uid = aUid;
+			m_numEntries = 0;
+			m_entries = null;
+			m_uid = aUid;
 			// Filled in ProcessEnded with spline entries keyed by their uid-suffixed local name.
-			this.m_splineEntries = new Dictionary<string, TierIniFile.Entry>(128);
-			this.m_numEntries = base.GetSectionCount();
-			this.m_entries = new TierIniFile.Entry[this.m_numEntries];
-			this.m_entryIndex = -1;
+			m_splineEntries = new Dictionary<string, TierIniFile.Entry>(128);
+			m_numEntries = GetSectionCount();
+			m_entries = new TierIniFile.Entry[m_numEntries];
+			m_entryIndex = -1;
 		}
 
 		public int GetNumEntries()
 		{
-			return this.m_numEntries;
+			return m_numEntries;
 		}
 
 		public TierIniFile.Entry GetEntry(int anIndex)
 		{
-			return this.m_entries[anIndex];
+			return m_entries[anIndex];
 		}
 
 		/// <summary>
@@ -645,21 +645,21 @@ namespace Evteto.GameFiles
 		{
 			// Each header opens the next slot. More headers than GetSectionCount reported would
 			// run past the array.
-			this.m_entryIndex++;
-			this.m_entries[this.m_entryIndex] = new TierIniFile.Entry();
-			string trimmedName = base.GetTrimmedName(aLine);
-			this.m_entries[this.m_entryIndex].m_name = trimmedName;
+			m_entryIndex++;
+			m_entries[m_entryIndex] = new TierIniFile.Entry();
+			string trimmedName = GetTrimmedName(aLine);
+			m_entries[m_entryIndex].m_name = trimmedName;
 			// The uid is appended so that names from different files loaded together do not
 			// collide. Spline references get the same suffix.
-			this.m_entries[this.m_entryIndex].m_nameLocal = trimmedName + this.m_uid;
+			m_entries[m_entryIndex].m_nameLocal = trimmedName + m_uid;
 			// The current challenge mask is placed in the high half. When binary ini files are
 			// being built, the field is cleared so the output does not depend on the current app
 			// state.
 			uint num = Globals.m_gameAppState.GetChallengeMask() << 16;
-			this.m_entries[this.m_entryIndex].m_remixFlags = num;
+			m_entries[m_entryIndex].m_remixFlags = num;
 			if (AppMain.IsBuildingBinaryIniFiles)
 			{
-				this.m_entries[this.m_entryIndex].m_remixFlags = 0u;
+				m_entries[m_entryIndex].m_remixFlags = 0u;
 			}
 		}
 
@@ -669,13 +669,13 @@ namespace Evteto.GameFiles
 		/// </summary>
 		public void FixupRemixFlags()
 		{
-			for (int i = 0; i < this.m_numEntries; i++)
+			for (int i = 0; i < m_numEntries; i++)
 			{
-				bool flag = this.m_entries[i].m_remixFlags > 65535u;
+				bool flag = m_entries[i].m_remixFlags > 65535u;
 				if (!flag)
 				{
 					uint num = Globals.m_gameAppState.GetChallengeMask() << 16;
-					this.m_entries[i].m_remixFlags |= num;
+					m_entries[i].m_remixFlags |= num;
 				}
 			}
 		}
@@ -685,11 +685,11 @@ namespace Evteto.GameFiles
 		/// </summary>
 		public void FixupSolidFlag()
 		{
-			for (int i = 0; i < this.m_numEntries; i++)
+			for (int i = 0; i < m_numEntries; i++)
 			{
-				if (this.m_entries[i].m_name == "A_vine2_01")
+				if (m_entries[i].m_name == "A_vine2_01")
 				{
-					this.m_entries[i].m_generalFlags.Set(32u);
+					m_entries[i].m_generalFlags.Set(32u);
 				}
 			}
 		}
@@ -698,11 +698,11 @@ namespace Evteto.GameFiles
 		{
 			if (aLine.StartsWith("["))
 			{
-				this.ProcessSection(aLine);
+				ProcessSection(aLine);
 				return;
 			}
 			// Any key line before the first header indexes slot -1 and throws.
-			TierIniFile.Entry entry = this.m_entries[this.m_entryIndex];
+			TierIniFile.Entry entry = m_entries[m_entryIndex];
 			// Splits "key = value". Lines without '=' are skipped. Text after a second '=' is
 			// ignored.
 			string[] values = Regex.Split(aLine, "\\s*=\\s*");
@@ -716,7 +716,7 @@ namespace Evteto.GameFiles
 			switch (text)
 			{
 			case "type":
-				entry.m_type = this.GetType(values[1]);
+				entry.m_type = GetType(values[1]);
 				break;
 			case "subtype":
 				if (values[1].ToLower() == "chimpstart")
@@ -725,7 +725,7 @@ namespace Evteto.GameFiles
 				}
 				break;
 			case "position":
-				this.GetVector3(ref entry.m_position, array, 0);
+				GetVector3(ref entry.m_position, array, 0);
 				break;
 			case "rotation":
 			{
@@ -741,7 +741,7 @@ namespace Evteto.GameFiles
 				{
 					num2 = -(num2 - 180f);
 				}
-				entry.m_rotation = this.GetRotation(num2);
+				entry.m_rotation = GetRotation(num2);
 				break;
 			}
 			case "scale":
@@ -756,7 +756,7 @@ namespace Evteto.GameFiles
 			case "spline":
 				// The same uid suffix as m_nameLocal is added, so FindSpline can match this name
 				// against the keys.
-				entry.m_spline = array[0] + this.m_uid;
+				entry.m_spline = array[0] + m_uid;
 				break;
 			case "remix":
 				// ORed in, so repeated "remix" lines combine. A value above 65535 spills into the
@@ -788,7 +788,7 @@ namespace Evteto.GameFiles
 			case "cliprect":
 			{
 				Vector3 vector = default(Vector3);
-				this.GetVector3(ref vector, array, 0);
+				GetVector3(ref vector, array, 0);
 				// The Z component is negated to become the 2D Y. Fields 3 and 4 give the size, so
 				// the line needs at least five values.
 				entry.m_rectPos = new Vector2(vector.X, -vector.Z);
@@ -800,7 +800,7 @@ namespace Evteto.GameFiles
 				entry.m_splineBlend = values[1].ToLower();
 				break;
 			case "target":
-				this.GetVector3(ref entry.m_targetPos, array, 0);
+				GetVector3(ref entry.m_targetPos, array, 0);
 				break;
 			case "pos":
 				// Points are only read if "type = spline" came earlier in the same section.
@@ -812,14 +812,14 @@ namespace Evteto.GameFiles
 					entry.m_splineEntries = new Vector3[(int)entry.m_numSplineEntries];
 					for (num = 0u; num < (uint)entry.m_numSplineEntries; num += 1u)
 					{
-						this.GetVector3(ref entry.m_splineEntries[(int)num], array, (int)(num * 3u));
+						GetVector3(ref entry.m_splineEntries[(int)num], array, (int)(num * 3u));
 					}
 				}
 				break;
 			case "targetrect":
 			{
 				Vector3 vector = default(Vector3);
-				this.GetVector3(ref vector, array, 0);
+				GetVector3(ref vector, array, 0);
 				entry.m_targetRectPos = new Vector2(vector.X, -vector.Z);
 				entry.m_targetRecSize = new Vector2(float.Parse(array[3]), float.Parse(array[4]));
 				// Shifts the position from the centre to the corner. For example, centre (10, 4)
@@ -838,13 +838,13 @@ namespace Evteto.GameFiles
 		/// </summary>
 		protected override void ProcessEnded()
 		{
-			for (int i = 0; i < this.m_numEntries; i++)
+			for (int i = 0; i < m_numEntries; i++)
 			{
-				TierIniFile.Type type = this.m_entries[i].m_type;
+				TierIniFile.Type type = m_entries[i].m_type;
 				if (type == TierIniFile.Type.TYPE_INSTANCE)
 				{
 					// If no object is found, the entry keeps TYPE_INSTANCE.
-					EnvObject envObject = EnvObject.Find(this.m_entries[i].m_source);
+					EnvObject envObject = EnvObject.Find(m_entries[i].m_source);
 					if (envObject != null)
 					{
 						switch ((ObjectsIniFile.Type)envObject.GetEnvType())
@@ -889,7 +889,7 @@ namespace Evteto.GameFiles
 				{
 					// Critter sources not listed below stay INSTANCE_IGNORED.
 					type = TierIniFile.Type.INSTANCE_IGNORED;
-					string source = this.m_entries[i].m_source;
+					string source = m_entries[i].m_source;
 					switch (source)
 					{
 					case "bird_nester1":
@@ -902,7 +902,7 @@ namespace Evteto.GameFiles
 						type = TierIniFile.Type.CRITTER_TURRETBIRD;
 						break;
 					case "caterpillar_spike":
-						this.m_entries[i].m_generalFlags.Set(8u);
+						m_entries[i].m_generalFlags.Set(8u);
 						type = TierIniFile.Type.CRITTER_CATERPILLAR;
 						break;
 					case "caterpillar":
@@ -917,7 +917,7 @@ namespace Evteto.GameFiles
 						type = TierIniFile.Type.CRITTER_CHIMP;
 						break;
 					case "beetle3":
-						this.m_entries[i].m_generalFlags.Set(16u);
+						m_entries[i].m_generalFlags.Set(16u);
 						type = TierIniFile.Type.CRITTER_BEETLE;
 						break;
 					case "beetle1":
@@ -932,7 +932,7 @@ namespace Evteto.GameFiles
 						type = TierIniFile.Type.CRITTER_HORNET;
 						break;
 					case "spider_spike":
-						this.m_entries[i].m_generalFlags.Set(8u);
+						m_entries[i].m_generalFlags.Set(8u);
 						type = TierIniFile.Type.CRITTER_SPIDER;
 						break;
 					case "spider":
@@ -949,9 +949,9 @@ namespace Evteto.GameFiles
 				else if (type == TierIniFile.Type.TYPE_SPLINE)
 				{
 					// Add throws if two splines in one file share a section name.
-					this.m_splineEntries.Add(this.m_entries[i].m_nameLocal, this.m_entries[i]);
+					m_splineEntries.Add(m_entries[i].m_nameLocal, m_entries[i]);
 				}
-				this.m_entries[i].m_type = type;
+				m_entries[i].m_type = type;
 			}
 		}
 
@@ -961,11 +961,11 @@ namespace Evteto.GameFiles
 		public TierIniFile.Entry FindParent(ref TierIniFile.Entry anEntry)
 		{
 			string parent = anEntry.m_parent;
-			for (int i = 0; i < this.m_numEntries; i++)
+			for (int i = 0; i < m_numEntries; i++)
 			{
-				if (this.m_entries[i].m_name == parent)
+				if (m_entries[i].m_name == parent)
 				{
-					return this.m_entries[i];
+					return m_entries[i];
 				}
 			}
 			return null;
@@ -994,10 +994,10 @@ namespace Evteto.GameFiles
 		/// </summary>
 		public void FlipX()
 		{
-			for (int i = 0; i < this.m_numEntries; i++)
+			for (int i = 0; i < m_numEntries; i++)
 			{
-				this.m_entries[i].m_generalFlags.Set(1u, !this.m_entries[i].IsFlipEntryX());
-				this.m_entries[i].m_generalFlags.Set(2u);
+				m_entries[i].m_generalFlags.Set(1u, !m_entries[i].IsFlipEntryX());
+				m_entries[i].m_generalFlags.Set(2u);
 			}
 		}
 
