@@ -133,32 +133,32 @@ namespace Evteto.GameFiles
 
 			public bool IsFlipEntryX()
 			{
-				return m_generalFlags.Test(1u);
+				return m_generalFlags.Test(GENERAL_FLAG_ENTRY_X);
 			}
 
 			public bool IsFlipTierX()
 			{
-				return m_generalFlags.Test(2u);
+				return m_generalFlags.Test(GENERAL_FLAG_TIER_X);
 			}
 
 			public bool HasRect()
 			{
-				return m_generalFlags.Test(4u);
+				return m_generalFlags.Test(GENERAL_FLAG_HAS_RECT);
 			}
 
 			public bool HasSpikes()
 			{
-				return m_generalFlags.Test(8u);
+				return m_generalFlags.Test(GENERAL_FLAG_HAS_SPIKES);
 			}
 
 			public bool IsDoubleScore()
 			{
-				return m_generalFlags.Test(16u);
+				return m_generalFlags.Test(GENERAL_FLAG_DOUBLE_SCORE);
 			}
 
 			public bool StopSolid()
 			{
-				return m_generalFlags.Test(32u);
+				return m_generalFlags.Test(GENERAL_FLAG_STOP_SOLID);
 			}
 
 			public string GetSourceName()
@@ -689,7 +689,7 @@ namespace Evteto.GameFiles
 			{
 				if (m_entries[i].m_name == "A_vine2_01")
 				{
-					m_entries[i].m_generalFlags.Set(32u);
+					m_entries[i].m_generalFlags.Set(GENERAL_FLAG_STOP_SOLID);
 				}
 			}
 		}
@@ -771,7 +771,7 @@ namespace Evteto.GameFiles
 				entry.m_enable = ((!bool.Parse(array[0])) ? TierIniFile.Enable.ENABLE_OVERRIDE_FALSE : TierIniFile.Enable.ENABLE_OVERRIDE_TRUE);
 				break;
 			case "flipx":
-				entry.m_generalFlags.Set(1u, bool.Parse(array[0]));
+				entry.m_generalFlags.Set(GENERAL_FLAG_ENTRY_X, bool.Parse(array[0]));
 				break;
 			case "animtweak":
 				if ((int)entry.m_numTweaks < 4)
@@ -793,7 +793,7 @@ namespace Evteto.GameFiles
 				// the line needs at least five values.
 				entry.m_rectPos = new Vector2(vector.X, -vector.Z);
 				entry.m_rectSize = new Vector2(float.Parse(array[3]), float.Parse(array[4]));
-				entry.m_generalFlags.Set(4u);
+				entry.m_generalFlags.Set(GENERAL_FLAG_HAS_RECT);
 				break;
 			}
 			case "blend":
@@ -902,7 +902,7 @@ namespace Evteto.GameFiles
 						type = TierIniFile.Type.CRITTER_TURRETBIRD;
 						break;
 					case "caterpillar_spike":
-						m_entries[i].m_generalFlags.Set(8u);
+						m_entries[i].m_generalFlags.Set(GENERAL_FLAG_HAS_SPIKES);
 						type = TierIniFile.Type.CRITTER_CATERPILLAR;
 						break;
 					case "caterpillar":
@@ -917,7 +917,7 @@ namespace Evteto.GameFiles
 						type = TierIniFile.Type.CRITTER_CHIMP;
 						break;
 					case "beetle3":
-						m_entries[i].m_generalFlags.Set(16u);
+						m_entries[i].m_generalFlags.Set(GENERAL_FLAG_DOUBLE_SCORE);
 						type = TierIniFile.Type.CRITTER_BEETLE;
 						break;
 					case "beetle1":
@@ -932,7 +932,7 @@ namespace Evteto.GameFiles
 						type = TierIniFile.Type.CRITTER_HORNET;
 						break;
 					case "spider_spike":
-						m_entries[i].m_generalFlags.Set(8u);
+						m_entries[i].m_generalFlags.Set(GENERAL_FLAG_HAS_SPIKES);
 						type = TierIniFile.Type.CRITTER_SPIDER;
 						break;
 					case "spider":
@@ -996,8 +996,8 @@ namespace Evteto.GameFiles
 		{
 			for (int i = 0; i < m_numEntries; i++)
 			{
-				m_entries[i].m_generalFlags.Set(1u, !m_entries[i].IsFlipEntryX());
-				m_entries[i].m_generalFlags.Set(2u);
+				m_entries[i].m_generalFlags.Set(GENERAL_FLAG_ENTRY_X, !m_entries[i].IsFlipEntryX());
+				m_entries[i].m_generalFlags.Set(GENERAL_FLAG_TIER_X);
 			}
 		}
 
