@@ -655,8 +655,7 @@ namespace Evteto.GameFiles
 			// The current challenge mask is placed in the high half. When binary ini files are
 			// being built, the field is cleared so the output does not depend on the current app
 			// state.
-			uint num = Globals.m_gameAppState.GetChallengeMask() << 16;
-			m_entries[m_entryIndex].m_remixFlags = num;
+			m_entries[m_entryIndex].m_remixFlags = Globals.m_gameAppState.GetChallengeMask() << 16;
 			if (AppMain.IsBuildingBinaryIniFiles)
 			{
 				m_entries[m_entryIndex].m_remixFlags = 0u;
@@ -671,11 +670,9 @@ namespace Evteto.GameFiles
 		{
 			for (int i = 0; i < m_numEntries; i++)
 			{
-				bool flag = m_entries[i].m_remixFlags > 65535u;
-				if (!flag)
+				if (m_entries[i].m_remixFlags <= 65535u)
 				{
-					uint num = Globals.m_gameAppState.GetChallengeMask() << 16;
-					m_entries[i].m_remixFlags |= num;
+					m_entries[i].m_remixFlags |= Globals.m_gameAppState.GetChallengeMask() << 16;
 				}
 			}
 		}
@@ -710,10 +707,8 @@ namespace Evteto.GameFiles
 			{
 				return;
 			}
-			string[] array = Regex.Split(values[1], "\\s*,\\s*");
-			string text = values[0].ToLower();
-			uint num;
-			switch (text)
+			string[] fields = Regex.Split(values[1], "\\s*,\\s*");
+			switch (values[0].ToLower())
 			{
 			case "type":
 				entry.m_type = GetType(values[1]);
@@ -725,74 +720,74 @@ namespace Evteto.GameFiles
 				}
 				break;
 			case "position":
-				GetVector3(ref entry.m_position, array, 0);
+				GetVector3(ref entry.m_position, fields, 0);
 				break;
 			case "rotation":
 			{
 				// Reads only the second and third components. A third component of +180 or -180
 				// mirrors the angle, and the result is wrapped. For example, (0, 30, 180) gives
 				// 150, and (0, 30, -180) gives 210.
-				float num2 = float.Parse(array[1]);
-				if (float.Parse(array[2]) == 180f)
+				float angle = float.Parse(fields[1]);
+				if (float.Parse(fields[2]) == 180f)
 				{
-					num2 = 180f - num2;
+					angle = 180f - angle;
 				}
-				else if (float.Parse(array[2]) == -180f)
+				else if (float.Parse(fields[2]) == -180f)
 				{
-					num2 = -(num2 - 180f);
+					angle = -(angle - 180f);
 				}
-				entry.m_rotation = GetRotation(num2);
+				entry.m_rotation = GetRotation(angle);
 				break;
 			}
 			case "scale":
-				entry.m_scale = float.Parse(array[0]);
+				entry.m_scale = float.Parse(fields[0]);
 				break;
 			case "source":
-				entry.m_source = array[0];
+				entry.m_source = fields[0];
 				break;
 			case "parent":
-				entry.m_parent = array[0];
+				entry.m_parent = fields[0];
 				break;
 			case "spline":
 				// The same uid suffix as m_nameLocal is added, so FindSpline can match this name
 				// against the keys.
-				entry.m_spline = array[0] + m_uid;
+				entry.m_spline = fields[0] + m_uid;
 				break;
 			case "remix":
 				// ORed in, so repeated "remix" lines combine. A value above 65535 spills into the
 				// challenge half.
-				entry.m_remixFlags |= uint.Parse(array[0]);
+				entry.m_remixFlags |= uint.Parse(fields[0]);
 				break;
 			case "challenge":
 				// Keeps the remix half and replaces the challenge half with the parsed value.
-				entry.m_remixFlags = ((entry.m_remixFlags & 65535u) | (uint)(int.Parse(array[0]) << 16));
+				entry.m_remixFlags = ((entry.m_remixFlags & 65535u) | (uint)(int.Parse(fields[0]) << 16));
 				break;
 			case "enable":
-				entry.m_enable = ((!bool.Parse(array[0])) ? TierIniFile.Enable.ENABLE_OVERRIDE_FALSE : TierIniFile.Enable.ENABLE_OVERRIDE_TRUE);
+				entry.m_enable = (bool.Parse(fields[0]) ? TierIniFile.Enable.ENABLE_OVERRIDE_TRUE : TierIniFile.Enable.ENABLE_OVERRIDE_FALSE);
 				break;
 			case "flipx":
-				entry.m_generalFlags.Set(GENERAL_FLAG_ENTRY_X, bool.Parse(array[0]));
+				entry.m_generalFlags.Set(GENERAL_FLAG_ENTRY_X, bool.Parse(fields[0]));
 				break;
 			case "animtweak":
-				if ((int)entry.m_numTweaks < 4)
+				if (entry.m_numTweaks < 4)
 				{
-					entry.m_tweaks[(int)entry.m_numTweaks] = new TierIniFile.Tweak();
-					entry.m_tweaks[(int)entry.m_numTweaks].m_name = array[0];
+					entry.m_tweaks[entry.m_numTweaks] = new TierIniFile.Tweak();
+					entry.m_tweaks[entry.m_numTweaks].m_name = fields[0];
 					// The delay in the file is scaled by the animation tick step. Any tweaks
 					// beyond four are silently dropped.
-					entry.m_tweaks[(int)entry.m_numTweaks].m_delay = float.Parse(array[1]) * (float)Globals.m_animTickStep;
-					entry.m_tweaks[(int)entry.m_numTweaks].m_scale = float.Parse(array[2]);
-					entry.m_numTweaks += 1;
+					entry.m_tweaks[entry.m_numTweaks].m_delay = float.Parse(fields[1]) * Globals.m_animTickStep;
+					entry.m_tweaks[entry.m_numTweaks].m_scale = float.Parse(fields[2]);
+					entry.m_numTweaks++;
 				}
 				break;
 			case "cliprect":
 			{
-				Vector3 vector = default(Vector3);
-				GetVector3(ref vector, array, 0);
+				Vector3 position = default(Vector3);
+				GetVector3(ref position, fields, 0);
 				// The Z component is negated to become the 2D Y. Fields 3 and 4 give the size, so
 				// the line needs at least five values.
-				entry.m_rectPos = new Vector2(vector.X, -vector.Z);
-				entry.m_rectSize = new Vector2(float.Parse(array[3]), float.Parse(array[4]));
+				entry.m_rectPos = new Vector2(position.X, -position.Z);
+				entry.m_rectSize = new Vector2(float.Parse(fields[3]), float.Parse(fields[4]));
 				entry.m_generalFlags.Set(GENERAL_FLAG_HAS_RECT);
 				break;
 			}
@@ -800,7 +795,7 @@ namespace Evteto.GameFiles
 				entry.m_splineBlend = values[1].ToLower();
 				break;
 			case "target":
-				GetVector3(ref entry.m_targetPos, array, 0);
+				GetVector3(ref entry.m_targetPos, fields, 0);
 				break;
 			case "pos":
 				// Points are only read if "type = spline" came earlier in the same section.
@@ -808,20 +803,20 @@ namespace Evteto.GameFiles
 				// values give 2 points.
 				if (entry.m_type == TierIniFile.Type.TYPE_SPLINE)
 				{
-					entry.m_numSplineEntries = (ushort)(array.Length / 3);
-					entry.m_splineEntries = new Vector3[(int)entry.m_numSplineEntries];
-					for (num = 0u; num < (uint)entry.m_numSplineEntries; num += 1u)
+					entry.m_numSplineEntries = (ushort)(fields.Length / 3);
+					entry.m_splineEntries = new Vector3[entry.m_numSplineEntries];
+					for (int i = 0; i < entry.m_numSplineEntries; i++)
 					{
-						GetVector3(ref entry.m_splineEntries[(int)num], array, (int)(num * 3u));
+						GetVector3(ref entry.m_splineEntries[i], fields, i * 3);
 					}
 				}
 				break;
 			case "targetrect":
 			{
-				Vector3 vector = default(Vector3);
-				GetVector3(ref vector, array, 0);
-				entry.m_targetRectPos = new Vector2(vector.X, -vector.Z);
-				entry.m_targetRecSize = new Vector2(float.Parse(array[3]), float.Parse(array[4]));
+				Vector3 position = default(Vector3);
+				GetVector3(ref position, fields, 0);
+				entry.m_targetRectPos = new Vector2(position.X, -position.Z);
+				entry.m_targetRecSize = new Vector2(float.Parse(fields[3]), float.Parse(fields[4]));
 				// Shifts the position from the centre to the corner. For example, centre (10, 4)
 				// with size (6, 2) gives (7, 3).
 				entry.m_targetRectPos -= entry.m_targetRecSize * 0.5f;
