@@ -468,7 +468,7 @@ namespace Evteto.GameFiles
 		{
 			/// <summary>
 			/// MAX_NUM_TWEAKS shares the value 4 with TYPE_CHIMPSTART, which comes after UNKNOWN =
-			/// 0, so the "subtype" case stores that value through this name.
+			/// 0.
 			/// </summary>
 			MAX_NUM_TWEAKS = 4,
 			UNKNOWN = 0,
@@ -716,7 +716,7 @@ namespace Evteto.GameFiles
 			case "subtype":
 				if (values[1].ToLower() == "chimpstart")
 				{
-					entry.m_type = TierIniFile.Type.MAX_NUM_TWEAKS;
+					entry.m_type = TierIniFile.Type.TYPE_CHIMPSTART;
 				}
 				break;
 			case "position":
