@@ -63,10 +63,10 @@ namespace Evteto.GameFiles
 
 		public int FindNextFrame(int aStartIndex, string aFrameName)
 		{
-			int num = aStartIndex + 1;
-			if (num < m_entryIndex && m_entryList[num].m_hash == aFrameName)
+			int nextIndex = aStartIndex + 1;
+			if (nextIndex < m_entryIndex && m_entryList[nextIndex].m_hash == aFrameName)
 			{
-				return num;
+				return nextIndex;
 			}
 			return -1;
 		}
@@ -95,21 +95,21 @@ namespace Evteto.GameFiles
 				ProcessSection(aLine);
 				return;
 			}
-			string[] array = Regex.Split(aLine, "\\s*,\\s*");
-			int num = array.Length;
+			string[] values = Regex.Split(aLine, "\\s*,\\s*");
+			int numValues = values.Length;
 			// A trailing comma leaves an empty last field, which is not counted.
-			if (num >= 1 && string.IsNullOrEmpty(array[num - 1]))
+			if (numValues >= 1 && string.IsNullOrEmpty(values[numValues - 1]))
 			{
-				num--;
+				numValues--;
 			}
 			MeshIniFile.MeshTypeEnum meshType = MeshIniFile.MeshTypeEnum.MESH_TYPE_ORIGINAL;
 			// Two values make one vertex, rounded up. For example, 5 values give 3 vertices. The
 			// vertices are allocated but not filled here.
-			int num2 = num + 1 >> 1;
+			int numVerts = numValues + 1 >> 1;
 			MeshIniFile.Entry entry = new MeshIniFile.Entry
 			{
-				m_verts = new Vector2[num2],
-				m_numVerts = num2,
+				m_verts = new Vector2[numVerts],
+				m_numVerts = numVerts,
 				m_meshType = meshType
 			};
 			m_entryList[m_entryIndex] = entry;
