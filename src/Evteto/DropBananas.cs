@@ -80,7 +80,7 @@ namespace Evteto
 			while(a != m_bananaEnd)
 			{
 				FlyingBanana fb = m_bananas[a];
-				fb.m_time += (float)Globals.m_timeStep;
+				fb.m_time += Globals.m_timeStep;
 				
 				if(fb.m_time > 1.0f)
 				{

@@ -166,7 +166,7 @@ namespace Evteto
         }
       }
       //fade in nice and slow
-      else if (!Fade.Global().IsOn() && (float)m_stateTime>=4.0f)
+      else if (!Fade.Global().IsOn() && m_stateTime>=4.0f)
       {
         Fade.Global().FadeDown(overlayFade,0,0,1);//fade to black
       }

@@ -93,7 +93,7 @@ namespace Evteto
           float h = StartConfig.s_render.m_height;
           // The quad is always black, whatever colour was passed; only the alpha scales, so 0.5
           // gives 127.
-          Render.Quad2D.Add(new Vector2(0,0), new Vector2(w,h), Utils.MAKE_RGBA(0, 0, 0, (uint)( (float)m_alpha * 255f )));
+          Render.Quad2D.Add(new Vector2(0,0), new Vector2(w,h), Utils.MAKE_RGBA(0, 0, 0, (uint)( m_alpha * 255f )));
           Render.Quad2D.DoRender(Mat44.Identity(), true);
           // Text is drawn after the quad, so it stays readable on top of the fade.
           UiScreen.RenderAllText();

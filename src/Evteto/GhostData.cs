@@ -31,7 +31,7 @@ public class GhostData
 	public static void SetPlaybackFrame( int anIndex )
 	{
 		//we use this to get a more accuarate scale for the monkey
-		s_playbackTime += (float)Globals.m_timeStep;
+		s_playbackTime += Globals.m_timeStep;
 
 		if( s_playbackSprite != null &&
 			s_playbackBuffer != null &&
@@ -170,7 +170,7 @@ public class GhostData
 			{
 				// Advances one record per tick, clamped at the end; frozen while paused or during
 				// the challenge intro.
-				s_playbackIndex = System.Math.Min( s_playbackIndex + (int)Globals.m_timeTicks, s_playbackNumFrames);
+				s_playbackIndex = System.Math.Min( s_playbackIndex + Globals.m_timeTicks, s_playbackNumFrames);
 			}
 		}
 	}
