@@ -80,7 +80,7 @@ public class GhostData
 		s_particleHandle = 0;
 		s_playbackNumFrames = 0;
 
-		string path = "/Application/Resources/" + Globals.m_name1.Set(0,aFilename, ("ghost"));
+		string path = "/Application/Resources/" + Globals.m_name1.Set(Globals.FOLDER_UI,aFilename, ("ghost"));
 		if (File.Exists (path)) 
 		{
 			byte[] fileData = File.ReadAllBytes (path);

@@ -132,8 +132,8 @@ namespace Evteto
 		{
 			// m_name1 and m_name2 are shared buffers, so the returned strings are used at once;
 			// folder 0 is FOLDER_UI. Both paths need m_folders[0] to be filled first.
-			string iniName = m_name1.Set(0, aName, "ini");
-			string pngName = m_name2.Set(0, aName, "png");
+			string iniName = m_name1.Set(FOLDER_UI, aName, "ini");
+			string pngName = m_name2.Set(FOLDER_UI, aName, "png");
 
 			return Render.Font.Load(iniName, pngName);
 		}
@@ -141,7 +141,7 @@ namespace Evteto
 		// Load a font given the bare filename and extension
 		public static Render.Font FontLoad(string aName, ref Render.TexturePage aPage)
 		{
-			string iniName = m_name1.Set(0, aName, "ini");
+			string iniName = m_name1.Set(FOLDER_UI, aName, "ini");
 
 			return Render.Font.Load(iniName, ref aPage);
 		}
