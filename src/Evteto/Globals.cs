@@ -5,9 +5,6 @@ using Sce.PlayStation.Core;
 
 using Box2D.XNA;
 
-using GameData = Evteto.GameData;
-using PlayData = Evteto.PlayData;
-
 namespace Evteto
 {
 	public class Globals
