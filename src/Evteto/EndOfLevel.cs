@@ -46,7 +46,7 @@ namespace Evteto
       if (Globals.m_creditsMapFlag==false)
       {
         // The sound, the score update and the screen claims are skipped on the credits map.
-        AudioData.PlayEffect(   6, false );
+        AudioData.PlayEffect( AudioData.Backend.m_eolCheer, false );
 
         Globals.m_gameAppState.UpdateClassic();
 
