@@ -43,8 +43,8 @@ namespace Evteto
 		{
 			m_instance = aParent.GetParticleInstance();
 			
-			m_frames[0] = m_instance.AddFrame(Globals.m_uiPage.FindFrame("hud_star1"));
-			m_frames[1] = m_instance.AddFrame(Globals.m_uiPage.FindFrame("hud_star2"));
+			m_frames[FRAME_STAR1] = m_instance.AddFrame(Globals.m_uiPage.FindFrame("hud_star1"));
+			m_frames[FRAME_STAR2] = m_instance.AddFrame(Globals.m_uiPage.FindFrame("hud_star2"));
 			
 			m_bananaFrame0 = MyUi.GetBananaFrame(0);
 			m_bananaFrame1 = MyUi.GetBananaFrame(5);
@@ -175,7 +175,7 @@ namespace Evteto
 				ds.m_rotVel =			rotVel;
 				
 				// Picks one of the two star frames at random.
-				ds.m_frameIndex = m_frames[Random.U32() % 2];
+				ds.m_frameIndex = m_frames[Random.U32() % NUM_FRAMES];
 				ds.m_scale = Random.Float(0.1f,0.4f);
 				ds.m_fadeEnd = Random.Float(0.9f,1.3f);
 				
