@@ -23,7 +23,7 @@ namespace Evteto
 
     //===============================================================================================
     public override void Enable(bool aFlag) { m_enable = aFlag; }
-    public override int GetType() { return 7; }
+    public override int GetType() { return TYPE_USER; }
     public override void Dispose()
     {
     }
