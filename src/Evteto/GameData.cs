@@ -138,9 +138,9 @@ namespace Evteto
 				string str = null;
 				// The buffer starts as null. Each Buffer call returns the text accumulated so far.
 				str = Banner.Buffer(str, Globals.m_langDatabase.FindString("unlocked_level"));
-				str = Banner.Buffer(str, " *** ");
+				str = Banner.Buffer(str, Globals.m_bannerDivide);
 				str = Banner.Buffer(str, Globals.m_langDatabase.FindString(m_worlds[aWorld].m_levels[aLevel].m_titleString));
-				str = Banner.Buffer(str, " *** ");
+				str = Banner.Buffer(str, Globals.m_bannerDivide);
 				Banner.AddBufferedBanner();					
 			}
 		}
