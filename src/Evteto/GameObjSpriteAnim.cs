@@ -1,4 +1,5 @@
 using System;
+using Evteto.GameFiles;
 
 namespace Evteto
 {
@@ -46,7 +47,7 @@ namespace Evteto
 				EnvObject.Anim anAnim = anObjDef.GetAnim(i);
 				// Only definitions whose low three flag bits are all zero can be picked by
 				// broadcast name. The first match in definition order wins.
-				if ((anAnim.m_flags & 7u) == 0
+				if ((anAnim.m_flags & (uint)ObjectsIniFile.ObjectFlags.ANIM_TYPE_BITS) == 0
 				    && anAnim.m_broadcast == aHashcode)
 				{
 					return Play(ref anAnim);
@@ -59,7 +60,7 @@ namespace Evteto
 			for (uint i = 0; i < anObjDef.GetNumAnims(); i++)
 			{
 				EnvObject.Anim anAnim = anObjDef.GetAnim(i);
-				if ((anAnim.m_flags & 7u) == 0
+				if ((anAnim.m_flags & (uint)ObjectsIniFile.ObjectFlags.ANIM_TYPE_BITS) == 0
 				    && (anAnim.m_broadcast == aHashcode))
 				{
 					return Play(ref anAnim, aFlagSetting);
@@ -93,7 +94,7 @@ namespace Evteto
 			for (uint i = 0; i < anObjDef.GetNumAnims(); i++)
 			{
 				EnvObject.Anim anAnim = anObjDef.GetAnim(i);
-				if ((anAnim.m_flags & 7u) == 0
+				if ((anAnim.m_flags & (uint)ObjectsIniFile.ObjectFlags.ANIM_TYPE_BITS) == 0
 				    && anAnim.m_broadcast == aHashcode)
 				{
 					return Buffer(ref anAnim);
@@ -106,7 +107,7 @@ namespace Evteto
 			for (uint i = 0; i < anObjDef.GetNumAnims(); i++)
 			{
 				EnvObject.Anim anAnim = anObjDef.GetAnim(i);
-				if ((anAnim.m_flags & 7u) == 0
+				if ((anAnim.m_flags & (uint)ObjectsIniFile.ObjectFlags.ANIM_TYPE_BITS) == 0
 				    && (anAnim.m_broadcast == aHashcode))
 				{
 					return Buffer(ref anAnim, aFlagSetting);
@@ -129,7 +130,7 @@ namespace Evteto
 		/// Clearing the loop bit lets the animation run to its last frame, then hold or stop
 		/// according to bit 256.
 		/// </summary>
-		public void BreakLoop()				{ m_playFlags &= ~512u; }
+		public void BreakLoop()				{ m_playFlags &= ~(uint)ObjectsIniFile.ObjectFlags.ANIM_LOOP_LOOP; }
 		
 		//return an approximation (so not thread locked) of queue space left
 		public int FreeCount()
@@ -180,7 +181,7 @@ namespace Evteto
 				m_frame++;
 				if (m_frame == anim.m_frameCount)
 				{
-					if ((m_playFlags & 512u) != 0)
+					if ((m_playFlags & (uint)ObjectsIniFile.ObjectFlags.ANIM_LOOP_LOOP) != 0)
 					{
 						m_frame = 0;
 					}
@@ -189,7 +190,7 @@ namespace Evteto
 						// Stays on the last frame. Bit 256 holds it there, otherwise playback ends
 						// and the queue supplies the next animation on a later Update.
 						m_frame--;
-						if ((m_playFlags & 256u) != 0)
+						if ((m_playFlags & (uint)ObjectsIniFile.ObjectFlags.ANIM_LOOP_HOLD) != 0)
 						{
 							break;
 						}
