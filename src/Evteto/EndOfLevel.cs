@@ -46,7 +46,7 @@ namespace Evteto
       if (Globals.m_creditsMapFlag==false)
       {
         // The sound, the score update and the screen claims are skipped on the credits map.
-        AudioData.PlayEffect(   6, false );
+        AudioData.PlayEffect( AudioData.Backend.m_eolCheer, false );
 
         Globals.m_gameAppState.UpdateClassic();
 
@@ -166,7 +166,7 @@ namespace Evteto
         }
       }
       //fade in nice and slow
-      else if (!Fade.Global().IsOn() && (float)m_stateTime>=4.0f)
+      else if (!Fade.Global().IsOn() && m_stateTime>=4.0f)
       {
         Fade.Global().FadeDown(overlayFade,0,0,1);//fade to black
       }
