@@ -24,18 +24,18 @@ namespace Evteto
         // OverlapTest overrides (inherited from GameObj)
         // ***************************************
 
-        public override bool CollideWith(ref GameObj obj, ref Vector2 vec1, ref Vector2 vec2)
+        public override bool CollideWith(ref GameObj anObject, ref Vector2 aPos, ref Vector2 aNormal)
         {
             return false;
         }
 
-        public override void SetCollide(bool something) { }
+        public override void SetCollide(bool aSetting) { }
 
         // ***************************************
         // Capture
         // ***************************************
 
-        public override void HandleCapture(ref MeshSprite spr, CaptureProcess cap) { }
+        public override void HandleCapture(ref MeshSprite aSprite, CaptureProcess aMessage) { }
 
         // ***************************************
         // Static factory methods
